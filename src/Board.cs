@@ -1,0 +1,961 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using SimpleJSON;
+using UnityEngine.EventSystems;
+/// <summary>
+/// Lays out the square cell grid and the dealt tiles, collects the row and column words a dropped
+/// tile forms, and scores them with letter and word multipliers.
+/// </summary>
+public class Board : MonoBehaviour {
+
+    public RectTransform CanvasRectTransform;
+    private int w;
+    private int h;
+    public TextAsset board;
+
+
+
+    private List<CheckWordModel> CheckWordList = new List<CheckWordModel>();
+
+    public List<LaterScoreValue> latersScore = new List<LaterScoreValue>();
+
+
+    public Sprite dw;
+    public Sprite dl;
+    public Sprite tw;
+    public Sprite tl;
+    public Sprite st;
+    public Sprite __;
+    public Sprite charSprite;
+    public RectTransform scrollRect;
+    public RectTransform screen;
+    public GameObject CellPrefab;
+    public Transform cellParent;
+    public GameObject TilePrefab;
+    public Transform TileParent;
+
+    /// <summary>
+    /// One fixed slot per dealt tile, 20 in all. CreateTileObject indexes these slots by letter
+    /// position, so a deal longer than 20 letters would run past the end.
+    /// </summary>
+    private Transform[] TileParents = new Transform[20];
+
+    public GameObject SimpleTile;
+
+    private List<Cell> positionRight;
+    private List<Cell> positionLeft;
+
+    private List<Cell> positionUp;
+    private List<Cell> positionDown;
+    private List<Cell> positionRow;
+
+    private List<Cell> positionColumn;
+
+    public JokerPopup jokerPopup;
+
+    /// <summary>
+    /// Index into CheckWordList of the word being checked. OnAPICheckWord advances it after each
+    /// successful check.
+    /// </summary>
+    int CheckWordPosition = 0;
+
+    /// <summary>
+    /// Anchor for the current move. Once set, later drops must share its row or column.
+    /// </summary>
+    public Cell previousCell = null;
+
+
+
+    void Start()
+    {
+        ReadCharPoint();
+        CreateGameobjects();
+        // Empty stored credentials are replaced with fixed defaults before login.
+        string Email = PlayerPrefs.GetString("Email", string.Empty);
+        string Pass = PlayerPrefs.GetString("Password", string.Empty);
+        if (Email.Equals(string.Empty))
+        {
+            PlayerPrefs.SetString("Email", "user@example.com");
+            Email = "user@example.com";
+        }
+        if (Pass.Equals(string.Empty))
+        {
+            PlayerPrefs.SetString("Password", "123");
+            Pass = "123";
+        }
+        Debug.Log("Email" + Email);
+        APIManager.Instance.Login(Email, Pass, ScreenManager.Instance.OneSignalUserId, OnAPILogin);
+
+    }
+    void OnAPILogin(JSONNode data)
+    {
+        GameDataManager.Instance.SaveLoginData(data);
+        APIManager.Instance.token = data["LoginToken"].Value;
+        // A stored game id of "0" means there is no game yet, so a new one is created instead of
+        // loading a board.
+        GameManager.Instance.gameId = PlayerPrefs.GetString("GameId", "0");
+        Debug.Log("Game Id : " + GameManager.Instance.gameId);
+        if (GameManager.Instance.gameId.Equals("0"))
+        {
+            APIManager.Instance.CreateGame("1", "1", GameManager.BoardType.standard.ToString(), string.Empty, OnAPICreateGame);
+        }
+        else
+        {
+            APIManager.Instance.GetBoard(GameManager.Instance.gameId, OnAPIGetBoard);
+        }
+    }
+
+    void CreateGameobjects()
+    {
+        Utilitties.Clear(cellParent);
+        h = GameManager.CONTAINERS;
+        int index = 0;
+        // Cells are created row by row with a 1-based Index, so each cell's sibling index is Index
+        // - 1. The index arithmetic in CheckLater and isCharConnectTedOrCenter depends on this
+        // order.
+        for (int i = 1; i <= h; i++)
+        {
+            w = GameManager.CONTAINERS;
+            for (int j = 1; j <= w; j++)
+            {
+
+                index++;
+                GameObject go = (GameObject)Instantiate(CellPrefab);
+                go.transform.SetParent(cellParent, false);
+                Cell goCell = go.GetComponent<Cell>();
+                goCell.x = j;
+                goCell.y = i;
+                goCell.Index = index;
+                goCell.image.sprite = __;
+            }
+        }
+        for (int i = 0; i < 20; i++)
+        {
+            GameObject tileTrans = (GameObject)Instantiate(SimpleTile);
+            TileParents[i] = tileTrans.transform;
+            tileTrans.transform.SetParent(TileParent, false);
+        }
+
+
+        GridLayoutGroup glg = GetComponent<GridLayoutGroup>();
+        // Square cells sized so that w columns fill the canvas width. For example, a 900-unit-wide
+        // canvas with w = 15 gives 60-unit cells.
+        float cachedAxis = CanvasRectTransform.rect.width / w;
+        glg.cellSize = new Vector2(cachedAxis, cachedAxis);
+        glg.constraintCount = w;
+        scrollRect.sizeDelta = new Vector2(glg.cellSize.x * w, glg.cellSize.y * h);
+    }
+
+    /// <summary>
+    /// Builds the row word and the column word through the dropped cell, made from the contiguous
+    /// occupied cells on either side, and queues each word of two or more letters in CheckWordList.
+    /// </summary>
+    public void CheckLater(Cell cell, int SiblingIndex)
+    {
+        CheckWordPosition = 0;
+        CheckWordList.Clear();
+        string Word = string.Empty;
+        string column = string.Empty;
+        int i = 0;
+        int k = GameManager.CONTAINERS * GameManager.CONTAINERS;
+
+        int currectIndex = cell.Index;
+
+
+
+        positionRight = new List<Cell>();
+        positionLeft = new List<Cell>();
+
+        positionUp = new List<Cell>();
+        positionDown = new List<Cell>();
+
+        // Index - x is the sibling index of the row's first cell. For example, with 15 columns a
+        // cell at x = 4, y = 2 has Index 19, so the row spans siblings 15 to 29.
+        int limitStart = currectIndex - cell.x;                                //left cell   position
+        // The row end uses a fixed width of 15 cells rather than CONTAINERS.
+        int limitEnd = limitStart + 14;  // right Cell Position
+
+        positionRow = new List<Cell>();
+
+
+
+  
+        i = SiblingIndex;
+
+        // Walks left until a cell is empty or the row start is reached. The walk goes outward, so
+        // positionLeft is collected in reverse order.
+        while (limitStart != i)
+        {
+            i--;
+            GameObject goLeft = (GameObject)this.transform.GetChild(i).gameObject;
+
+            if (goLeft.transform.childCount != 0)
+            {
+                positionLeft.Add(goLeft.transform.GetComponent<Cell>());
+            }
+            else
+            {
+                break;
+            }
+        }
+        i = SiblingIndex;
+        while (limitEnd != i)
+        {
+            i++;
+            GameObject goRight = (GameObject)this.transform.GetChild(i).gameObject;
+            if (goRight.transform.childCount != 0)
+            {
+                positionRight.Add(goRight.transform.GetComponent<Cell>());
+            }
+            else
+            {
+                break;
+            }
+        }
+
+        if (positionLeft != null && positionLeft.Count > 0)
+        {
+            int Loop = positionLeft.Count - 1;
+            // Left cells are reversed so that positionRow reads left to right.
+            for (int k1 = Loop; k1 >= 0; k1--)
+            {
+                positionRow.Add(positionLeft[k1]);
+            }
+        }
+
+        positionRow.Add(this.transform.GetChild(SiblingIndex).gameObject.transform.GetComponent<Cell>());
+
+        if (positionRight != null && positionRight.Count > 0)
+        {
+            for (int p = 0; p < positionRight.Count; p++)
+            {
+                positionRow.Add(positionRight[p]);
+            }
+        }
+
+        if (positionRow != null && positionRow.Count > 0)
+        {
+            for (int m = 0; m < positionRow.Count; m++)
+            {
+                Word = Word + positionRow[m].tile.alphabet;
+            }
+            if (Word != null && Word.Length > 1)
+            {
+
+                // True means the word is new. It is cleared when an already queued word contains
+                // this one; that entry is then overwritten with this word and its cells instead of
+                // a second entry being added.
+                bool isDuplicate = true;
+
+                if (CheckWordList != null && CheckWordList.Count > 0)
+                {
+                    for (int i1 = 0; i1 < CheckWordList.Count; i1++)
+                    {
+                        if (CheckWordList[i1].word.Contains(Word))
+                        {
+                            CheckWordList[i1].word = Word;
+                            CheckWordList[i1].WordList = positionRow;
+                            isDuplicate = false;
+                        }
+                    }
+                    if (isDuplicate)
+                    {
+                        CheckWordList.Add(new CheckWordModel(Word, false, positionRow));
+                    }
+                }
+                else
+                {
+                    CheckWordList.Add(new CheckWordModel(Word, false, positionRow));
+                }
+
+
+            }
+
+        }
+
+
+        Debug.Log("positionRow : " + positionRow.Count + " rowWord : " + Word);
+
+
+
+
+
+        // x - 1 is the sibling index of the top cell in this column. For example, x = 4 gives 3.
+        int startLimitColumn = cell.x - 1;
+
+        // Sibling index of the bottom cell in this column. With 15 columns and x = 4 this is 225 -
+        // 11 - 1 = 213, which is 14 * 15 + 3.
+        int endlimitColumn = k - (GameManager.CONTAINERS - cell.x) - 1; 
+
+        positionColumn = new List<Cell>();
+        i = SiblingIndex;
+        while (startLimitColumn != i)
+        {
+            // A stride of 15 child indices moves up or down one row. This is hard-coded to match
+            // the 15-wide row span.
+            i = i - 15;
+            GameObject goUp = (GameObject)this.transform.GetChild(i).gameObject;
+
+            if (goUp.transform.childCount != 0)
+            {
+
+                positionUp.Add(goUp.transform.GetComponent<Cell>());
+            }
+            else
+            {
+                break;
+            }
+        }
+        i = SiblingIndex;
+        while (endlimitColumn != i)
+        {
+            i = i + 15;
+            GameObject goDown = (GameObject)this.transform.GetChild(i).gameObject;
+
+            if (goDown.transform.childCount != 0)
+            {
+                positionDown.Add(goDown.transform.GetComponent<Cell>());
+            }
+            else
+            {
+                break;
+            }
+        }
+
+        if (positionUp != null && positionUp.Count > 0)
+        {
+            int Loop = positionUp.Count - 1;
+            for (int k1 = Loop; k1 >= 0; k1--)
+            {
+                positionColumn.Add(positionUp[k1]);
+            }
+        }
+
+        positionColumn.Add(this.transform.GetChild(SiblingIndex).gameObject.transform.GetComponent<Cell>());
+
+        if (positionDown != null && positionDown.Count > 0)
+        {
+            for (int p = 0; p < positionDown.Count; p++)
+            {
+                positionColumn.Add(positionDown[p]);
+            }
+        }
+        if (positionColumn != null && positionColumn.Count > 0)
+        {
+
+            for (int m = 0; m < positionColumn.Count; m++)
+            {
+                column = column + positionColumn[m].tile.alphabet;
+            }
+
+            bool isDuplicate = true;
+
+
+            if (column != null && column.Length > 1)
+            {
+                if (CheckWordList != null && CheckWordList.Count > 0)
+                {
+                    for (int i1 = 0; i1 < CheckWordList.Count; i1++)
+                    {
+
+                        if (CheckWordList[i1].word.Contains(column))
+                        {
+                            CheckWordList[i1].word = column;
+                            CheckWordList[i1].WordList = positionColumn;
+                            isDuplicate = false;
+                        }
+                    }
+                    if (isDuplicate)
+                    {
+                        CheckWordList.Add(new CheckWordModel(column, false, positionColumn));
+                    }
+                }
+                else
+                {
+                    CheckWordList.Add(new CheckWordModel(column, false, positionColumn));
+                }
+            }
+
+        }
+
+        if (CheckWordList != null && CheckWordList.Count > 0)
+        {
+            for (int o = 0; o < CheckWordList.Count; o++)
+            {
+                Debug.Log("CheckWordList " + o + "Word is " + CheckWordList[o].word + "\n");
+            }
+        }
+
+        // Words are checked one at a time starting at CheckWordPosition 0. OnAPICheckWord moves on
+        // to the next word only after a success.
+        if (CheckWordList != null && CheckWordList.Count > 0)
+        {
+            CheckWord(CheckWordPosition);
+        }
+
+        Debug.Log("positionColumn : " + positionColumn.Count + " columnWord : " + column);
+
+
+
+
+
+
+
+    }
+
+
+    public void showJokerPopup(int position)
+    {
+
+    }
+
+    void OnPopupSelect(string SelectedChar, int position)
+    {
+        // The position is a sibling index, so the joker's cell is looked up by child order.
+        Cell goCell = this.transform.GetChild(position).gameObject.transform.GetComponent<Cell>();
+        // The chosen letter replaces the joker's letter and score before the words are rebuilt.
+        // OnButtonClear restores JOKERCHAR if the tile is taken back.
+        goCell.tile.alphabet = SelectedChar;
+        goCell.tile.t.text = SelectedChar;
+        goCell.tile.CharacterScore = GetTheSingleCharPoint(SelectedChar);
+        goCell.tile.ScoreText.text = goCell.tile.CharacterScore.ToString();
+        goCell.tile.position = position;
+        CheckLater(goCell, position);
+
+    }
+
+    void OnPopupCancel()
+    {
+        Debug.Log("OnPopupCancel Joker Select");
+    }
+
+
+
+
+    /// <summary>
+    /// The first tile of a move must sit on the board centre or next to an occupied cell; it then
+    /// becomes previousCell. Later tiles only need to share a row or column with it.
+    /// </summary>
+    public bool isCharConnectTedOrCenter(Cell cell, int position)
+    {
+        // Dropping again on the anchor cell resets the anchor, so the placement is checked again
+        // as a first tile.
+        if (previousCell != null && cell.Index == previousCell.Index)
+        {
+            previousCell = null;
+        }
+
+        bool isCurrectPosition = false;
+        if (previousCell == null)
+        {
+            if (position == GameManager.BOARDCENTER)
+            {
+                isCurrectPosition = true;
+            }
+            else
+            {
+                // Neighbours are found by sibling offsets: ±1 for left and right, ±15 for up and
+                // down. Edge cells are not special-cased, so ±1 can reach the end of the adjacent
+                // row.
+                if (this.transform.GetChild(position + 1).transform.childCount > 0)  // Right
+                {
+                    isCurrectPosition = true;
+                }
+                else if (this.transform.GetChild(position + 15).transform.childCount > 0) // Down
+                {
+                    isCurrectPosition = true;
+                }
+                else if (this.transform.GetChild(position - 15).transform.childCount > 0) // Up
+                {
+                    isCurrectPosition = true;
+                }
+                else if (this.transform.GetChild(position - 1).transform.childCount > 0)  // Left
+                {
+                    isCurrectPosition = true;
+                }
+            }
+            if (isCurrectPosition)
+            {
+                previousCell = cell;
+            }
+            Debug.Log("previousCell is Null and isCurrectPosition is : " + isCurrectPosition);
+        }
+        else if (previousCell.x == cell.x || previousCell.y == cell.y)
+        {
+            isCurrectPosition = true;
+        }
+        return isCurrectPosition;
+    }
+
+
+    void CheckWord(int position)
+    {
+        if (CheckWordList != null && CheckWordList.Count >= position)
+        {
+            string word = CheckWordList[position].word;
+            if (word != null && word.Length > 0)
+            {
+            }
+        }
+    }
+
+    /// <summary>
+    /// On success this advances to the next queued word. Once all words are checked, it colours
+    /// their tiles, scores them and clears the queue. On failure, only tiles not yet committed get
+    /// their colour reset.
+    /// </summary>
+    void OnAPICheckWord(JSONNode data)
+    {
+
+        if (CheckWordList == null)
+        {
+            return;
+        }
+
+
+        string Status = data["status"].Value;
+        if (Status == "success")
+        {
+            if (CheckWordList != null && CheckWordList.Count > 0)
+            {
+                CheckWordPosition = CheckWordPosition + 1;
+                Debug.Log("CheckWordPosition : " + CheckWordPosition + " CheckWordList.Count : " + CheckWordList.Count);
+                if (CheckWordPosition < CheckWordList.Count)
+                {
+                    CheckWord(CheckWordPosition);
+                }
+                else
+                {
+                    for (int i = 0; i < CheckWordList.Count; i++)
+                    {
+                        for (int j = 0; j < CheckWordList[i].WordList.Count; j++)
+                        {
+                            CheckWordList[i].WordList[j].tile.TileChangeColor();
+                        }
+                    }
+
+                    WordCurrectUpdateBoard();
+                    CheckWordList.Clear();
+                }
+            }
+        }
+        else
+        {
+            for (int i = 0; i < CheckWordList.Count; i++)
+            {
+                for (int j = 0; j < CheckWordList[i].WordList.Count; j++)
+                {
+                    var Tile = CheckWordList[i].WordList[j].tile;
+                    if (!Tile.isWordChar)
+                    {
+                        Tile.TileOriginalColor();
+                        Tile.isWordChar = false;
+                    }
+                }
+            }
+        }
+    }
+
+
+    /// <summary>
+    /// Letter multipliers (tl, dl) apply per tile; word multipliers are applied to the sum
+    /// afterwards. For example, letters worth 1, 3 and 2 with tl on the 3 and one dw give (1 + 9 +
+    /// 2) * 2 = 24.
+    /// </summary>
+    void WordCurrectUpdateBoard()
+    {
+
+        AudioManager.Instance.PlayCurrectWordSound();
+
+        previousCell = null;
+        int TotalWordScore = 0;
+        int dw = 0;
+        int tw = 0;
+        JSONNode latter = GameManager.Instance.Latter;
+        for (int k = 0; k < CheckWordList.Count; k++)
+        {
+            for (int j = 0; j < CheckWordList[k].WordList.Count; j++)
+            {
+                Tile Tile = CheckWordList[k].WordList[j].tile;
+                string ChartType = CheckWordList[k].WordList[j].type;
+                if (ChartType.Equals("tl"))
+                {
+                    TotalWordScore = TotalWordScore + (Tile.CharacterScore * 3);
+                    Tile.ScoreText.text = (Tile.CharacterScore * 3).ToString();
+                }
+                else if (ChartType.Equals("dl"))
+                {
+                    TotalWordScore = TotalWordScore + (Tile.CharacterScore * 2);
+                    Tile.ScoreText.text = (Tile.CharacterScore * 2).ToString();
+                }
+                else
+                {
+                    if (ChartType.Equals("dw"))
+                    {
+                        dw = dw + 1;
+                    }
+                    if (ChartType.Equals("tw"))
+                    {
+                        tw = tw + 1;
+                    }
+                    TotalWordScore = TotalWordScore + Tile.CharacterScore;
+                }
+
+                // Only tiles placed this move are added to BoardData and removed from the dealt
+                // letters. Committed tiles keep isWordChar = true, so later words that reuse them
+                // do not add them again.
+                if (!Tile.isWordChar)
+                {
+                    if (GameManager.Instance.BoardData["BoardData"] != null && GameManager.Instance.BoardData["BoardData"].Count > 0)
+                    {
+                        int index = GameManager.Instance.BoardData["BoardData"].Count;
+                        GameManager.Instance.BoardData["BoardData"][index]["Char"] = Tile.alphabet;
+                        GameManager.Instance.BoardData["BoardData"][index]["position"].AsInt = Tile.position;
+                    }
+                    else
+                    {
+                        GameManager.Instance.BoardData = new JSONClass();
+                        GameManager.Instance.BoardData["BoardData"][0]["Char"] = Tile.alphabet;
+                        GameManager.Instance.BoardData["BoardData"][0]["position"].AsInt = Tile.position;
+                    }
+
+                    if (latter != null && latter.Count > 0 && Tile.index <= latter.Count)
+                    {
+                        latter.Remove(Tile.index);
+                    }
+
+                }
+
+                Tile.isWordChar = true;
+            }
+        }
+
+        // Each tw triples the total and each dw doubles it, so the multipliers stack
+        // multiplicatively.
+        for (int k = 0; k < tw; k++)
+        {
+            TotalWordScore = TotalWordScore * 3;
+        }
+        for (int k = 0; k < dw; k++)
+        {
+            TotalWordScore = TotalWordScore * 2;
+        }
+
+        GameManager.Instance.GameScore = GameManager.Instance.GameScore + TotalWordScore;
+        GameScreen.Instance.SetScoreText();
+    }
+
+    public void OnButtonClear()
+    {
+        previousCell = null;
+        if (CheckWordList != null)
+        {
+            CheckWordList.Clear();
+        }
+        for (int i = 0; i < this.transform.childCount; i++)
+        {
+            GameObject goCell = (GameObject)this.transform.GetChild(i).gameObject;
+
+            if (goCell.transform.childCount != 0)
+            {
+                GameObject go = (GameObject)goCell.transform.GetChild(0).gameObject;
+                Tile Tile = go.GetComponent<Tile>();
+
+                // Only uncommitted tiles go back to their rack slot and original sibling order.
+                // Committed tiles stay on the board.
+                if (!Tile.isWordChar)
+                {
+                    go.transform.SetParent(Tile.originalParent, false);
+                    go.transform.SetSiblingIndex(Tile.siblingIndex);
+                    if (Tile.isJoker)
+                    {
+                        Tile.alphabet = GameManager.JOKERCHAR;
+                        Tile.t.text = GameManager.JOKERCHAR;
+                    }
+
+                }
+            }
+
+        }
+        setDiceCount();
+    }
+
+    public void OnButtonSubmit()
+    {
+        string Data = string.Empty;
+        if (GameManager.Instance.BoardData["BoardData"] != null)
+        {
+            Data = GameManager.Instance.BoardData["BoardData"].ToString();
+        }
+    }
+
+
+    public void OnButtonShuffle()
+    {
+        // Returning placed tiles first keeps the rack consistent before the slots are rebuilt from
+        // the dealt letters.
+        OnButtonClear();
+        CreateTileObject();
+    }
+
+
+    public void OnAPISubmitRound(JSONNode data)
+    {
+        string Status = data["status"].Value;
+        string Message = data["message"].Value;
+        // A game-over message takes precedence over the status, and the board is not reloaded.
+        if (Message.Equals(GameManager.GAMEOVER))
+        {
+            ScreenManager.Instance.ShowPopup(Message + "\n Click Ok to create new Game.", AllString.BUTTONOK, CreateGame);
+            return;
+        }
+        if (Status == "success")
+        {
+            APIManager.Instance.GetBoard(GameManager.Instance.gameId, OnAPIGetBoard);
+        }
+
+    }
+    public void CreateGame()
+    {
+        Debug.Log("create game");
+        ScreenManager.Instance.Switch(ScreenType.CreateGame);
+    }
+
+    void OnGenricPopupClose()
+    {
+        APIManager.Instance.CreateGame("1", "1", GameManager.BoardType.standard.ToString(), string.Empty, OnAPICreateGame);
+    }
+
+
+    void OnAPICreateGame(JSONNode data)
+    {
+        GameManager.Instance.gameId = data["gameId"].Value;
+        PlayerPrefs.SetString("GameId", GameManager.Instance.gameId);
+        APIManager.Instance.GetBoard(GameManager.Instance.gameId, OnAPIGetBoard);
+    }
+
+    void OnAPIGetBoard(JSONNode data)
+    {
+
+        // The previous game's state is dropped before the new board is parsed, so the null check
+        // below always creates a fresh BoardData.
+        GameManager.Instance.Latter = null;
+        GameManager.Instance.BoardLayout = null;
+        GameManager.Instance.BoardData = null;
+
+
+        string Letter = data[0]["LetterJson"].Value;   // Reading the JSON String
+        string boardLayout = data[0]["BoardLayout"].Value;
+        string boardData = data[0]["BoardJson"].Value;
+        GameManager.Instance.GameScore = data[0]["Score"].AsInt;
+        GameManager.Instance.boardId = data[0]["BoardId"].Value;
+        GameManager.Instance.GameTurn = data[0]["Turn"].AsInt;
+        string GameType = data[0]["BoardType"].Value;
+
+        GameManager.Instance.Latter = (string)JSON.Parse(Letter);
+        GameManager.Instance.BoardLayout = JSON.Parse(boardLayout);
+        JSONNode boardInfo = JSON.Parse(boardData);
+        if (GameManager.Instance.BoardData == null)
+        {
+            GameManager.Instance.BoardData = new JSONClass();
+        }
+        Debug.Log("Board data set");
+        GameScreen.Instance.SetTurnText();
+        GameScreen.Instance.SetScoreText();
+
+        GameManager.Instance.BoardData.Add("BoardData", boardInfo);
+        // Tiles are dealt before CreateBoard runs. CreateBoard then clears the cells and places
+        // the committed letters.
+        CreateTileObject();
+
+        CreateBoard();
+    }
+
+    void OnAPIUpDateBoard(JSONNode data)
+    {
+
+
+        GameManager.Instance.CurrectWordList.Clear();
+
+        Debug.Log("Data On Update API " + data.ToString());
+    }
+
+
+    public void CreateTileObject()
+    {
+        JSONNode Latters = GameManager.Instance.Latter;
+        if (Latters != null && Latters.Count > 0)
+        {
+            // Each dealt letter k goes into slot k. Tile.index records k for removal from the
+            // letter list once the tile is committed.
+            for (int k = 0; k < Latters.Count; k++)
+            {
+                Utilitties.Clear(TileParents[k]);
+                GameObject newTile = (GameObject)Instantiate(TilePrefab);
+                Tile Tile = newTile.GetComponent<Tile>();
+                Tile.alphabet = Latters[k];
+                Tile.t.text = Latters[k];
+                Tile.CharacterScore = GetTheSingleCharPoint(Latters[k]);
+                Tile.ScoreText.text = Tile.CharacterScore.ToString();
+                if (Tile.alphabet.Equals(GameManager.JOKERCHAR))
+                {
+                    Tile.isJoker = true;
+                }
+                Tile.index = k;
+                newTile.transform.SetParent(TileParents[k], false);
+            }
+        }
+        setDiceCount();
+    }
+
+    void ReadCharPoint()
+    {
+        latersScore.Clear();
+        JSONNode soreLatter = JSON.Parse(AllString.STRJSON);
+
+        for (int i = 0; i < soreLatter["score"].Count; i++)
+        {
+            latersScore.Add(new LaterScoreValue(soreLatter["score"][i]["char"].Value, soreLatter["score"][i]["latterScore"].AsInt));
+        }
+    }
+
+    int GetTheSingleCharPoint(string Char)
+    {
+        if (latersScore != null && latersScore.Count > 0)
+        {
+            for (int p = 0; p < latersScore.Count; p++)
+            {
+                if (latersScore[p].later.Equals(Char))
+                {
+                    return latersScore[p].score;
+                }
+            }
+        }
+        // Letters missing from the score table are worth 0.
+        return 0;
+    }
+
+    public void CreateBoard()
+    {
+        for (int i = 0; i < this.transform.childCount; i++)
+        {
+            GameObject goCell = (GameObject)this.transform.GetChild(i).gameObject;
+
+            // Existing tiles are destroyed before rebuilding. Destroy takes effect at the end of
+            // the frame, so childCount may still include them during this pass.
+            if (goCell.transform.childCount != 0)
+            {
+                Destroy(goCell.transform.GetChild(0).gameObject);
+            }
+        }
+        if (GameManager.Instance.BoardData["BoardData"] != null && GameManager.Instance.BoardData["BoardData"].Count > 0)
+        {
+            for (int p = 0; p < GameManager.Instance.BoardData["BoardData"].Count; p++)
+            {
+                Transform gameObject = (Transform)this.transform.GetChild(GameManager.Instance.BoardData["BoardData"][p]["position"].AsInt).transform;
+                if (gameObject.childCount == 0)
+                {
+                    GameObject newTile = (GameObject)Instantiate(TilePrefab);
+
+                    Tile Tile = newTile.GetComponent<Tile>();
+                    Cell goCell = (gameObject).GetComponent<Cell>();
+                    goCell.tile = Tile;
+                    Tile.cell = goCell;
+                    Tile.alphabet = GameManager.Instance.BoardData["BoardData"][p]["Char"].Value;
+                    // Loaded tiles are marked as committed and have their drag component disabled,
+                    // so they cannot be moved or rescored as new.
+                    Tile.t.text = Tile.alphabet;
+                    Tile.CharacterScore = GetTheSingleCharPoint(Tile.alphabet);
+                    Tile.ScoreText.text = Tile.CharacterScore.ToString();
+                    Tile.TileChangeColor();
+                    Tile.isWordChar = true;
+                    Tile.enabled = false;
+                    newTile.transform.SetParent(gameObject, false);
+                }
+            }
+        }
+
+        JSONNode BoardLayout = GameManager.Instance.BoardLayout;
+
+        if (BoardLayout != null && BoardLayout.Count > 0)
+        {
+            for (int i = 0; i < BoardLayout["dw"].Count; i++)
+            {
+                GameObject go = (GameObject)this.transform.GetChild(int.Parse(BoardLayout["dw"][i])).gameObject;
+                go.GetComponent<Image>().sprite = dw;
+                Cell Cell = go.GetComponent<Cell>();
+                Cell.type = "dw";
+            }
+            for (int i = 0; i < BoardLayout["tw"].Count; i++)
+            {
+                GameObject go = (GameObject)this.transform.GetChild(int.Parse(BoardLayout["tw"][i])).gameObject;
+                go.GetComponent<Image>().sprite = tw;
+                Cell Cell = go.GetComponent<Cell>();
+                Cell.type = "tw";
+            }
+            for (int i = 0; i < BoardLayout["tl"].Count; i++)
+            {
+                GameObject go = (GameObject)this.transform.GetChild(int.Parse(BoardLayout["tl"][i])).gameObject;
+                go.GetComponent<Image>().sprite = tl;
+                Cell Cell = go.GetComponent<Cell>();
+                Cell.type = "tl";
+                // Tiles already on letter-multiplier cells show their multiplied score, matching
+                // what WordCurrectUpdateBoard displays.
+                if (Cell.tile != null)
+                {
+                    Cell.tile.ScoreText.text = (Cell.tile.CharacterScore * 3).ToString();
+                }
+            }
+            for (int i = 0; i < BoardLayout["dl"].Count; i++)
+            {
+                GameObject go = (GameObject)this.transform.GetChild(int.Parse(BoardLayout["dl"][i])).gameObject;
+                go.GetComponent<Image>().sprite = dl;
+                Cell Cell = go.GetComponent<Cell>();
+                Cell.type = "dl";
+                if (Cell.tile != null)
+                {
+                    Cell.tile.ScoreText.text = (Cell.tile.CharacterScore * 2).ToString();
+                }
+            }
+            // The centre cell is set last, so its "st" type overrides any multiplier type listed
+            // at that position.
+            GameObject goCenter = (GameObject)this.transform.GetChild(GameManager.BOARDCENTER).gameObject;
+            goCenter.GetComponent<Image>().sprite = st;
+            Cell CenterCell = goCenter.GetComponent<Cell>();
+            CenterCell.type = "st";
+        }
+
+        ResetGame();
+    }
+    void ResetGame()
+    {
+        previousCell = null;
+        CheckWordPosition = 0;
+        if (CheckWordList != null)
+        {
+            CheckWordList.Clear();
+        }
+    }
+
+    /// <summary>
+    /// Counts the rack slots that still hold a tile. This assumes every one of the 20 slots has
+    /// been created.
+    /// </summary>
+    public void setDiceCount()
+    {
+        int string_length = 0;
+        for (int k = 0; k < TileParents.Length; k++)
+        {
+            if (TileParents[k].childCount > 0)
+            {
+                string_length = string_length + 1;
+            }
+        }
+
+        GameScreen.Instance.SetDiceCount(string_length);
+    }
+
+
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class CoroutineManager : MonoBehaviour {
+
+    public static CoroutineManager Instance;
+
+    void Awake()
+    {
+        Instance = this;
+    }
+}
