@@ -39,10 +39,17 @@ public class APIManager : MonoBehaviour
     private int count;
     public bool DeletePlayerprefs;
     public bool IsTestBuild;
+    // Server address set by the start (--server); when set, Awake uses it in place of the live/dev addresses.
+    public static string ServerURL;
 
     void Awake()
     {
-        if (isLive)
+        if (!string.IsNullOrEmpty(ServerURL))
+        {
+            URL = ServerURL;
+            imageURl = ServerURL.Replace("/api", "/upload/");
+        }
+        else if (isLive)
         {
             URL = liveServer;
             imageURl = IMAGEPATHLIVE;

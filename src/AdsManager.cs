@@ -19,7 +19,7 @@ public class AdsManager : MonoBehaviour
         Advertisement.Initialize(gameId);
     }
 
-    public void ShowAds(AdsSuccessCallback _adsSuccessCallback, AdsFailedCallback _adsFailedCallback)
+    public void ShowAds(AdsSuccessCallback _adsSuccessCallback = null, AdsFailedCallback _adsFailedCallback = null)
     {
         adsSuccessCallback = _adsSuccessCallback;
         this.adsFailedCallback = _adsFailedCallback;

@@ -24,6 +24,7 @@ public class GameManager : MonoBehaviour
     public static int BOARDCENTER = 112;
     public static string JOKERCHAR = "*";
     public static string GAMEOVER = "Game Over";
+    public static string Plank = "Plank", DL = "DL", TL = "TL", DW = "DW", TW = "TW", ST = "ST";
     public static int TOTAL_LETTERS = 20;
     public static int TOTAL_PLACES = 20;
     public static int TRAYS = 10;

@@ -102,8 +102,8 @@ public class LetterContainer : MonoBehaviour, IDropHandler, System.IComparable<L
         this.transform.parent.GetComponent<GridLayoutGroup>().enabled = false;
  
         float time = 0;
-        // time starts at 0, so this loop never runs and positions jump straight to the new layout.
-        while (time < 0) {
+        // Moves each slot from its old to its new position over half a second.
+        while (time < 1) {
             time += Time.deltaTime / 0.5f;
             foreach (LetterContainer container in containers) {
                 container.transform.position = Vector3.Lerp(container.oldPos, container.newPos, time);

@@ -781,7 +781,7 @@ public class RuleValidator : MonoBehaviour {
         }
         else
         {
-            APIManager.Instance.CheckWord(word, true, gameTypeId,GameManager.Instance.boardId,new APIManager.APIDelegate(OnAPICheckWord));
+            APIManager.Instance.CheckWord(word, true, GameManager.Instance.boardId, gameTypeId,new APIManager.APIDelegate(OnAPICheckWord));
         }
     }
 

@@ -155,20 +155,20 @@ public class StatisticsPopup : MonoBehaviour
             nameTxt.labelTxt.text = data[i]["FirstName"].Value;
             nameTxt.labelTxt.alignment = TextAnchor.UpperLeft;
 
-            GameObject lostT = Instantiate(LabelTextPrefab);
-            lostT.transform.SetParent(grid, false);
-            StatisticsLabelText lostTxt = lostT.GetComponent<StatisticsLabelText>();
-            lostTxt.labelTxt.text = data[i]["Lost"].Value;
+            GameObject wonT = Instantiate(LabelTextPrefab);
+            wonT.transform.SetParent(grid, false);
+            StatisticsLabelText wonTxt = wonT.GetComponent<StatisticsLabelText>();
+            wonTxt.labelTxt.text = data[i]["Won"].Value;
 
             GameObject drawT = Instantiate(LabelTextPrefab);
             drawT.transform.SetParent(grid, false);
             StatisticsLabelText drawTxt = drawT.GetComponent<StatisticsLabelText>();
             drawTxt.labelTxt.text = data[i]["Draw"].Value;
 
-            GameObject wonT = Instantiate(LabelTextPrefab);
-            wonT.transform.SetParent(grid, false);
-            StatisticsLabelText wonTxt = wonT.GetComponent<StatisticsLabelText>();
-            wonTxt.labelTxt.text = data[i]["Won"].Value;
+            GameObject lostT = Instantiate(LabelTextPrefab);
+            lostT.transform.SetParent(grid, false);
+            StatisticsLabelText lostTxt = lostT.GetComponent<StatisticsLabelText>();
+            lostTxt.labelTxt.text = data[i]["Lost"].Value;
 
             if (row != 0)
             {

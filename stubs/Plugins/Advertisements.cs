@@ -1,0 +1,38 @@
+// Stand-in for the ad service (UnityEngine.Advertisements): no ad is ever ready, and showing one fails.
+using System;
+
+namespace UnityEngine.Advertisements
+{
+    public enum ShowResult
+    {
+        Finished,
+        Skipped,
+        Failed
+    }
+
+    public class ShowOptions
+    {
+        public Action<ShowResult> resultCallback;
+    }
+
+    public static class Advertisement
+    {
+        public static string GameId;
+
+        public static void Initialize(string gameId)
+        {
+            GameId = gameId;
+        }
+
+        public static bool IsReady(string placementId)
+        {
+            return false;
+        }
+
+        public static void Show(string placementId, ShowOptions options)
+        {
+            if (options != null && options.resultCallback != null)
+                options.resultCallback(ShowResult.Failed);
+        }
+    }
+}
