@@ -408,7 +408,16 @@ public class Board : MonoBehaviour {
 
     public void showJokerPopup(int position)
     {
-
+        // JokerPopup.Show writes the choice into a Letter, which a Tile is not, so the choices are
+        // laid out here from the popup's letters and each one goes on in OnPopupSelect.
+        Utilitties.Clear(jokerPopup.Parent);
+        foreach (string Char in jokerPopup.Alphabets)
+        {
+            Aphabet choice = Instantiate(jokerPopup.AlphabestObject, jokerPopup.Parent, false).GetComponent<Aphabet>();
+            choice.alphabet = choice.alphabetText.text = Char;
+            choice.OnSelect.onClick.AddListener(() => { jokerPopup.gameObject.SetActive(false); OnPopupSelect(Char, position); });
+        }
+        jokerPopup.gameObject.SetActive(true);
     }
 
     void OnPopupSelect(string SelectedChar, int position)
@@ -497,6 +506,7 @@ public class Board : MonoBehaviour {
             string word = CheckWordList[position].word;
             if (word != null && word.Length > 0)
             {
+                APIManager.Instance.CheckWord(word, true, GameManager.Instance.boardId, GameManager.Instance.GameType, OnAPICheckWord);
             }
         }
     }
@@ -573,7 +583,7 @@ public class Board : MonoBehaviour {
         int TotalWordScore = 0;
         int dw = 0;
         int tw = 0;
-        JSONNode latter = GameManager.Instance.Latter;
+        JSONNode latter = JSON.Parse(GameManager.Instance.Latter);
         for (int k = 0; k < CheckWordList.Count; k++)
         {
             for (int j = 0; j < CheckWordList[k].WordList.Count; j++)
@@ -621,9 +631,16 @@ public class Board : MonoBehaviour {
                         GameManager.Instance.BoardData["BoardData"][0]["position"].AsInt = Tile.position;
                     }
 
-                    if (latter != null && latter.Count > 0 && Tile.index <= latter.Count)
+                    // Indexes go stale once a letter has left the list, so the first entry with
+                    // this tile's letter (a joker's "*") leaves it.
+                    for (int n = 0; latter != null && n < latter.Count; n++)
                     {
-                        latter.Remove(Tile.index);
+                        if (latter[n].Value.Equals(Tile.isJoker ? GameManager.JOKERCHAR : Tile.alphabet))
+                        {
+                            latter.Remove(n);
+                            GameManager.Instance.Latter = latter.ToString();
+                            break;
+                        }
                     }
 
                 }
@@ -689,6 +706,7 @@ public class Board : MonoBehaviour {
         {
             Data = GameManager.Instance.BoardData["BoardData"].ToString();
         }
+        APIManager.Instance.SubmitRound(GameManager.Instance.gameId, GameManager.Instance.GameType, GameManager.Instance.boardId, GameManager.Instance.GameTurn.ToString(), Data, GameManager.Instance.GameScore.ToString(), GameManager.Instance.Latter, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, true, OnAPISubmitRound);
     }
 
 
@@ -752,9 +770,10 @@ public class Board : MonoBehaviour {
         GameManager.Instance.GameScore = data[0]["Score"].AsInt;
         GameManager.Instance.boardId = data[0]["BoardId"].Value;
         GameManager.Instance.GameTurn = data[0]["Turn"].AsInt;
+        GameManager.Instance.GameType = data[0]["GameTypeId"].Value;
         string GameType = data[0]["BoardType"].Value;
 
-        GameManager.Instance.Latter = (string)JSON.Parse(Letter);
+        GameManager.Instance.Latter = Letter;
         GameManager.Instance.BoardLayout = JSON.Parse(boardLayout);
         JSONNode boardInfo = JSON.Parse(boardData);
         if (GameManager.Instance.BoardData == null)
@@ -785,11 +804,10 @@ public class Board : MonoBehaviour {
 
     public void CreateTileObject()
     {
-        JSONNode Latters = GameManager.Instance.Latter;
+        JSONNode Latters = JSON.Parse(GameManager.Instance.Latter);
         if (Latters != null && Latters.Count > 0)
         {
-            // Each dealt letter k goes into slot k. Tile.index records k for removal from the
-            // letter list once the tile is committed.
+            // Each dealt letter k goes into slot k; Tile.index records k.
             for (int k = 0; k < Latters.Count; k++)
             {
                 Utilitties.Clear(TileParents[k]);

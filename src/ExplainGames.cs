@@ -30,7 +30,7 @@ public class ExplainGames : MonoBehaviour
         if (name.StartsWith("X+"))
         {
             text = "Je legt elke ronde één woord. Letters die je niet gebruikt, houd je voor de volgende ronde. "
-                + "Het spel telt 94 letters; je ziet hoeveel er nog over zijn. "
+                + "Je ziet hoeveel letters er nog over zijn. "
                 + "Komt het bord door jouw zet op precies 102 letters, dan krijg je " + GameManager.BONUS_XPLUS + " bonuspunten.";
         }
         else

@@ -130,6 +130,8 @@ public class TutorialRuleValidator : MonoBehaviour
 	{
 		// Restarts the scripted word sequence each time the tutorial is shown.
 		wordOrderCount = 0;
+		// SubmitRoundJson holds the practice board (Resources/TutorialBoard.json), in the getboard shape.
+		OnAPIGetBoard(JSON.Parse(SubmitRoundJson.text));
 	}
 
 	/// <summary>

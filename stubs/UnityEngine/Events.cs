@@ -46,11 +46,6 @@ namespace UnityEngine.Events
             persistent.Add(p);
         }
 
-        public void RemoveAllListeners()
-        {
-            runtime.Clear();
-        }
-
         /// <summary>
         /// Called from outside script code (the start raising a UI event), an exception is recorded
         /// in Host.Errors as the event system does; called from script code, it reaches the caller.
@@ -91,11 +86,6 @@ namespace UnityEngine.Events
             runtime.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            runtime.Remove(call);
-        }
-
         public void Invoke()
         {
             InvokeAll(null, d => ((UnityAction)d)());
@@ -108,11 +98,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             runtime.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            runtime.Remove(call);
         }
 
         /// <summary>A persistent call that gets the event's value (the scene's dynamic argument).</summary>

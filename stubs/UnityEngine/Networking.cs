@@ -38,12 +38,9 @@ namespace UnityEngine
 
         public WWW(string url, WWWForm form)
         {
-            this.url = url;
             Host.requests.Add(this);
             task = Task.Run(() => Fetch(url, form));
         }
-
-        public string url { get; private set; }
 
         public bool isDone
         {

@@ -512,11 +512,6 @@ namespace UnityEngine
             SetSiblingIndex(int.MaxValue);
         }
 
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
         public void Rotate(float x, float y, float z)
         {
             localEulerAngles = localEulerAngles + new Vector3(x, y, z);
@@ -624,6 +619,7 @@ namespace UnityEngine
             else
             {
                 Host.roots.Add(copy);
+                t.position = world;
             }
             Host.Refresh(copy);
             if (parent != null && !parent.destroyed)

@@ -1,0 +1,247 @@
+// Small helpers that make the scene's objects in code: what the Unity editor keeps in the scene
+// and prefab files (objects, UI components, persistent event listeners, blank art).
+using System;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class Ui
+{
+    static Sprite blankSprite;
+    static AudioClip blankClip;
+
+    /// <summary>
+    /// A new GameObject under parent. With parent null it is a scene root and starts inactive, so
+    /// that no Awake runs before the builder has set the fields (SceneBuilder activates the roots
+    /// meant to be active once everything is wired).
+    /// </summary>
+    public static GameObject Obj(string name, Transform parent)
+    {
+        GameObject go = new GameObject(name);
+        if (parent != null)
+        {
+            go.transform.SetParent(parent, false);
+        }
+        else
+        {
+            go.SetActive(false);
+            ((RectTransform)go.transform).sizeDelta = new Vector2(Host.ScreenWidth, Host.ScreenHeight);
+        }
+        return go;
+    }
+
+    /// <summary>A new GameObject under parent with a component T on it.</summary>
+    public static T Add<T>(string name, Transform parent) where T : Component
+    {
+        return Obj(name, parent).AddComponent<T>();
+    }
+
+    /// <summary>A new inactive GameObject under parent with a component T on it.</summary>
+    public static T AddInactive<T>(string name, Transform parent) where T : Component
+    {
+        GameObject go = Obj(name, parent);
+        go.SetActive(false);
+        return go.AddComponent<T>();
+    }
+
+    public static Text Text(string name, Transform parent, string text = "")
+    {
+        Text t = Add<Text>(name, parent);
+        t.text = text;
+        return t;
+    }
+
+    public static Image Image(string name, Transform parent)
+    {
+        Image image = Add<Image>(name, parent);
+        image.sprite = BlankSprite();
+        return image;
+    }
+
+    /// <summary>A Button (with an Image) and a label Text child named "Text".</summary>
+    public static Button Button(string name, Transform parent, string label, UnityAction onClick = null)
+    {
+        GameObject go = Obj(name, parent);
+        go.AddComponent<Image>();
+        Button b = go.AddComponent<Button>();
+        if (label != null)
+        {
+            Text(name == "Text" ? "Label" : "Text", go.transform, label);
+        }
+        if (onClick != null)
+        {
+            On(b.onClick, onClick);
+        }
+        return b;
+    }
+
+    /// <summary>A Toggle with a label Text child named "Label".</summary>
+    public static Toggle Toggle(string name, Transform parent, string label, bool isOn, UnityAction<bool> onChange = null, ToggleGroup group = null)
+    {
+        GameObject go = Obj(name, parent);
+        Toggle t = go.AddComponent<Toggle>();
+        t.isOn = isOn;
+        if (group != null)
+        {
+            t.group = group;
+        }
+        if (label != null)
+        {
+            Text("Label", go.transform, label);
+        }
+        if (onChange != null)
+        {
+            On(t.onValueChanged, onChange);
+        }
+        return t;
+    }
+
+    /// <summary>An InputField; onEndEdit gets the given handler.</summary>
+    public static InputField Input(string name, Transform parent, UnityAction<string> onEndEdit = null)
+    {
+        return Input<InputField>(name, parent, onEndEdit);
+    }
+
+    public static T Input<T>(string name, Transform parent, UnityAction<string> onEndEdit = null) where T : InputField
+    {
+        GameObject go = Obj(name, parent);
+        go.AddComponent<Image>();
+        T field = go.AddComponent<T>();
+        if (onEndEdit != null)
+        {
+            On(field.onEndEdit, onEndEdit);
+        }
+        return field;
+    }
+
+    /// <summary>A Dropdown; onValueChanged gets the given handler.</summary>
+    public static Dropdown Dropdown(string name, Transform parent, UnityAction<int> onChange = null)
+    {
+        GameObject go = Obj(name, parent);
+        go.AddComponent<Image>();
+        Dropdown d = go.AddComponent<Dropdown>();
+        if (onChange != null)
+        {
+            On(d.onValueChanged, onChange);
+        }
+        return d;
+    }
+
+    /// <summary>A ScrollRect with a child "Content" that rows go into.</summary>
+    public static ScrollRect Scroll(string name, Transform parent, out RectTransform content)
+    {
+        GameObject go = Obj(name, parent);
+        ScrollRect s = go.AddComponent<ScrollRect>();
+        content = (RectTransform)Obj("Content", go.transform).transform;
+        s.content = content;
+        return s;
+    }
+
+    /// <summary>A prefab root: kept outside the scene; Instantiate copies are scene objects.</summary>
+    public static GameObject Prefab(string name)
+    {
+        GameObject go = new GameObject(name);
+        Host.MarkPrefab(go);
+        return go;
+    }
+
+    /// <summary>A prefab root with a component T.</summary>
+    public static T Prefab<T>(string name) where T : Component
+    {
+        return Prefab(name).AddComponent<T>();
+    }
+
+    /// <summary>A full-screen panel with the given size (RectTransform sizeDelta).</summary>
+    public static RectTransform Panel(string name, Transform parent, float width = 1080, float height = 1920)
+    {
+        RectTransform rt = (RectTransform)Obj(name, parent).transform;
+        rt.sizeDelta = new Vector2(width, height);
+        return rt;
+    }
+
+    public static Sprite BlankSprite()
+    {
+        if (blankSprite == null)
+        {
+            Texture2D tex = new Texture2D(1, 1);
+            blankSprite = Sprite.Create(tex, new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
+        }
+        return blankSprite;
+    }
+
+    public static AudioClip BlankClip()
+    {
+        if (blankClip == null)
+        {
+            blankClip = new AudioClip();
+        }
+        return blankClip;
+    }
+
+    /// <summary>Forget the cached art (Host.Reset drops every object).</summary>
+    public static void Reset()
+    {
+        blankSprite = null;
+        blankClip = null;
+    }
+
+    // Persistent listeners, as the scene's serialized ones: Instantiate copies keep them (and
+    // re-target them when the target is a component inside the copied tree; use method groups of
+    // components for that, not lambdas).
+
+    /// <summary>A handler without arguments, on any event.</summary>
+    public static void On(UnityEventBase e, UnityAction a)
+    {
+        e.AddPersistentListener(a);
+    }
+
+    /// <summary>A handler that gets the event's value (Toggle's bool, InputField's string, Dropdown's int).</summary>
+    public static void On<T0>(UnityEvent<T0> e, UnityAction<T0> a)
+    {
+        e.AddPersistentListener(a);
+    }
+
+    /// <summary>A handler with a fixed argument (the scene's static argument).</summary>
+    public static void On<T>(UnityEventBase e, UnityAction<T> a, T argument)
+    {
+        e.AddPersistentListener(a, argument);
+    }
+
+    /// <summary>Pointer down/up/click events on an object, as an EventTrigger in the scene.</summary>
+    public static PointerEvents Pointer(GameObject go)
+    {
+        PointerEvents p = go.GetComponent<PointerEvents>();
+        if (p == null)
+        {
+            p = go.AddComponent<PointerEvents>();
+        }
+        return p;
+    }
+}
+
+/// <summary>
+/// Stands in for the scene's EventTrigger components: raises its events on pointer down, up and
+/// click, so that handlers like GameScreen.OnPointerDown(int) can be wired.
+/// </summary>
+public class PointerEvents : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
+{
+    public UnityEvent onDown = new UnityEvent();
+    public UnityEvent onUp = new UnityEvent();
+    public UnityEvent onClick = new UnityEvent();
+
+    public void OnPointerDown(PointerEventData eventData)
+    {
+        onDown.Invoke();
+    }
+
+    public void OnPointerUp(PointerEventData eventData)
+    {
+        onUp.Invoke();
+    }
+
+    public void OnPointerClick(PointerEventData eventData)
+    {
+        onClick.Invoke();
+    }
+}
