@@ -807,10 +807,15 @@ public class Board : MonoBehaviour {
         JSONNode Latters = JSON.Parse(GameManager.Instance.Latter);
         if (Latters != null && Latters.Count > 0)
         {
-            // Each dealt letter k goes into slot k; Tile.index records k.
+            // Every slot is emptied, as committed letters have left the list and the slots past
+            // its end would keep their old tiles. Each dealt letter k goes into slot k; Tile.index
+            // records k.
+            foreach (Transform slot in TileParents)
+            {
+                Utilitties.Clear(slot);
+            }
             for (int k = 0; k < Latters.Count; k++)
             {
-                Utilitties.Clear(TileParents[k]);
                 GameObject newTile = (GameObject)Instantiate(TilePrefab);
                 Tile Tile = newTile.GetComponent<Tile>();
                 Tile.alphabet = Latters[k];

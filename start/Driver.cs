@@ -65,7 +65,7 @@ public class Driver
                     Quit = true;
                     return string.Empty;
                 default:
-                    return "unknown command: " + cmd;
+                    return "error: unknown command: " + cmd;
             }
         }
         catch (Exception e)
@@ -147,7 +147,7 @@ public class Driver
         // system does, it goes to the first object up the parents that handles it.
         if (ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler) == null)
         {
-            return "nothing to tap at " + path;
+            return "error: nothing to tap at " + path;
         }
         return string.Empty;
     }
@@ -159,7 +159,7 @@ public class Driver
         GameObject handled = down
             ? ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler)
             : ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
-        return handled == null ? "nothing to " + (down ? "hold" : "release") + " at " + path : string.Empty;
+        return handled == null ? "error: nothing to " + (down ? "hold" : "release") + " at " + path : string.Empty;
     }
 
     string Type(string rest)
@@ -169,7 +169,7 @@ public class Driver
         InputField field = go.GetComponent<InputField>();
         if (field == null)
         {
-            return "no input field at " + p[0];
+            return "error: no input field at " + p[0];
         }
         string text = p.Length > 1 ? p[1] : string.Empty;
         Host.Guard(() =>
@@ -187,7 +187,7 @@ public class Driver
         Dropdown dropdown = go.GetComponent<Dropdown>();
         if (dropdown == null)
         {
-            return "no dropdown at " + p[0];
+            return "error: no dropdown at " + p[0];
         }
         int value = int.Parse(p[1]);
         Host.Guard(() => dropdown.value = value);
@@ -203,7 +203,7 @@ public class Driver
         GameObject tile = FindDraggable(from.transform);
         if (tile == null)
         {
-            return "no tile at " + p[0];
+            return "error: no tile at " + p[0];
         }
         ExecuteEvents.Execute(tile, EventAt(tile), ExecuteEvents.beginDragHandler);
         PointerEventData data = EventAt(to);

@@ -14,9 +14,11 @@
 // - After the other builders, WireShared() fills what crosses the parts: GameManager's
 //   ruleValidator, jokerPopup, board and DragParent; NavigationDrawer's CurrentGameMenu and
 //   Tutorial (roots "CurrentGame" and "Tutorial"); ScreenManager's ScreenObjects (every BaseScreen
-//   in the scene).
+//   in the scene). SerializedDefaults() then gives null string/array/list fields the empty values
+//   Unity's serializer would, and ButtonSounds() adds the tap sound to every scene button.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -36,6 +38,7 @@ public partial class SceneBuilder
     public static GameObject ContestDetail;
     public static NewProfileScreen Profile;
     public static UpgradeIAPPopup Upgrade;
+    static AudioManager audioManager;
 
     /// <summary>The main scene: managers, screens, menu panels, popups, game screen and tutorial.</summary>
     public static void BuildMain(string serverUrl)
@@ -56,6 +59,8 @@ public partial class SceneBuilder
         BuildGamePanels(null);
         BuildTutorial(null);
         WireShared();
+        SerializedDefaults();
+        ButtonSounds();
         // TutorialManager stays awake from the start (NavigationDrawer.ShowTutorial needs its Instance).
         startActive.Add(FindRoot("TutorialManager"));
         Activate();
@@ -69,6 +74,8 @@ public partial class SceneBuilder
         BuildPopups();
         BuildBoardScene(null);
         WireShared();
+        SerializedDefaults();
+        ButtonSounds();
         // No welcome or login screens here: Board.Start logs in by itself.
         Screens.enabled = false;
         startActive.Add(FindRoot("GameScreen"));
@@ -162,7 +169,7 @@ public partial class SceneBuilder
         Screens = Ui.Add<ScreenManager>("ScreenManager", m);
 
         GameObject audio = Ui.Obj("AudioManager", m);
-        AudioManager audioManager = audio.AddComponent<AudioManager>();
+        audioManager = audio.AddComponent<AudioManager>();
         audioManager.audioSource = audio.AddComponent<AudioSource>();
         audioManager.CorrectWord = Ui.BlankClip();
         audioManager.ButtonSound = Ui.BlankClip();
@@ -683,6 +690,63 @@ public partial class SceneBuilder
         explain.TitleTxt = Ui.Text("Title", explain.transform);
         explain.DescriptionTxt = Ui.Text("Description", explain.transform);
         Ui.On(Ui.Button("Back", explain.transform, "Terug").onClick, explain.gameObject.SetActive, false);
+    }
+
+    /// <summary>
+    /// What Unity's serializer does for the scripts' fields in a loaded scene or prefab: a
+    /// serialized string is never null but "", a serialized array or list is never null but empty
+    /// (e.g. Cell.type of a plain cell, GameManager.boardId before any game).
+    /// </summary>
+    static void SerializedDefaults()
+    {
+        List<GameObject> objects = new List<GameObject>(Host.Roots);
+        objects.AddRange(Ui.Prefabs);
+        foreach (GameObject go in objects)
+        {
+            foreach (MonoBehaviour m in go.GetComponentsInChildren<MonoBehaviour>(true))
+            {
+                for (Type type = m.GetType(); type != null && type.Assembly != typeof(MonoBehaviour).Assembly; type = type.BaseType)
+                {
+                    foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                    {
+                        bool serialized = f.IsPublic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false);
+                        if (!serialized || f.GetValue(m) != null)
+                        {
+                            continue;
+                        }
+                        if (f.FieldType == typeof(string))
+                        {
+                            f.SetValue(m, string.Empty);
+                        }
+                        else if (f.FieldType.IsArray && Serializable(f.FieldType.GetElementType()))
+                        {
+                            f.SetValue(m, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                        }
+                        else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) && Serializable(f.FieldType.GetGenericArguments()[0]))
+                        {
+                            f.SetValue(m, Activator.CreateInstance(f.FieldType));
+                        }
+                    }
+                }
+            }
+        }
+    }
+
+    /// <summary>Every button of the scene also plays the tap sound (AudioManager.PlayButtonTapSound).</summary>
+    static void ButtonSounds()
+    {
+        foreach (GameObject root in Host.Roots)
+        {
+            foreach (Button b in root.GetComponentsInChildren<Button>(true))
+            {
+                Ui.On(b.onClick, audioManager.PlayButtonTapSound);
+            }
+        }
+    }
+
+    static bool Serializable(Type t)
+    {
+        return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(UnityEngine.Object).IsAssignableFrom(t) || t.IsDefined(typeof(SerializableAttribute), false);
     }
 
     // ---- what crosses the parts ----

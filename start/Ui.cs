@@ -1,6 +1,7 @@
 // Small helpers that make the scene's objects in code: what the Unity editor keeps in the scene
 // and prefab files (objects, UI components, persistent event listeners, blank art).
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -143,8 +144,12 @@ public static class Ui
     {
         GameObject go = new GameObject(name);
         Host.MarkPrefab(go);
+        Prefabs.Add(go);
         return go;
     }
+
+    /// <summary>The prefabs made since the last Reset.</summary>
+    public static readonly List<GameObject> Prefabs = new List<GameObject>();
 
     /// <summary>A prefab root with a component T.</summary>
     public static T Prefab<T>(string name) where T : Component
@@ -184,6 +189,7 @@ public static class Ui
     {
         blankSprite = null;
         blankClip = null;
+        Prefabs.Clear();
     }
 
     // Persistent listeners, as the scene's serialized ones: Instantiate copies keep them (and

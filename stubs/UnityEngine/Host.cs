@@ -77,6 +77,7 @@ namespace UnityEngine
             Ticks.Clear();
             BusyChecks.Clear();
             Errors.Clear();
+            Input.Current = new Touch[0];
             PlayerPrefs.Unload();
             lastFrame = -1;
             deltaTime = 0;

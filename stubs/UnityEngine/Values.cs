@@ -223,9 +223,12 @@ namespace UnityEngine
     {
         public static bool multiTouchEnabled;
 
-        public static int touchCount { get { return 0; } }
+        /// <summary>The fingers on the screen this frame; the start (or a test) sets them, as a device would.</summary>
+        public static Touch[] Current = new Touch[0];
 
-        public static Touch[] touches { get { return new Touch[0]; } }
+        public static int touchCount { get { return Current.Length; } }
+
+        public static Touch[] touches { get { return Current; } }
 
         public static Touch GetTouch(int index)
         {
