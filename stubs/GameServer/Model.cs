@@ -107,7 +107,8 @@ internal class Game
 
 internal static class Letters
 {
-    static readonly Random random = new Random();
+    // --seed N makes the deals repeat from run to run (the README's example session).
+    public static Random random = new Random();
 
     // The 102 tiles of a Dutch letter set, "*" = blank.
     static readonly (string letter, int count)[] dutch =

@@ -27,6 +27,10 @@ internal static class Program
             {
                 words = args[++i];
             }
+            else if (args[i] == "--seed")
+            {
+                Letters.random = new Random(int.Parse(args[++i]));
+            }
         }
 
         GameServer server = new GameServer(words);
