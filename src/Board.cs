@@ -724,9 +724,9 @@ public class Board : MonoBehaviour {
         string Status = data["status"].Value;
         string Message = data["message"].Value;
         // A game-over message takes precedence over the status, and the board is not reloaded.
-        if (Message.Equals(GameManager.GAMEOVER))
+        if (Message.Equals(AllString.TITLEGAMEOVER))
         {
-            ScreenManager.Instance.ShowPopup(Message + "\n Click Ok to create new Game.", AllString.BUTTONOK, CreateGame);
+            ScreenManager.Instance.ShowPopup(Message + "\n Click Ok to create new Game.", AllString.BUTTONOK, OnGenricPopupClose);
             return;
         }
         if (Status == "success")

@@ -23,6 +23,7 @@ public class ScreenManager : MonoBehaviour
 	public GameObject SplashPanel;
 	public GameObject Loading;
 	public GameObject TimeoutPopup;
+	public TutorialPopup TutorialIntro;
 
 	public string OneSignalUserId = string.Empty;
 
@@ -90,6 +91,12 @@ public class ScreenManager : MonoBehaviour
 	public void OnStart ()
 	{
 		Switch (ScreenType.GameScreen);
+		// After a login the tutorial's intro is offered, unless the player ticked "don't show again".
+		if (GameDataManager.Instance.IsFirstTimeLogin && PlayerPrefs.GetString ("IsViewTutorial", "true") == "true") {
+			GameDataManager.Instance.IsFirstTimeLogin = false;
+			TutorialIntro.gameObject.SetActive (true);
+			TutorialIntro.show (false);
+		}
 	}
 
 	BaseScreen GetScreen (ScreenType type)

@@ -144,12 +144,12 @@ public class Driver
         PointerEventData data = EventAt(go);
         data.clickCount = count;
         // A Button clicks, a Toggle flips, other click handlers get the click; as the event
-        // system does, it goes to the first object up the parents that handles it.
-        if (ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler) == null)
-        {
-            return "error: nothing to tap at " + path;
-        }
-        return string.Empty;
+        // system does, it goes to the first object up the parents that handles it. On a phone the
+        // tap is a touch, so the finger is on the screen while the click is handled.
+        Input.Current = new Touch[] { new Touch { position = data.position, tapCount = count } };
+        GameObject handled = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler);
+        Input.Current = new Touch[0];
+        return handled == null ? "error: nothing to tap at " + path : string.Empty;
     }
 
     string Pointer(string path, bool down)

@@ -219,15 +219,17 @@ public partial class SceneBuilder
     {
         RectTransform panel = PanelRoot("TutorialPopup", root);
         TutorialPopup popup = panel.gameObject.AddComponent<TutorialPopup>();
+        Screens.TutorialIntro = popup;
         popup.Page1 = Ui.Obj("Page1", panel);
         Ui.Text("Text", popup.Page1.transform, "Leg woorden op het bord en verdien punten.");
         popup.Page2 = Ui.Obj("Page2", panel);
         Ui.Text("Text", popup.Page2.transform, "Wil je een oefenronde spelen?");
-        GameObject page1 = popup.Page1, page2 = popup.Page2, self = panel.gameObject;
-        Ui.Button("NextButton", page1.transform, "Verder", () => { page1.SetActive(false); page2.SetActive(true); });
-        Ui.Button("StartButton", page2.transform, "Uitleg starten", () => { self.SetActive(false); NavigationDrawer.Instance.ShowTutorial(true); });
         GameObject dontShow = Ui.Obj("DontShow", panel);
         popup.dontShowToggle = Ui.Toggle("Toggle", dontShow.transform, "Niet meer tonen", false);
+        // The last page offers "don't show again"; closing the popup then stores the choice.
+        GameObject page1 = popup.Page1, page2 = popup.Page2, self = panel.gameObject;
+        Ui.Button("NextButton", page1.transform, "Verder", () => { page1.SetActive(false); page2.SetActive(true); dontShow.SetActive(true); });
+        Ui.Button("StartButton", page2.transform, "Uitleg starten", () => { self.SetActive(false); NavigationDrawer.Instance.ShowTutorial(true); });
         Ui.Button("CloseButton", panel, "Sluiten", () => self.SetActive(false));
     }
 

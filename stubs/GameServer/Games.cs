@@ -81,9 +81,8 @@ public partial class GameServer
         {
             throw new ApiError("Onbekend woord");
         }
-        // The client sends the board id as GameTypeId and the game-type id as BoardId.
-        Board b = boards.FirstOrDefault(x => x.Id.ToString() == f["GameTypeId"] && x.User == u);
-        string typeId = b != null ? b.Game.Type.Id : f["BoardId"];
+        Board b = boards.FirstOrDefault(x => x.Id.ToString() == f["BoardId"] && x.User == u);
+        string typeId = b != null ? b.Game.Type.Id : f["GameTypeId"];
         int high = boards.Where(x => x.User == u && x.Game.Type.Id == typeId).Select(x => x.HighWordScore).DefaultIfEmpty(0).Max();
         return new JsonObject { ["status"] = "success", ["word_found"] = found, ["HighWordScore"] = high };
     }
