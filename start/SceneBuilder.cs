@@ -268,9 +268,12 @@ public partial class SceneBuilder
         Ui.Text("Title", t, "Inloggen");
         login.EmailAdderss = Ui.Input("Email", t);
         Ui.On(login.EmailAdderss.onEndEdit, login.ONEmailEdit);
+        // These fields hide the phone's input line, so InputFieldFocus lifts the screen over the keyboard.
         login.EmailAdderss.gameObject.AddComponent<InputFieldFocus>();
+        login.EmailAdderss.shouldHideMobileInput = true;
         login.PassWord = Ui.Input("Password", t);
         login.PassWord.gameObject.AddComponent<InputFieldFocus>();
+        login.PassWord.shouldHideMobileInput = true;
         Ui.Button("LoginButton", t, "Inloggen", login.Login);
         Ui.Button("ForgotPassword", t, "Wachtwoord vergeten?", login.ForgotPasswordClick);
         Ui.Button("Register", t, "Nog geen account? Registreren", login.OnRegisterClick);
@@ -571,6 +574,7 @@ public partial class SceneBuilder
         chat.MessagePrefab = Ui.Prefab<Text>("Message").gameObject;
         chat.MessageInput = Ui.Input("MessageInput", t);
         chat.MessageInput.gameObject.AddComponent<InputFieldFocus>();
+        chat.MessageInput.shouldHideMobileInput = true;
         Ui.Button("Send", t, "Verstuur", chat.OnSendClick);
         Ui.Button("Close", t, "Sluiten", chat.OnCloseClick);
     }

@@ -35,13 +35,6 @@ public class MenuTests
         }
     }
 
-    static string Dump(Harness h)
-    {
-        string s = h.Show();
-        File.AppendAllText("/tmp/t1show.txt", s + "-----\n");
-        return s;
-    }
-
     [Fact]
     public void FriendsSearchAddAndDelete()
     {
@@ -51,15 +44,15 @@ public class MenuTests
         h = new Harness();
         h.Register("Ann");
         h.Do("tap GenericPopup/Ok", "tap Menu/Friends");
-        Assert.Contains("SampleConfirmPopup/Message: " + AllString.FRIENNDNOTFOUND, Dump(h));
+        Assert.Contains("SampleConfirmPopup/Message: " + AllString.FRIENNDNOTFOUND, h.Show());
         h.Do("tap SampleConfirmPopup/Ok", "type SearchFriend/SearchInput " + bob, "tap SearchFriend/Search");
-        Dump(h);
-        h.Do("tap SearchFriend/List/Player/Select");
-        Assert.Contains("SampleConfirmPopup/Message: " + AllString.ADDASFRIEND, Dump(h));
+        Assert.Contains("SearchFriend/List/Content/Player0/Name: " + bob, h.Show());
+        h.Do("tap SearchFriend/List/Content/Player0/Select");
+        Assert.Contains("SampleConfirmPopup/Message: " + AllString.ADDASFRIEND, h.Show());
         h.Do("tap SampleConfirmPopup/Ok", "tap SearchFriend/Back");
-        Dump(h);
-        h.Do("tap FriendList/List/Friend/Delete");
-        Dump(h);
+        Assert.Contains("FriendList/List/Content/Friend0/Name: " + bob, h.Show());
+        h.Do("tap FriendList/List/Content/Friend0/Delete");
+        Assert.Contains("GenericPopup/Message: " + AllString.FRIENNDNOTFOUND, h.Show());
         h.NoErrors();
     }
 
@@ -69,18 +62,68 @@ public class MenuTests
         Harness h = new Harness();
         string email = h.Register("Cas");
         h.Do("tap GenericPopup/Ok", "tap Menu/Profile");
-        Dump(h);
+        string shown = h.Show();
+        Assert.Contains("Profile/UserName [input]: Cas", shown);
+        Assert.Contains("Profile/Email [input]: " + email, shown);
+        Assert.True(h.Active("Profile/Upgrade"));
+        Assert.False(SceneBuilder.Profile.randomOnOffToggle.isOn);
+
+        // The checks: empty name, invalid e-mail, empty e-mail.
+        h.Do("type Profile/UserName", "tap Profile/Save");
+        Assert.Contains("GenericPopup/Message: " + AllString.ENTERUSERNAME, h.Show());
+        h.Do("tap GenericPopup/Ok", "type Profile/UserName Cas2", "type Profile/Email cas@", "tap Profile/Save");
+        Assert.Contains("GenericPopup/Message: " + AllString.EMAILADDRESSNOTVALID, h.Show());
+        h.Do("tap GenericPopup/Ok", "type Profile/Email", "tap Profile/Save");
+        Assert.Contains("GenericPopup/Message: " + AllString.EMAILADDRESSNOTEMPTY, h.Show());
+
+        // Upgrade: the store answers unpaid, so the button stays.
+        h.Do("tap GenericPopup/Ok", "tap Profile/Upgrade", "tap UpgradeIAPPopup/Buy");
+        Assert.Contains("GenericPopup/Message: De aankoop is niet gelukt.", h.Show());
+        h.Do("tap GenericPopup/Ok", "tap UpgradeIAPPopup/Close");
+        Assert.True(h.Active("Profile/Upgrade"));
+        Assert.Equal(0, GameDataManager.Instance.isPurchased);
+
+        // A theme colour and the new name, saved; the panel closes.
+        Color blue = (Color32)Driver.Find("Profile/Themes/Color1").GetComponent<Image>().color;
+        h.Do("type Profile/Email " + email, "tap Profile/ThemeButton", "tap Profile/Themes/Color1");
+        Assert.Equal(blue, SceneBuilder.Profile.ThemeImage.color);
+        Assert.Equal(blue, SceneBuilder.Game.bg.color);
+        h.Do("tap Profile/Random", "tap Profile/Save");
+        Assert.False(h.Active("Profile"));
+        Assert.Equal("Cas2", GameDataManager.Instance.strFirstName);
+        Assert.Equal("1", GameDataManager.Instance.strIsRandom);
+        Assert.Equal(HexColor.ColorToHex(blue), GameDataManager.Instance.strTheme);
+        h.Do("tap Menu/Profile");
+        Assert.Contains("Profile/UserName [input]: Cas2", h.Show());
+
+        // Log out: asked first, then the welcome screen without the saved login.
+        h.Do("tap Profile/Logout");
+        Assert.Contains("LogoutPopup/Message: " + AllString.SURELOGOUT, h.Show());
+        h.Do("tap LogoutPopup/Ok");
+        Assert.True(h.Active("Welcome"));
+        Assert.False(h.Active("Profile"));
+        Assert.False(h.Active("Menu"));
+        Assert.Equal(string.Empty, SceneBuilder.Api.token);
+        Assert.False(PlayerPrefs.HasKey("Email"));
+        h.NoErrors();
     }
 
     [Fact]
-    public void StatisticsShowWonDrawLostAndRank()
+    public void StatisticsShowWonDrawLostAndRankPerMode()
     {
         Harness h = new Harness();
         h.Register("Dirk");
         h.Do("tap GenericPopup/Ok");
         FinishSoloGame(h, "7", 5, 12, 12);
         h.Do("tap Menu/Statistics");
-        Dump(h);
+        Assert.Contains("Statistics/Title: " + AllString.STAT_TITLE + "Dirk", h.Show());
+        // The total (no rank), then the one mode played; the other modes are left out.
+        Assert.Equal(new[] { AllString.TOTAL, "", AllString.WON, AllString.DRAW, AllString.LOST, "Dirk", "1", "0", "0",
+            AllString.THREEXTENMINI, "", AllString.WON, AllString.DRAW, AllString.LOST, AllString.RANK, "Dirk", "1", "0", "0" },
+            Texts("Statistics/List/Content").GetRange(0, 19));
+        // The rank counts other players of the shared test server.
+        Assert.Equal(20, Texts("Statistics/List/Content").Count);
+        h.NoErrors();
     }
 
     [Fact]
@@ -91,8 +134,12 @@ public class MenuTests
         h.Do("tap GenericPopup/Ok");
         FinishSoloGame(h, "7", 5, 12, 12);
         FinishSoloGame(h, "7", 15, 15, 15);
+        FinishSoloGame(h, "1", 9, 9, 9, 9, 9);
         h.Do("tap Menu/Achievements");
-        Dump(h);
+        // type, category, average (13.5 rounded), high word, high round, high score
+        Assert.Equal(new[] { "5x20", "Solo", "9", "0", "9", "9", "3x10 mini", "Solo", "14", "0", "15", "15" },
+            Texts("Achievements/List/Content"));
+        h.NoErrors();
     }
 
     [Fact]
@@ -101,6 +148,127 @@ public class MenuTests
         Harness h = new Harness();
         h.Register("Fem");
         h.Do("tap GenericPopup/Ok", "tap Menu/Information", "tap Information/Items/ExplainGames");
-        Dump(h);
+        Assert.False(h.Active("Information/Items"));
+        Assert.Equal(10, Texts("Information/GameTypes").Count);
+        h.Do("tap Information/GameTypes/X+");
+        string shown = h.Show();
+        Assert.Contains("ExplainGames/Title: X+", shown);
+        Assert.Contains("ExplainGames/Description: Je legt elke ronde één woord.", shown);
+        h.Do("tap ExplainGames/Back", "tap Information/GameTypes/10x10");
+        Assert.Contains("ExplainGames/Description: Je speelt 10 rondes. Elke ronde krijg je 10 letters", h.Show());
+        h.Do("tap ExplainGames/Back", "tap Information/Back");
+        Assert.False(h.Active("Information"));
+        Assert.True(h.Active("Menu"));
+        h.Do("tap Menu/Information", "tap Information/Items/Terms", "tap Terms/GeneralTerms");
+        Assert.StartsWith("http://terms.example/", Application.LastOpenedURL);
+        h.NoErrors();
+    }
+
+    [Fact]
+    public void TimedOutRequestShowsTheOverlayAndTryAgainSendsItAgainAndAToastHides()
+    {
+        // A server that takes the request and never answers; 0.5 s a frame, so the 15 s time-out passes at once.
+        TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+        silent.Start();
+        int port = ((IPEndPoint)silent.LocalEndpoint).Port;
+        Host.PrefsPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".prefs");
+        SceneBuilder.BuildMain("http://127.0.0.1:" + port + "/public/api");
+        Host.FixedDeltaTime = 0.5f;
+        GameServer server = null;
+        try
+        {
+            Driver d = new Driver();
+            d.RunUntilIdle();
+            foreach (string line in new[] { "tap Welcome/Login", "type Login/Email niemand@test.nl", "type Login/Password geheim", "tap Login/LoginButton" })
+            {
+                Assert.Equal(string.Empty, d.Run(line));
+            }
+            Assert.True(Driver.Find("TimeoutPopup").activeSelf);
+            Assert.False(Driver.Find("Loading").activeSelf);
+
+            // The server is back (and time is real again): try again sends the same login, and its answer shows.
+            Host.FixedDeltaTime = -1;
+            silent.Stop();
+            server = new GameServer(Path.Combine(AppContext.BaseDirectory, "words.txt"));
+            server.Start(port);
+            d.Run("tap TimeoutPopup/TryAgain");
+            Assert.False(Driver.Find("TimeoutPopup").activeSelf);
+            Assert.Contains("GenericPopup/Message: Onjuist e-mailadres of wachtwoord", d.Show());
+
+            // A toast shows its text, then hides by itself after about 4 s.
+            Driver.Find("Toast").GetComponent<Toast>().ShowToast("Woord gevonden");
+            Assert.Contains("popup: Toast (Toast)", d.Show());
+            Host.FixedDeltaTime = 0.5f;
+            d.Wait(4.5);
+            Assert.False(Driver.Find("Toast").activeSelf);
+            Assert.Empty(Host.Errors);
+        }
+        finally
+        {
+            Host.FixedDeltaTime = -1;
+            silent.Stop();
+            if (server != null)
+            {
+                server.Stop();
+            }
+        }
+    }
+
+    [Fact]
+    public void PlayerPrefsListAndDictionaryStrings()
+    {
+        new Harness();
+        PlayerPrefsManager m = PlayerPrefsManager.Instance;
+        m.SetListPlayerPref(new List<string> { "x", "y", "x" }, "list");
+        Assert.Equal("x,y,x", PlayerPrefs.GetString("list"));
+        Assert.Equal(new List<string> { "x", "y" }, m.GetListPlayerPref("list"));
+        m.SetListPlayerPref(new List<string>(), "list");
+        Assert.Null(m.GetListPlayerPref("list"));
+
+        Dictionary<string, string> scores = new Dictionary<string, string> { { "0", "12" }, { "1", "7" } };
+        m.SetDictionaryPlayerPref(scores, "dict");
+        Assert.Equal("0:12,1:7", PlayerPrefs.GetString("dict"));
+        Assert.Equal(scores, m.GetDictionaryPlayerPref("dict"));
+        m.SetDictionaryPlayerPref(null, "dict");
+        Assert.Null(m.GetDictionaryPlayerPref("dict"));
+    }
+
+    [Theory]
+    [InlineData("Kort bericht", "Kort bericht")]
+    [InlineData("een twee drie vier vijf zes zeven acht negen tien elf twaalf dertien veertien vijftien zestien zeventien",
+        "een twee drie vier vijf zes zeven acht\nnegen tien elf twaalf dertien veertien\n")]
+    [InlineData("aaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaa bbb ccc", "aaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaa\n bbb ccc\n")]
+    [InlineData("aaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaabbbbbbbbb", "aaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaa\nbbbbbbbbb\n")]
+    public void ToastBreaksLongTextIntoTwoLines(string message, string shown)
+    {
+        new Harness();
+        Driver.Find("Toast").GetComponent<Toast>().ShowToast(message);
+        Assert.Equal(shown, Driver.Find("Toast/Message").GetComponent<Text>().text.Replace("\r\n", "\n"));
+    }
+
+    [Theory]
+    [InlineData("12.5", "13")]
+    [InlineData("12.49", "12")]
+    [InlineData("9.5", "10")]
+    [InlineData("12.0", "12")]
+    [InlineData("7", "7")]
+    public void AchievementRoundsTheAverageHalfUp(string average, string shown)
+    {
+        Achievement a = new GameObject("Row").AddComponent<Achievement>();
+        a.GametypeTxt = a.categoryTxt = a.wordScoreTxt = a.RoundScoreTxt = a.TotalScoreTxt = new GameObject("Text").AddComponent<Text>();
+        a.AverageScoreTxt = new GameObject("Average").AddComponent<Text>();
+        a.Init(new AchievementItemModel { GameType = "5x20", Category = "Solo", AverageScore = average });
+        Assert.Equal(shown, a.AverageScoreTxt.text);
+    }
+
+    /// <summary>The texts under a path, in order.</summary>
+    static List<string> Texts(string path)
+    {
+        List<string> texts = new List<string>();
+        foreach (Text t in Driver.Find(path).GetComponentsInChildren<Text>())
+        {
+            texts.Add(t.text);
+        }
+        return texts;
     }
 }
