@@ -217,7 +217,9 @@ public class GameTests
         OpenSoloGame(h);
         int points = Score(LayWord(h)) * 2;
         Assert.Equal(0, GameDataManager.Instance.isPurchased);
+        UnityEngine.Advertisements.Advertisement.LastAsked = null;
         h.Do("tap GameScreen/Bottom/SubmitButton", "tap SampleConfirmPopup/Ok");
+        Assert.Equal("rewardedVideo", UnityEngine.Advertisements.Advertisement.LastAsked);
         h.NoErrors();
         Assert.True(h.Active("CurrentGame/NextRoundButton"));
         h.Do("tap CurrentGame/NextRoundButton");

@@ -24,8 +24,12 @@ namespace UnityEngine.Advertisements
             GameId = gameId;
         }
 
+        /// <summary>The placement the game last asked for (null until it asks).</summary>
+        public static string LastAsked;
+
         public static bool IsReady(string placementId)
         {
+            LastAsked = placementId;
             return false;
         }
 
