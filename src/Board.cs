@@ -866,11 +866,14 @@ public class Board : MonoBehaviour {
         {
             GameObject goCell = (GameObject)this.transform.GetChild(i).gameObject;
 
-            // Existing tiles are destroyed before rebuilding. Destroy takes effect at the end of
-            // the frame, so childCount may still include them during this pass.
+            // Existing tiles are taken off their cells and destroyed before rebuilding. Destroy
+            // takes effect at the end of the frame, so a tile left on its cell would keep the cell
+            // from getting its committed letter below.
             if (goCell.transform.childCount != 0)
             {
-                Destroy(goCell.transform.GetChild(0).gameObject);
+                Transform oldTile = goCell.transform.GetChild(0);
+                oldTile.SetParent(null);
+                Destroy(oldTile.gameObject);
             }
         }
         if (GameManager.Instance.BoardData["BoardData"] != null && GameManager.Instance.BoardData["BoardData"].Count > 0)

@@ -7,11 +7,13 @@ using UnityEngine;
 public static class Utilitties
 {
 	/// <summary>
-	/// Destroys every child; Destroy is deferred, so childCount drops at the end of the frame.
+	/// Takes every child off the parent and destroys it, so childCount drops at once (Destroy
+	/// itself is deferred to the end of the frame).
 	/// </summary>
 	public static void Clear (Transform parent)
 	{
 		foreach (Transform child in parent) {
+			child.SetParent (null);
 			Object.Destroy (child.gameObject);
 		}
 	}

@@ -50,12 +50,15 @@ public class BoardSceneTests
         Assert.Contains("Board/Rack/Slot0/X/Letter: X", s);
         Assert.Contains("Board/Rack/Slot3/T/Letter: T", s);
         Assert.DoesNotContain("Board/Rack/Slot4/", s);
+        Assert.Contains("GameScreen/Tiles: 4", s);
 
         h.Do("tap Board/SubmitButton");
         s = h.Show();
         Assert.Contains("GameScreen/Turn: Ronde: 2", s);
         Assert.Contains("GameScreen/Score: Score: 6", s);
         Assert.Contains("GameScreen/Tiles: 20", s);
+        // The submitted words come back on the board (BoardJson).
+        Assert.Contains("Board/Grid/128/N/Letter: N", s);
         h.NoErrors();
 
         // The next start logs in with the saved account and loads the saved game.

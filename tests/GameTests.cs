@@ -63,6 +63,7 @@ public class GameTests
         h = new Harness();
         h.Register("Ann");
         APIManager.Instance.CreateGame("1", "1", "standard", bobId.ToString(), null);
+        h.D.RunUntilIdle();
         APIManager.Instance.CreateGame("2", "1", "standard", bobId.ToString(), null);
         h.D.RunUntilIdle();
 

@@ -262,6 +262,7 @@ public partial class GameServer
             ["interimboardpositions"] = b.InterimPositions,
             ["interimletters"] = b.InterimTray,
             ["RoundScore"] = b.RoundScore,
+            ["BoardJson"] = b.BoardJson,
         };
         return Ok(new JsonObject { ["0"] = board, ["AllUserofGame"] = GameUsers(g) });
     }
@@ -350,6 +351,7 @@ public partial class GameServer
         b.Score = b.PreviousScore = score;
         b.Letters = f["letters"];
         b.Positions = f["positions"];
+        b.BoardJson = f["BoardJson"];
         b.InterimLetters = b.InterimOrders = b.InterimPositions = b.InterimTray = b.RoundScore = "";
 
         bool last;

@@ -45,6 +45,8 @@ internal class Board
     public bool Deleted;
     public string LetterJson = "[]", Letters = "", Positions = "";
     public string InterimLetters = "", InterimOrders = "", InterimPositions = "", InterimTray = "", RoundScore = "";
+    // The classic Board scene keeps its committed letters here ([{"Char","position"}]); the game sends "".
+    public string BoardJson = "";
     public List<string> Bag;   // X+ only: what is left of this board's bag
     public readonly List<RoundRecord> Rounds = new List<RoundRecord>();
 
