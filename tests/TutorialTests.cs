@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using UnityEngine;
 using Xunit;
 
 // Job 13: the tutorial from the menu to its end, and the practice board's word stages.
@@ -27,6 +30,25 @@ public class TutorialTests
             h.Do(m == "!" ? "tap " + B + "Bottom/CheckButton"
                 : "drag " + B + "Tray/*/" + m.Substring(0, 1) + " " + B + "BoardView/Board/" + m.Substring(1));
         }
+    }
+
+    [Fact]
+    public void LoginOffersTheIntroUntilDontShowAgainIsTicked()
+    {
+        string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".prefs");
+        Harness h = new Harness(prefs: prefs);
+        h.Register("Ina");
+        Assert.False(h.Active("TutorialPopup"));
+        // Next start logs in by itself and offers the intro; its second page can start the tutorial.
+        h = new Harness(prefs: prefs);
+        Assert.True(h.Active("TutorialPopup/Page1"));
+        Assert.False(h.Active("TutorialPopup/DontShow"));
+        h.Do("tap TutorialPopup/Page1/NextButton", "tap TutorialPopup/DontShow/Toggle", "tap TutorialPopup/CloseButton");
+        Assert.Equal("false", PlayerPrefs.GetString("IsViewTutorial"));
+        h = new Harness(prefs: prefs);
+        Assert.True(h.Active("Menu"));
+        Assert.False(h.Active("TutorialPopup"));
+        h.NoErrors();
     }
 
     [Fact]
