@@ -101,6 +101,8 @@ public class NavigationDrawer : MonoBehaviour
 
 	public void ShowFriendListScreen(bool IsFromCreateGame)
 	{
+		// Search, opened from this list, reads the mode here.
+		GameDataManager.Instance.isFromCreatGame = IsFromCreateGame;
 
 		FriendListMenu.gameObject.SetActive(true);
 		FriendListScreen.Instance.showFriendList(IsFromCreateGame);

@@ -334,6 +334,8 @@ public partial class SceneBuilder
         RectTransform panel = Drawer.CreateGameMenu;
         panel.gameObject.SetActive(true);
         CreateGameNew create = panel.GetComponent<CreateGameNew>();
+        // Search opened from here picks invitees (SearchFriendScreen reads this mode).
+        Data.isFromCreatGame = true;
         create.SetGameType();
         create.CreateInvitedFriendsList();
         panel.anchoredPosition = new Vector3(-panel.sizeDelta.x, panel.anchoredPosition.y);

@@ -103,13 +103,17 @@ public class GameTests
     [Fact]
     public void CreateGameAsksForTypeAndBoardOffersSoloAndAddsARandomOpponent()
     {
+        string sam = "Sam" + Guid.NewGuid().ToString("N").Substring(0, 6);
         Harness h = new Harness();
+        h.Register(sam);
+        h = new Harness();
         h.Register("Rik");
         h.Do("tap GenericPopup/Ok", "tap Menu/Profile", "tap Profile/Random", "tap Profile/Save");
         h = new Harness();
         h.Register("Ann");
         h.Do("tap GenericPopup/Ok", "tap Menu/NewGame", "tap CreateGame/Create");
-        Assert.Contains("GenericPopup/Message: kies speltype", h.Show());
+        string shown = h.Show();
+        Assert.Contains("GenericPopup/Message: kies speltype", shown);
         h.Do("tap GenericPopup/Ok", "tap CreateGame/GameType", "tap CreateGame/GameTypePopup/Type2", "tap CreateGame/Create");
         Assert.Contains("GenericPopup/Message: Kies soort bord", h.Show());
         h.Do("tap GenericPopup/Ok", "pick CreateGame/BoardType 2", "tap CreateGame/Create");
@@ -120,12 +124,20 @@ public class GameTests
         Assert.Contains("CreateGame/Participants: " + AllString.PARTICIPANTS + " (1)", h.Show());
         string name = Driver.Find("CreateGame/Invited/Content").transform.GetChild(1).GetComponent<PlayerInfo>().playerNameTxt.text;
         Assert.NotEqual("", name);
+        // Search from here picks an invitee (its "add as friend?" is declined).
+        h.Do("tap CreateGame/Search", "type SearchFriend/SearchInput " + sam, "tap SearchFriend/Search",
+            "tap SearchFriend/List/Content/Player0/Select", "tap SampleConfirmPopup/Cancel", "tap SearchFriend/Done");
+        shown = h.Show();
+        Assert.Contains("CreateGame/Participants: " + AllString.PARTICIPANTS + " (2)", shown);
+        Assert.Contains("/Name: " + sam, shown);
 
         h.Do("tap CreateGame/Create");
-        string shown = h.Show();
+        shown = h.Show();
         Assert.False(h.Active("CreateGame"));
         Assert.Contains("Menu/Games/Content/Game0/GameType: 10x10", shown);
-        Assert.Contains("Menu/Games/Content/Game0/Opponents: " + name, shown);
+        string opponents = shown.Split('\n').First(l => l.StartsWith("Menu/Games/Content/Game0/Opponents: "));
+        Assert.Contains(name, opponents);
+        Assert.Contains(sam, opponents);
         Assert.Contains("Menu/Games/Content/Game0/Turn: Jouw beurt - ronde 1", shown);
         h.NoErrors();
     }
