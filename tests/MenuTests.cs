@@ -109,6 +109,32 @@ public class MenuTests
     }
 
     [Fact]
+    public void ProfilePhotoFromTheAlbumIsRotatedCroppedAndUploaded()
+    {
+        // A 320x320 PNG in the album (the device stand-in reads its size from the header).
+        string picture = Path.Combine(Path.GetTempPath(), Unique("album") + ".png");
+        byte[] png = new byte[24];
+        new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 1, 0x40, 0, 0, 1, 0x40 }.CopyTo(png, 0);
+        File.WriteAllBytes(picture, png);
+        Prime31.EtceteraAndroid.AlbumPicturePath = picture;
+        Harness h = new Harness();
+        h.Register("Pia");
+        h.Do("tap GenericPopup/Ok", "tap Menu/Profile", "tap Profile/PhotoButton", "tap Profile/PhotoPopup/Album");
+        Image image = Driver.Find("Profile/PhotoPopup/Image").GetComponent<Image>();
+        Assert.Equal(320, image.sprite.texture.width);
+        Assert.True(h.Active("Profile/PhotoPopup/SetImage"));
+        h.Do("tap Profile/PhotoPopup/Rotate");
+        Assert.Equal(270f, image.transform.localEulerAngles.z);
+        h.Do("tap Profile/PhotoPopup/SetImage", "tap Profile/Save");
+        Prime31.EtceteraAndroid.AlbumPicturePath = null;
+        // The crop is uploaded, named in the profile, and comes back from the server as the player's picture.
+        Assert.NotEqual(string.Empty, GameDataManager.Instance.strAvatar);
+        Assert.Equal(640, GameDataManager.Instance.ProfileSprite.texture.width);
+        Assert.Equal(284, GameDataManager.Instance.ProfileSprite.texture.height);
+        h.NoErrors();
+    }
+
+    [Fact]
     public void StatisticsShowWonDrawLostAndRankPerMode()
     {
         Harness h = new Harness();
