@@ -34,7 +34,11 @@ public class ChatContestTests
     [Fact]
     public void ContestDetailsShowRoundsAndJoiningAddsItsGame()
     {
+        // Everyone who joins a contest plays in its one game.
         Harness h = new Harness();
+        h.Register("Bram");
+        h.Do("tap GenericPopup/Ok", "tap Menu/Contests", "tap Contests/List/Content/Contest0/Join");
+        h = new Harness();
         h.Register("Connie");
         h.Do("tap GenericPopup/Ok", "tap Menu/Contests");
         string s = h.Show();
@@ -60,6 +64,13 @@ public class ChatContestTests
         s = h.Show();
         Assert.DoesNotContain("Contest0/Join", s);
         Assert.Contains("Contest1/Join/Text: Meedoen", s);
+
+        // After the round, the scores count down to the next round and show the contest's details.
+        h.Do("tap Contests/Back", "tap Menu/Games/Content/Game0", "tap GameScreen/Bottom/SubmitButton", "tap SampleConfirmPopup/Ok");
+        Assert.Matches(@"CurrentGame/Waiting: Ronde 2 begint over .*(uur|minuten)", h.Show());
+        h.Do("tap CurrentGame/ContestButton");
+        Assert.Contains("ContestDescription/Name: Zomerwedstrijd", h.Show());
+        Assert.False(h.Active("ContestDescription/Join"));
         h.NoErrors();
     }
 }

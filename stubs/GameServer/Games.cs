@@ -125,18 +125,23 @@ public partial class GameServer
         g.Layout = Letters.Layout(g.BoardType);
         foreach (User p in new[] { creator }.Concat(opponents))
         {
-            Board b = new Board { Id = boards.Count + 1, Game = g, User = p, State = p == creator ? 1 : 4 };
-            if (type.KeepsTray)
-            {
-                b.Bag = Letters.NewBag();
-            }
-            Deal(b, new List<string>());
-            boards.Add(b);
-            g.Boards.Add(b);
+            AddBoard(g, p, p == creator ? 1 : 4);
         }
         games.Add(g);
         g.UpdateStates();
         return g;
+    }
+
+    void AddBoard(Game g, User p, int state)
+    {
+        Board b = new Board { Id = boards.Count + 1, Game = g, User = p, State = state };
+        if (g.Type.KeepsTray)
+        {
+            b.Bag = Letters.NewBag();
+        }
+        Deal(b, new List<string>());
+        boards.Add(b);
+        g.Boards.Add(b);
     }
 
     JsonObject CreateGame(Form f, User u)

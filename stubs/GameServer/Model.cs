@@ -68,6 +68,8 @@ internal class Contest
     public DateTime Start, End;
     public List<DateTime> RoundStarts = new List<DateTime>();
     public readonly HashSet<int> Joined = new HashSet<int>();
+    // Every player who joins plays in this one game.
+    public Game Game;
 }
 
 internal class Game

@@ -183,7 +183,15 @@ public partial class GameServer
             throw new ApiError("Deze wedstrijd is afgelopen");
         }
         c.Joined.Add(u.Id);
-        Game g = NewGame(u, TypeById(c.GameTypeId), "standard", new List<User>(), c);
-        return Ok(new JsonObject { ["gameId"] = g.Id.ToString() });
+        if (c.Game == null)
+        {
+            c.Game = NewGame(u, TypeById(c.GameTypeId), "standard", new List<User>(), c);
+        }
+        else
+        {
+            AddBoard(c.Game, u, 1);
+            c.Game.UpdateStates();
+        }
+        return Ok(new JsonObject { ["gameId"] = c.Game.Id.ToString() });
     }
 }
