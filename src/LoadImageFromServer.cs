@@ -12,7 +12,10 @@ public class LoadImageFromServer
 		host.StartCoroutine (Download (url, onDone));
 	}
 
-	IEnumerator Download (string url, Action<Sprite> onDone)
+	/// <summary>
+	/// The download itself, for a caller that runs or waits on it as its own coroutine.
+	/// </summary>
+	public IEnumerator Download (string url, Action<Sprite> onDone)
 	{
 		WWW www = new WWW (url);
 		yield return www;

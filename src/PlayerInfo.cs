@@ -18,12 +18,7 @@ public class PlayerInfo : MonoBehaviour
 
 	public IEnumerator DownloadImages ()
 	{
-		WWW www = new WWW (PhotoUrl);
-		yield return www;
-		if (string.IsNullOrEmpty (www.error) && www.texture != null) {
-			Texture2D texture = www.texture;
-			OnImageDownloadComplete (Sprite.Create (texture, new Rect (0, 0, texture.width, texture.height), new Vector2 (0.5f, 0.5f)));
-		}
+		return new LoadImageFromServer ().Download (PhotoUrl, OnImageDownloadComplete);
 	}
 
 	public void OnImageDownloadComplete (Sprite s)

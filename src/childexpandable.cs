@@ -21,16 +21,10 @@ public class childexpandable : MonoBehaviour
 
     public IEnumerator DownloadImages()
     {
-        bool done = false;
-        new LoadImageFromServer().GetImage(this, photoURl, (Sprite sprite) =>
+        return new LoadImageFromServer().Download(photoURl, (Sprite sprite) =>
         {
             ProfilePic.sprite = sprite != null ? sprite : GameDataManager.Instance.DefaultUserSprite;
-            done = true;
         });
-        while (!done)
-        {
-            yield return null;
-        }
     }
 
     /// <summary>

@@ -14,8 +14,8 @@ using UnityEngine.UI;
 public class Driver
 {
     // Caps for RunUntilIdle: real seconds and frames.
-    public double MaxSeconds = 20;
-    public int MaxFrames = 5000;
+    const double MaxSeconds = 20;
+    const int MaxFrames = 5000;
 
     public bool Quit { get; private set; }
 
@@ -322,10 +322,6 @@ public class Driver
         if (open > 0 && name.EndsWith("]") && int.TryParse(name.Substring(open + 1, name.Length - open - 2), out index))
         {
             name = name.Substring(0, open);
-        }
-        else
-        {
-            index = 0;
         }
         int seen = 0;
         foreach (Transform t in candidates)

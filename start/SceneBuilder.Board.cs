@@ -22,13 +22,10 @@ using UnityEngine.UI;
 public partial class SceneBuilder
 {
     // What BuildGamePanels makes, for the builders of the managers, the drawer and the tutorial.
-    public static GameObject GameScreenPanel;
     public static RectTransform CurrentGamePanel;
     public static RuleValidator Rules;
     public static JokerPopup Joker;
     public static Board ClassicBoard;
-    // Where a dragged tile hangs (GameManager.DragParent): GameScreen/Drag.
-    public static Transform GameDragParent;
 
     // Scene objects whose runtime-made children are named by their place (see NameChildren).
     static readonly List<KeyValuePair<Transform, string>> namedParents = new List<KeyValuePair<Transform, string>>();
@@ -37,33 +34,26 @@ public partial class SceneBuilder
 
     /// <summary>
     /// The game screen, the joker popup and the scores screen (NavigationDrawer.CurrentGameMenu):
-    /// scene roots when root is null (inactive until a script shows them), else children of root.
+    /// scene roots, inactive until a script shows them.
     /// </summary>
-    static void BuildGamePanels(Transform root)
+    static void BuildGamePanels()
     {
-        Joker = BuildJokerPopup(root);
-        GameScreenPanel = BuildGameScreen(root);
-        CurrentGamePanel = BuildCurrentGame(root);
+        Joker = BuildJokerPopup();
+        BuildGameScreen();
+        CurrentGamePanel = BuildCurrentGame();
     }
 
-    /// <summary>A panel: an inactive scene root (see Root) when root is null, else a child of root.</summary>
-    static RectTransform PanelRoot(string name, Transform root, bool active = false)
+    /// <summary>A panel: a scene root (see Root), inactive while it is built.</summary>
+    static RectTransform PanelRoot(string name, bool active = false)
     {
-        GameObject go = root == null ? Root(name, active) : Ui.Obj(name, root);
-        // Inactive while it is built, so Awake runs after the fields are set.
-        go.SetActive(false);
-        if (root != null && active)
-        {
-            go.SetActive(true);
-        }
-        return (RectTransform)go.transform;
+        return (RectTransform)Root(name, active).transform;
     }
 
     // ---- game screen ----
 
-    static GameObject BuildGameScreen(Transform root)
+    static void BuildGameScreen()
     {
-        RectTransform panel = PanelRoot("GameScreen", root);
+        RectTransform panel = PanelRoot("GameScreen");
         GameScreen screen = panel.gameObject.AddComponent<GameScreen>();
         screen.screen = ScreenType.GameScreen;
 
@@ -96,12 +86,10 @@ public partial class SceneBuilder
 
         // The board: a scroll view (double tap zooms: GameView; pinch: ScrollRectZoom) around the
         // grid that RuleValidator fills with LetterContainer cells.
-        GameObject view = Ui.Obj("BoardView", panel);
-        ScrollRect scroll = view.AddComponent<ScrollRect>();
-        GameObject boardObject = Ui.Obj("Board", view.transform);
+        ScrollRect scroll;
+        GameObject boardObject = BoardView(panel, out scroll);
+        GameObject view = scroll.gameObject;
         RectTransform boardRect = (RectTransform)boardObject.transform;
-        scroll.content = boardRect;
-        boardObject.AddComponent<GridLayoutGroup>();
         RuleValidator rules = boardObject.AddComponent<RuleValidator>();
         Rules = rules;
         GameView gameView = view.AddComponent<GameView>();
@@ -117,7 +105,8 @@ public partial class SceneBuilder
         rules.cellParent = boardObject.transform;
         rules.scrollRect = boardRect;
         rules.gameView = gameView;
-        SetBoardSprites(rules);
+        Sprite blank = Ui.BlankSprite();
+        rules.dw = rules.dl = rules.tw = rules.tl = rules.st = rules.__ = rules.charSprite = rules.tileSprite = blank;
         rules.CellPrefab = CellPrefab("Cell");
         rules.BlankTile = SlotPrefab("Slot");
         rules.TilePrefab = LetterPrefab();
@@ -140,18 +129,9 @@ public partial class SceneBuilder
 
         // The tray: 20 slots made by RuleValidator from BlankTile; LetterContainer animates them
         // through the tray's GridLayoutGroup.
-        GameObject tray = Ui.Obj("Tray", panel);
-        tray.AddComponent<GridLayoutGroup>();
-        rules.TileParent = tray.transform;
-        NameChildren(tray.transform, "Slot");
+        rules.TileParent = Tray(panel);
 
-        GameObject bottom = Ui.Obj("Bottom", panel);
-        screen.BottomBar = bottom;
-        Ui.Button("CheckButton", bottom.transform, "Controleer", rules.Check);
-        Ui.Button("SubmitButton", bottom.transform, "Inzenden", rules.OnSubmitRoundClick);
-        Ui.Button("UndoButton", bottom.transform, "Ongedaan maken", rules.reverse);
-        Ui.Button("DeleteButton", bottom.transform, "Wissen", rules.deleteSingleLetter);
-        Ui.Button("ShuffleButton", bottom.transform, "Schudden", rules.shuffle);
+        screen.BottomBar = BoardButtons(panel, rules.Check, rules.OnSubmitRoundClick, rules.reverse, rules.deleteSingleLetter, rules.shuffle);
 
         // The switch handle: dragged sideways, each release flips the toggle.
         Toggle toggle = Ui.Toggle("Switch", panel, null, false);
@@ -166,8 +146,38 @@ public partial class SceneBuilder
         screen.animation = animation;
         screen.OpponentsPopup = Ui.Obj("OpponentsPopup", panel);
         screen.OpponentsPopup.SetActive(false);
+    }
 
-        return panel.gameObject;
+    /// <summary>The board "BoardView" (a ScrollRect) around the cell grid "Board", which it returns.</summary>
+    static GameObject BoardView(Transform parent, out ScrollRect scroll)
+    {
+        GameObject view = Ui.Obj("BoardView", parent);
+        scroll = view.AddComponent<ScrollRect>();
+        GameObject board = Ui.Obj("Board", view.transform);
+        scroll.content = (RectTransform)board.transform;
+        board.AddComponent<GridLayoutGroup>();
+        return board;
+    }
+
+    /// <summary>The tray "Tray" whose slots the board makes (named Slot0, Slot1 ...).</summary>
+    static Transform Tray(Transform parent)
+    {
+        GameObject tray = Ui.Obj("Tray", parent);
+        tray.AddComponent<GridLayoutGroup>();
+        NameChildren(tray.transform, "Slot");
+        return tray.transform;
+    }
+
+    /// <summary>The board's buttons under "Bottom": check, submit, undo, delete and shuffle.</summary>
+    static GameObject BoardButtons(Transform parent, UnityAction check, UnityAction submit, UnityAction undo, UnityAction delete, UnityAction shuffle)
+    {
+        GameObject bottom = Ui.Obj("Bottom", parent);
+        Ui.Button("CheckButton", bottom.transform, "Controleer", check);
+        Ui.Button("SubmitButton", bottom.transform, "Inzenden", submit);
+        Ui.Button("UndoButton", bottom.transform, "Ongedaan maken", undo);
+        Ui.Button("DeleteButton", bottom.transform, "Wissen", delete);
+        Ui.Button("ShuffleButton", bottom.transform, "Schudden", shuffle);
+        return bottom;
     }
 
     static Text ScoreText(GameScreen screen, Transform parent, string name, int flag)
@@ -185,12 +195,6 @@ public partial class SceneBuilder
         Ui.Text("Text", tip.transform, text);
         tip.SetActive(false);
         return tip;
-    }
-
-    static void SetBoardSprites(RuleValidator rules)
-    {
-        Sprite blank = Ui.BlankSprite();
-        rules.dw = rules.dl = rules.tw = rules.tl = rules.st = rules.__ = rules.charSprite = rules.tileSprite = blank;
     }
 
     /// <summary>A board cell: an Image and a LetterContainer (RuleValidator names and types it).</summary>
@@ -225,9 +229,9 @@ public partial class SceneBuilder
 
     // ---- joker popup ----
 
-    static JokerPopup BuildJokerPopup(Transform root)
+    static JokerPopup BuildJokerPopup()
     {
-        GameObject go = PanelRoot("JokerPopup", root).gameObject;
+        GameObject go = PanelRoot("JokerPopup").gameObject;
         JokerPopup popup = go.AddComponent<JokerPopup>();
         Ui.Text("Title", go.transform, "Kies een letter voor je joker");
         popup.Alphabets = JokerLetters;
@@ -246,9 +250,9 @@ public partial class SceneBuilder
 
     // ---- scores screen (NavigationDrawer.CurrentGameMenu) ----
 
-    static RectTransform BuildCurrentGame(Transform root)
+    static RectTransform BuildCurrentGame()
     {
-        RectTransform panel = PanelRoot("CurrentGame", root);
+        RectTransform panel = PanelRoot("CurrentGame");
         InterMediatePopup popup = panel.gameObject.AddComponent<InterMediatePopup>();
         popup.ContestDetailPopup = ContestDetail;
         popup.titleTxt = Ui.Text("Title", panel);
@@ -300,12 +304,12 @@ public partial class SceneBuilder
     /// rack (Board/Rack/Slot0..), the Tile prefab, the joker popup, the buttons, and the GameScreen
     /// whose texts Board writes. The managers come from BuildBoard.
     /// </summary>
-    static void BuildBoardScene(Transform root)
+    static void BuildBoardScene()
     {
-        Joker = BuildJokerPopup(root);
-        GameScreenPanel = BuildBoardGameScreen(root);
+        Joker = BuildJokerPopup();
+        BuildBoardGameScreen();
 
-        RectTransform panel = PanelRoot("Board", root, true);
+        RectTransform panel = PanelRoot("Board", true);
         GameObject grid = Ui.Obj("Grid", panel);
         grid.AddComponent<GridLayoutGroup>();
         Board board = grid.AddComponent<Board>();
@@ -349,9 +353,9 @@ public partial class SceneBuilder
     }
 
     /// <summary>The Board scene's GameScreen: only the texts Board writes (turn, score, tiles left).</summary>
-    static GameObject BuildBoardGameScreen(Transform root)
+    static void BuildBoardGameScreen()
     {
-        RectTransform panel = PanelRoot("GameScreen", root);
+        RectTransform panel = PanelRoot("GameScreen");
         GameScreen screen = panel.gameObject.AddComponent<GameScreen>();
         screen.screen = ScreenType.GameScreen;
         screen.Turntxt = Ui.Text("Turn", panel);
@@ -361,7 +365,6 @@ public partial class SceneBuilder
         screen.GameTypeTxt = Ui.Text("GameType", panel);
         screen.ChatCountMenu = Ui.Text("ChatCount", panel);
         screen.UserPhoto = Ui.Image("Photo", panel);
-        return panel.gameObject;
     }
 
     // ---- names of runtime-made children ----

@@ -19,7 +19,6 @@ using UnityEngine.UI;
 public partial class SceneBuilder
 {
     public static RectTransform TutorialPanel;
-    public static TutorialManager Tutorials;
 
     // Each slide's hint text, and the sub-slides of the practice board (slide 5): one after each
     // right word, shuffle, delete and undo (BaseTutorialSlide.NextSubSlide), then submit.
@@ -54,13 +53,12 @@ public partial class SceneBuilder
     /// the tutorial screen (root "Tutorial"), VariablePopup, TutorialPopup and
     /// TutorialFailureMsgPopup. Needs BuildGamePanels first (the tile prefab, the drawer's panels).
     /// </summary>
-    static void BuildTutorial(Transform root)
+    static void BuildTutorial()
     {
-        TutorialManager manager = PanelRoot("TutorialManager", root, true).gameObject.AddComponent<TutorialManager>();
-        Tutorials = manager;
+        TutorialManager manager = PanelRoot("TutorialManager", true).gameObject.AddComponent<TutorialManager>();
         manager.StepTextsJson = TextResource("TutorialSteps.json");
 
-        RectTransform screen = PanelRoot("Tutorial", root);
+        RectTransform screen = PanelRoot("Tutorial");
         TutorialPanel = screen;
         manager.tutorialScreen = screen.gameObject;
         manager.gameList = FindRoot("Menu");
@@ -68,10 +66,10 @@ public partial class SceneBuilder
         manager.SearcFriend = FindRoot("SearchFriend");
         manager.InterMediate = CurrentGamePanel.gameObject;
 
-        VariablePopup popup = BuildVariablePopup(root);
+        VariablePopup popup = BuildVariablePopup();
         manager.tutorialPopup = popup;
-        manager.failurePopup = BuildFailurePopup(root);
-        BuildTutorialPopup(root);
+        manager.failurePopup = BuildFailurePopup();
+        BuildTutorialPopup();
 
         BaseTutorialSlide[] slides = new BaseTutorialSlide[SlideHints.Length];
         for (int i = 0; i < slides.Length; i++)
@@ -125,10 +123,8 @@ public partial class SceneBuilder
     static TutorialRuleValidator BuildPracticeBoard(Transform slide)
     {
         GameObject header = Ui.Obj("Header", slide);
-        GameObject view = Ui.Obj("BoardView", slide);
-        GameObject boardObject = Ui.Obj("Board", view.transform);
-        view.AddComponent<ScrollRect>().content = (RectTransform)boardObject.transform;
-        boardObject.AddComponent<GridLayoutGroup>();
+        ScrollRect scroll;
+        GameObject boardObject = BoardView(slide, out scroll);
         TutorialRuleValidator rules = boardObject.AddComponent<TutorialRuleValidator>();
 
         rules.GameTypeTxt = Ui.Text("GameType", header.transform, "Oefenspel");
@@ -156,17 +152,9 @@ public partial class SceneBuilder
         remaining.SetActive(false);
         rules.RemainingLettersObj = remaining;
 
-        GameObject tray = Ui.Obj("Tray", slide);
-        tray.AddComponent<GridLayoutGroup>();
-        rules.TileParent = tray.transform;
-        NameChildren(tray.transform, "Slot");
+        rules.TileParent = Tray(slide);
 
-        GameObject bottom = Ui.Obj("Bottom", slide);
-        Ui.Button("CheckButton", bottom.transform, "Controleer", rules.Check);
-        Ui.Button("SubmitButton", bottom.transform, "Inzenden", rules.OnSubmitRoundClick);
-        Ui.Button("UndoButton", bottom.transform, "Ongedaan maken", rules.reverse);
-        Ui.Button("DeleteButton", bottom.transform, "Wissen", rules.deleteSingleLetter);
-        Ui.Button("ShuffleButton", bottom.transform, "Schudden", rules.shuffle);
+        BoardButtons(slide, rules.Check, rules.OnSubmitRoundClick, rules.reverse, rules.deleteSingleLetter, rules.shuffle);
         return rules;
     }
 
@@ -174,9 +162,9 @@ public partial class SceneBuilder
     /// The tutorial's text box: title, message and the step's buttons (made from the button prefab);
     /// minimized it leaves the maximize and close buttons.
     /// </summary>
-    static VariablePopup BuildVariablePopup(Transform root)
+    static VariablePopup BuildVariablePopup()
     {
-        GameObject go = PanelRoot("VariablePopup", root).gameObject;
+        GameObject go = PanelRoot("VariablePopup").gameObject;
         VariablePopup popup = go.AddComponent<VariablePopup>();
         popup.bg = Ui.Image("Bg", go.transform).gameObject;
         popup.box = Ui.Obj("Box", go.transform);
@@ -201,9 +189,9 @@ public partial class SceneBuilder
         return popup;
     }
 
-    static TutorialFailureMsgPopup BuildFailurePopup(Transform root)
+    static TutorialFailureMsgPopup BuildFailurePopup()
     {
-        GameObject go = PanelRoot("TutorialFailureMsgPopup", root).gameObject;
+        GameObject go = PanelRoot("TutorialFailureMsgPopup").gameObject;
         TutorialFailureMsgPopup popup = go.AddComponent<TutorialFailureMsgPopup>();
         popup.titleText = Ui.Text("Title", go.transform);
         popup.messageText = Ui.Text("Message", go.transform);
@@ -215,9 +203,9 @@ public partial class SceneBuilder
     /// The two-page "how to play" popup with its "don't show again" toggle; its buttons turn the page,
     /// start the tutorial or close it (persistent calls to SetActive in the scene).
     /// </summary>
-    static void BuildTutorialPopup(Transform root)
+    static void BuildTutorialPopup()
     {
-        RectTransform panel = PanelRoot("TutorialPopup", root);
+        RectTransform panel = PanelRoot("TutorialPopup");
         TutorialPopup popup = panel.gameObject.AddComponent<TutorialPopup>();
         Screens.TutorialIntro = popup;
         popup.Page1 = Ui.Obj("Page1", panel);

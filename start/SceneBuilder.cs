@@ -29,7 +29,6 @@ public partial class SceneBuilder
     static readonly List<GameObject> startActive = new List<GameObject>();
 
     // The managers and shared objects, for the other parts of the builder and for tests.
-    public static GameObject ManagersRoot;
     public static GameManager Game;
     public static APIManager Api;
     public static ScreenManager Screens;
@@ -56,13 +55,11 @@ public partial class SceneBuilder
         BuildStatistics();
         BuildContests();
         BuildInformation();
-        BuildGamePanels(null);
-        BuildTutorial(null);
+        BuildGamePanels();
+        BuildTutorial();
         WireShared();
         SerializedDefaults();
         ButtonSounds();
-        // TutorialManager stays awake from the start (NavigationDrawer.ShowTutorial needs its Instance).
-        startActive.Add(FindRoot("TutorialManager"));
         Activate();
     }
 
@@ -72,14 +69,13 @@ public partial class SceneBuilder
         Begin(serverUrl);
         BuildManagers();
         BuildPopups();
-        BuildBoardScene(null);
+        BuildBoardScene();
         WireShared();
         SerializedDefaults();
         ButtonSounds();
         // No welcome or login screens here: Board.Start logs in by itself.
         Screens.enabled = false;
         startActive.Add(FindRoot("GameScreen"));
-        startActive.Add(FindRoot("Board"));
         Activate();
     }
 
@@ -88,7 +84,6 @@ public partial class SceneBuilder
         Host.Reset();
         Ui.Reset();
         startActive.Clear();
-        ManagersRoot = null;
         Game = null;
         Api = null;
         Screens = null;
@@ -97,12 +92,11 @@ public partial class SceneBuilder
         ContestDetail = null;
         Profile = null;
         Upgrade = null;
-        GameScreenPanel = null;
         CurrentGamePanel = null;
         Rules = null;
         Joker = null;
-        GameDragParent = null;
         ClassicBoard = null;
+        TutorialPanel = null;
         APIManager.ServerURL = serverUrl;
     }
 
@@ -131,34 +125,15 @@ public partial class SceneBuilder
         }
     }
 
-    /// <summary>The first T in the scene (inactive objects included), or null.</summary>
-    static T FindInScene<T>() where T : class
-    {
-        foreach (GameObject root in Host.Roots)
-        {
-            T[] found = root.GetComponentsInChildren<T>(true);
-            if (found.Length > 0)
-            {
-                return found[0];
-            }
-        }
-        return null;
-    }
-
     // ---- managers ----
 
     /// <summary>
     /// The "Managers" root (active at start), one child per manager in Awake order
-    /// (GameDataManager's Awake reads PlayerPrefsManager). Called once per scene.
+    /// (GameDataManager's Awake reads PlayerPrefsManager).
     /// </summary>
-    static GameObject BuildManagers()
+    static void BuildManagers()
     {
-        if (ManagersRoot != null)
-        {
-            return ManagersRoot;
-        }
-        ManagersRoot = Root("Managers", true);
-        Transform m = ManagersRoot.transform;
+        Transform m = Root("Managers", true).transform;
 
         Ui.Add<PlayerPrefsManager>("PlayerPrefsManager", m);
         Game = Ui.Add<GameManager>("GameManager", m);
@@ -187,17 +162,12 @@ public partial class SceneBuilder
 
         // The theme background (ColorButton colours it).
         Game.bg = Ui.Image("Background", Root("Background", true).transform);
-        return ManagersRoot;
     }
 
     // ---- popups and overlays (ScreenManager shows them) ----
 
     static void BuildPopups()
     {
-        if (Screens.Popup != null)
-        {
-            return;
-        }
         Transform t;
 
         GenericPopup popup = Root<GenericPopup>("GenericPopup");
@@ -715,7 +685,7 @@ public partial class SceneBuilder
                 {
                     foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
                     {
-                        bool serialized = f.IsPublic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false);
+                        bool serialized = !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false);
                         if (!serialized || f.GetValue(m) != null)
                         {
                             continue;
@@ -759,32 +729,12 @@ public partial class SceneBuilder
 
     static void WireShared()
     {
-        if (Game.ruleValidator == null)
-        {
-            Game.ruleValidator = FindInScene<RuleValidator>();
-        }
-        if (Game.jokerPopup == null)
-        {
-            Game.jokerPopup = FindInScene<JokerPopup>();
-        }
-        if (Game.board == null)
-        {
-            Game.board = FindInScene<Board>();
-        }
-        if (Game.DragParent == null)
-        {
-            Game.DragParent = GameDragParent != null ? GameDragParent : Root("Drag", true).transform;
-        }
-        GameObject currentGame = FindRoot("CurrentGame");
-        if (currentGame != null && Drawer.CurrentGameMenu == null)
-        {
-            Drawer.CurrentGameMenu = (RectTransform)currentGame.transform;
-        }
-        GameObject tutorial = FindRoot("Tutorial");
-        if (tutorial != null && Drawer.Tutorial == null)
-        {
-            Drawer.Tutorial = (RectTransform)tutorial.transform;
-        }
+        Game.ruleValidator = Rules;
+        Game.jokerPopup = Joker;
+        Game.board = ClassicBoard;
+        Game.DragParent = Root("Drag", true).transform;
+        Drawer.CurrentGameMenu = CurrentGamePanel;
+        Drawer.Tutorial = TutorialPanel;
         List<BaseScreen> screens = new List<BaseScreen>();
         foreach (GameObject root in Host.Roots)
         {

@@ -38,14 +38,6 @@ public static class Ui
         return Obj(name, parent).AddComponent<T>();
     }
 
-    /// <summary>A new inactive GameObject under parent with a component T on it.</summary>
-    public static T AddInactive<T>(string name, Transform parent) where T : Component
-    {
-        GameObject go = Obj(name, parent);
-        go.SetActive(false);
-        return go.AddComponent<T>();
-    }
-
     public static Text Text(string name, Transform parent, string text = "")
     {
         Text t = Add<Text>(name, parent);
@@ -68,7 +60,7 @@ public static class Ui
         Button b = go.AddComponent<Button>();
         if (label != null)
         {
-            Text(name == "Text" ? "Label" : "Text", go.transform, label);
+            Text("Text", go.transform, label);
         }
         if (onClick != null)
         {
@@ -98,35 +90,18 @@ public static class Ui
         return t;
     }
 
-    /// <summary>An InputField; onEndEdit gets the given handler.</summary>
-    public static InputField Input(string name, Transform parent, UnityAction<string> onEndEdit = null)
-    {
-        return Input<InputField>(name, parent, onEndEdit);
-    }
-
-    public static T Input<T>(string name, Transform parent, UnityAction<string> onEndEdit = null) where T : InputField
+    public static InputField Input(string name, Transform parent)
     {
         GameObject go = Obj(name, parent);
         go.AddComponent<Image>();
-        T field = go.AddComponent<T>();
-        if (onEndEdit != null)
-        {
-            On(field.onEndEdit, onEndEdit);
-        }
-        return field;
+        return go.AddComponent<InputField>();
     }
 
-    /// <summary>A Dropdown; onValueChanged gets the given handler.</summary>
-    public static Dropdown Dropdown(string name, Transform parent, UnityAction<int> onChange = null)
+    public static Dropdown Dropdown(string name, Transform parent)
     {
         GameObject go = Obj(name, parent);
         go.AddComponent<Image>();
-        Dropdown d = go.AddComponent<Dropdown>();
-        if (onChange != null)
-        {
-            On(d.onValueChanged, onChange);
-        }
-        return d;
+        return go.AddComponent<Dropdown>();
     }
 
     /// <summary>A ScrollRect with a child "Content" that rows go into.</summary>
@@ -157,8 +132,8 @@ public static class Ui
         return Prefab(name).AddComponent<T>();
     }
 
-    /// <summary>A full-screen panel with the given size (RectTransform sizeDelta).</summary>
-    public static RectTransform Panel(string name, Transform parent, float width = 1080, float height = 1920)
+    /// <summary>A panel with the given size (RectTransform sizeDelta).</summary>
+    public static RectTransform Panel(string name, Transform parent, float width, float height)
     {
         RectTransform rt = (RectTransform)Obj(name, parent).transform;
         rt.sizeDelta = new Vector2(width, height);
@@ -202,7 +177,7 @@ public static class Ui
         e.AddPersistentListener(a);
     }
 
-    /// <summary>A handler that gets the event's value (Toggle's bool, InputField's string, Dropdown's int).</summary>
+    /// <summary>A handler that gets the event's value (Toggle's bool).</summary>
     public static void On<T0>(UnityEvent<T0> e, UnityAction<T0> a)
     {
         e.AddPersistentListener(a);
@@ -214,7 +189,7 @@ public static class Ui
         e.AddPersistentListener(a, argument);
     }
 
-    /// <summary>Pointer down/up/click events on an object, as an EventTrigger in the scene.</summary>
+    /// <summary>Pointer down/up events on an object, as an EventTrigger in the scene.</summary>
     public static PointerEvents Pointer(GameObject go)
     {
         PointerEvents p = go.GetComponent<PointerEvents>();
@@ -227,14 +202,13 @@ public static class Ui
 }
 
 /// <summary>
-/// Stands in for the scene's EventTrigger components: raises its events on pointer down, up and
-/// click, so that handlers like GameScreen.OnPointerDown(int) can be wired.
+/// Stands in for the scene's EventTrigger components: raises its events on pointer down and up,
+/// so that handlers like GameScreen.OnPointerDown(int) can be wired.
 /// </summary>
-public class PointerEvents : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
+public class PointerEvents : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 {
     public UnityEvent onDown = new UnityEvent();
     public UnityEvent onUp = new UnityEvent();
-    public UnityEvent onClick = new UnityEvent();
 
     public void OnPointerDown(PointerEventData eventData)
     {
@@ -244,10 +218,5 @@ public class PointerEvents : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
     public void OnPointerUp(PointerEventData eventData)
     {
         onUp.Invoke();
-    }
-
-    public void OnPointerClick(PointerEventData eventData)
-    {
-        onClick.Invoke();
     }
 }

@@ -41,9 +41,7 @@ public partial class GameServer
             ["Id"] = u.Id,
             ["LoginToken"] = token,
             ["FirstName"] = u.FirstName,
-            ["LastName"] = u.LastName,
             ["Email"] = u.Email,
-            ["BirthDate"] = u.BirthDate,
             ["Avatar"] = u.Avatar,
             ["isRandom"] = u.IsRandom,
             ["Theme"] = u.Theme,
@@ -85,7 +83,6 @@ public partial class GameServer
             Email = f["Email"].Trim(),
             Password = f["Password"],
             FirstName = f["FirstName"],
-            LastName = f["LastName"],
         };
         users.Add(u);
         return Ok(Profile(u, NewToken(u)));
@@ -118,8 +115,6 @@ public partial class GameServer
             u.Email = f["Email"].Trim();
         }
         if (f.Has("FirstName")) u.FirstName = f["FirstName"];
-        if (f.Has("LastName")) u.LastName = f["LastName"];
-        if (f.Has("BirthDate")) u.BirthDate = f["BirthDate"];
         if (f.Has("isRandom")) u.IsRandom = f["isRandom"];
         if (f.Has("Theme")) u.Theme = f["Theme"];
         if (f["NewPassword"] != "") u.Password = f["NewPassword"];
@@ -215,7 +210,7 @@ public partial class GameServer
         {
             throw new ApiError("Geen tegenstander gevonden");
         }
-        User pick = open[new Random().Next(open.Count)];
+        User pick = open[Letters.random.Next(open.Count)];
         return Ok(new JsonArray(PersonWithEmail(pick)));
     }
 

@@ -10,7 +10,6 @@ public partial class GameServer
     readonly Dictionary<string, string> words = new Dictionary<string, string>();
     readonly List<Game> games = new List<Game>();
     readonly List<Board> boards = new List<Board>();
-    int messageCount;
 
     static readonly List<GameTypeInfo> gameTypes = new List<GameTypeInfo>
     {
@@ -202,13 +201,11 @@ public partial class GameServer
             {
                 ["GameId"] = g.Id.ToString(),
                 ["BoardId"] = mine.Id.ToString(),
-                ["GameTypeId"] = g.Type.Id,
                 ["GameType"] = g.Type.Name,
                 ["PlayerStateId"] = mine.State.ToString(),
                 ["Turn"] = mine.Turn.ToString(),
                 ["ContestId"] = g.Contest == null ? "" : g.Contest.Id.ToString(),
                 ["Opponents"] = string.Join(", ", others.Select(b => b.User.FirstName)),
-                ["Users"] = new JsonArray(others.Select(b => (JsonNode)Person(b.User)).ToArray()),
             });
         }
         return Ok(list);
@@ -224,9 +221,8 @@ public partial class GameServer
             JsonObject p = Person(b.User);
             p["PlayerStateId"] = b.State;
             p["GameId"] = g.Id;
-            p["BoardId"] = b.Id;
             p["BoardType"] = g.BoardType;
-            p["CurrentTime"] = Now();
+            p["CurrentTime"] = Date(DateTime.Now);
             p["Scores"] = new JsonArray(b.Rounds.Select(r => (JsonNode)new JsonObject { ["Score"] = r.Points }).ToArray());
             data[(i++).ToString()] = p;
         }
@@ -250,7 +246,6 @@ public partial class GameServer
         Board b = g.Boards.First(x => x.User == u);
         JsonObject board = new JsonObject
         {
-            ["GameId"] = g.Id.ToString(),
             ["BoardId"] = b.Id.ToString(),
             ["GameTypeId"] = g.Type.Id,
             ["PlayerStateId"] = b.State,
@@ -293,7 +288,6 @@ public partial class GameServer
             ["BoardLayout"] = b.Game.Layout,
             ["letters"] = r.Letters,
             ["positions"] = r.Positions,
-            ["LetterJson"] = r.LetterJson,
         };
         return Ok(new JsonObject { ["0"] = board });
     }
@@ -351,7 +345,6 @@ public partial class GameServer
             Score = score,
             Letters = f["letters"],
             Positions = f["positions"],
-            LetterJson = b.LetterJson,
         });
         b.Score = b.PreviousScore = score;
         b.Letters = f["letters"];
@@ -445,14 +438,7 @@ public partial class GameServer
         JsonArray list = new JsonArray();
         foreach (ChatMessage m in g.Chat)
         {
-            list.Add(new JsonObject
-            {
-                ["Id"] = m.Id.ToString(),
-                ["UserId"] = m.User.Id,
-                ["FirstName"] = m.User.FirstName,
-                ["Description"] = m.Description,
-                ["CreatedDate"] = m.CreatedDate,
-            });
+            list.Add(new JsonObject { ["FirstName"] = m.User.FirstName, ["Description"] = m.Description });
         }
         return list;
     }
@@ -469,7 +455,7 @@ public partial class GameServer
         {
             throw new ApiError("Leeg bericht");
         }
-        g.Chat.Add(new ChatMessage { Id = ++messageCount, User = u, Description = f["Description"], CreatedDate = Now() });
+        g.Chat.Add(new ChatMessage { User = u, Description = f["Description"] });
         return Ok(Chat(g));
     }
 

@@ -8,7 +8,7 @@ using System.Text.Json;
 internal class User
 {
     public int Id;
-    public string Email, Password, FirstName, LastName = "", BirthDate = "", Avatar = "";
+    public string Email, Password, FirstName, Avatar = "";
     public string IsRandom = "0", Theme = "";
     public int IsPurchased;
     public readonly List<int> Friends = new List<int>();
@@ -30,7 +30,7 @@ internal class GameTypeInfo
 internal class RoundRecord
 {
     public int Turn, Points, Score;
-    public string Letters, Positions, LetterJson;
+    public string Letters, Positions;
 }
 
 /// <summary>One player's board in one game.</summary>
@@ -56,9 +56,8 @@ internal class Board
 
 internal class ChatMessage
 {
-    public int Id;
     public User User;
-    public string Description, CreatedDate;
+    public string Description;
 }
 
 internal class Contest

@@ -95,14 +95,10 @@ public partial class GameServer
     readonly Dictionary<string, Call> calls;
     static readonly HashSet<string> withoutToken = new HashSet<string> { "LogIn", "SignUp", "forgotPassword" };
 
-    public GameServer(string wordsFile) : this(wordsFile, Path.Combine(AppContext.BaseDirectory, "contests.json"))
-    {
-    }
-
-    public GameServer(string wordsFile, string contestsFile)
+    public GameServer(string wordsFile)
     {
         LoadWords(wordsFile);
-        LoadContests(contestsFile);
+        LoadContests(Path.Combine(AppContext.BaseDirectory, "contests.json"));
         calls = new Dictionary<string, Call>
         {
             { "LogIn", LogIn }, { "SignUp", SignUp }, { "forgotPassword", ForgotPassword },
@@ -210,8 +206,8 @@ public partial class GameServer
         response.OutputStream.Write(bytes, 0, bytes.Length);
     }
 
-    /// <summary>Answers one call; also usable directly by tests.</summary>
-    public JsonObject Handle(Form form)
+    /// <summary>Answers one call.</summary>
+    JsonObject Handle(Form form)
     {
         try
         {
@@ -242,10 +238,5 @@ public partial class GameServer
     static JsonObject Ok(JsonNode data)
     {
         return new JsonObject { ["status"] = "success", ["data"] = data };
-    }
-
-    static string Now()
-    {
-        return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
     }
 }

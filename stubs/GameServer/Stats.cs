@@ -151,7 +151,6 @@ public partial class GameServer
         foreach (Contest c in contests)
         {
             JsonObject o = ContestInfo(c);
-            o["GameType"] = TypeById(c.GameTypeId).Name;
             o["IsJoined"] = c.Joined.Contains(u.Id) ? "1" : "0";
             list.Add(o);
         }
@@ -165,7 +164,7 @@ public partial class GameServer
         JsonArray rounds = new JsonArray();
         for (int i = 0; i < c.RoundStarts.Count; i++)
         {
-            rounds.Add(new JsonObject { ["Round"] = (i + 1).ToString(), ["StartDate"] = Date(c.RoundStarts[i]) });
+            rounds.Add(new JsonObject { ["StartDate"] = Date(c.RoundStarts[i]) });
         }
         o["ContestRound"] = rounds;
         return Ok(new JsonArray(o));

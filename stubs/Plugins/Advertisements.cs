@@ -17,11 +17,8 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        public static string GameId;
-
         public static void Initialize(string gameId)
         {
-            GameId = gameId;
         }
 
         /// <summary>The placement the game last asked for (null until it asks).</summary>

@@ -90,24 +90,18 @@ public static class LeanTween
         return Add(go, time, t => tr.localEulerAngles = Vector3.Lerp(from, to, t));
     }
 
-    // Fades the Graphic on the object, or else its CanvasGroup.
+    // Fades the Graphic on the object.
     public static LTDescr alpha(RectTransform rt, float to, float time)
     {
         Graphic g = rt.GetComponent<Graphic>();
-        CanvasGroup cg = rt.GetComponent<CanvasGroup>();
-        float from = g != null ? g.color.a : cg != null ? cg.alpha : to;
+        float from = g != null ? g.color.a : to;
         return Add(rt.gameObject, time, t =>
         {
-            float a = from + (to - from) * t;
             if (g != null)
             {
                 Color c = g.color;
-                c.a = a;
+                c.a = from + (to - from) * t;
                 g.color = c;
-            }
-            else if (cg != null)
-            {
-                cg.alpha = a;
             }
         });
     }

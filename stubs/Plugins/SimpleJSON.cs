@@ -285,11 +285,6 @@ namespace SimpleJSON
                     return null;
                 return items[index].Value;
             }
-            set
-            {
-                if (index >= 0 && index < items.Count)
-                    items[index] = new KeyValuePair<string, JSONNode>(items[index].Key, value);
-            }
         }
 
         public override int Count
@@ -369,7 +364,6 @@ namespace SimpleJSON
         public override JSONNode this[int i]
         {
             get { return Created is not null ? Created[i] : new JSONLazy(this, null, i); }
-            set { Attach(null, i, value); }
         }
 
         public override JSONNode this[string k]

@@ -1,7 +1,6 @@
 // Plain stand-in for the Unity engine: assets and plain components (TextAsset, AudioClip, AudioSource,
 // Texture2D, Sprite, Mesh, Camera, Canvas, CanvasGroup), PlayerPrefs (a JSON file) and JsonUtility.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -136,15 +135,11 @@ namespace UnityEngine
     public sealed class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             Sprite s = new Sprite();
             s.texture = texture;
-            s.rect = rect;
-            s.pivot = pivot;
             return s;
         }
     }
@@ -166,7 +161,6 @@ namespace UnityEngine
 
     public sealed class CanvasGroup : Behaviour
     {
-        public float alpha = 1;
         public bool blocksRaycasts = true;
     }
 
@@ -269,11 +263,7 @@ namespace UnityEngine
                 return type.IsValueType ? Activator.CreateInstance(type) : null;
             if (type == typeof(string))
                 return e.ValueKind == JsonValueKind.String ? e.GetString() : e.GetRawText();
-            if (type == typeof(bool))
-                return e.ValueKind == JsonValueKind.True || (e.ValueKind == JsonValueKind.String && e.GetString() == "true");
-            if (type.IsEnum)
-                return Enum.ToObject(type, (int)Number(e));
-            if (type.IsPrimitive || type == typeof(decimal))
+            if (type.IsPrimitive)
                 return Convert.ChangeType(Number(e), type, CultureInfo.InvariantCulture);
             if (type.IsArray)
             {
@@ -285,14 +275,6 @@ namespace UnityEngine
                 foreach (JsonElement item in e.EnumerateArray())
                     a.SetValue(Read(item, et), i++);
                 return a;
-            }
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-            {
-                IList list = (IList)Activator.CreateInstance(type);
-                if (e.ValueKind == JsonValueKind.Array)
-                    foreach (JsonElement item in e.EnumerateArray())
-                        list.Add(Read(item, type.GetGenericArguments()[0]));
-                return list;
             }
             object obj = Activator.CreateInstance(type, true);
             if (e.ValueKind != JsonValueKind.Object)

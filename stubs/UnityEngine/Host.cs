@@ -8,7 +8,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour host;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
@@ -17,11 +17,7 @@ namespace UnityEngine
         internal bool done;
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction
+    public sealed class WaitForEndOfFrame
     {
     }
 
@@ -98,30 +94,6 @@ namespace UnityEngine
                         return true;
                 return false;
             }
-        }
-
-        public static GameObject Find(string path)
-        {
-            string[] parts = path.Split('/');
-            GameObject current = null;
-            foreach (GameObject r in roots)
-                if (r.name == parts[0] && !r.destroyed)
-                {
-                    current = r;
-                    break;
-                }
-            for (int i = 1; i < parts.Length && current != null; i++)
-            {
-                GameObject next = null;
-                foreach (Transform c in current.transform.children)
-                    if (c.go.name == parts[i] && !c.go.destroyed)
-                    {
-                        next = c.go;
-                        break;
-                    }
-                current = next;
-            }
-            return current;
         }
 
         public static void MarkPrefab(GameObject go)
@@ -316,11 +288,8 @@ namespace UnityEngine
                 b.enabledCalled = true;
                 Call(b, "OnEnable");
             }
-            else if ((!live || !b.enabledValue) && b.enabledCalled)
-            {
-                b.enabledCalled = false;
-                Call(b, "OnDisable");
-            }
+            else if (!live || !b.enabledValue)
+                Disable(b);
             if (!go.Live)
                 StopRoutines(b as MonoBehaviour);
         }
@@ -353,12 +322,7 @@ namespace UnityEngine
             Component c = (Component)o;
             if (c is Transform)
                 return;
-            Behaviour b = c as Behaviour;
-            if (b != null && b.enabledCalled)
-            {
-                b.enabledCalled = false;
-                Call(b, "OnDisable");
-            }
+            Disable(c);
             Forget(c);
             if (c.go != null)
                 c.go.components.Remove(c);
@@ -368,16 +332,19 @@ namespace UnityEngine
         static void Disable(GameObject go)
         {
             foreach (Component c in go.components.ToArray())
-            {
-                Behaviour b = c as Behaviour;
-                if (b != null && b.enabledCalled)
-                {
-                    b.enabledCalled = false;
-                    Call(b, "OnDisable");
-                }
-            }
+                Disable(c);
             foreach (Transform t in go.transform.children.ToArray())
                 Disable(t.go);
+        }
+
+        static void Disable(Component c)
+        {
+            Behaviour b = c as Behaviour;
+            if (b != null && b.enabledCalled)
+            {
+                b.enabledCalled = false;
+                Call(b, "OnDisable");
+            }
         }
 
         static void MarkDestroyed(GameObject go)

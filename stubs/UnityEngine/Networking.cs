@@ -27,7 +27,6 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient();
 
-        readonly Task task;
         byte[] body;
         string failure;
         volatile bool finished;
@@ -39,7 +38,7 @@ namespace UnityEngine
         public WWW(string url, WWWForm form)
         {
             Host.requests.Add(this);
-            task = Task.Run(() => Fetch(url, form));
+            Task.Run(() => Fetch(url, form));
         }
 
         public bool isDone

@@ -87,19 +87,9 @@ namespace UnityEngine
             return (T)Cloner.Clone(original, null, false);
         }
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, false);
-        }
-
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
             return (T)Cloner.Clone(original, parent, worldPositionStays);
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Clone(original, null, false);
         }
 
         /// <summary>Takes effect at the end of the frame (Host.RunFrame).</summary>
@@ -121,10 +111,6 @@ namespace UnityEngine
         [NoCopy] internal bool prefab;   // Host.MarkPrefab: kept outside the scene
         [NoCopy] internal bool building; // a copy under construction in Instantiate
         [NoCopy] RectTransform rectTransform;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name) : this(name, false)
         {
@@ -240,24 +226,19 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>()
         {
-            return GetComponentInChildren<T>(false);
+            return (T)(object)FindInChildren(typeof(T), true);
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive)
+        Component FindInChildren(Type type, bool self)
         {
-            return (T)(object)FindInChildren(typeof(T), includeInactive, true);
-        }
-
-        Component FindInChildren(Type type, bool includeInactive, bool self)
-        {
-            if (!self && !includeInactive && !activeSelfValue)
+            if (!self && !activeSelfValue)
                 return null;
             Component c = Find(type);
             if (c != null)
                 return c;
             foreach (Transform child in rectTransform.children)
             {
-                c = child.go.FindInChildren(type, includeInactive, false);
+                c = child.go.FindInChildren(type, false);
                 if (c != null)
                     return c;
             }
@@ -343,21 +324,6 @@ namespace UnityEngine
         {
             return go.GetComponentInChildren<T>();
         }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return go.GetComponentInChildren<T>(includeInactive);
-        }
-
-        public T[] GetComponentsInChildren<T>()
-        {
-            return go.GetComponentsInChildren<T>();
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            return go.GetComponentInParent<T>();
-        }
     }
 
     public class Behaviour : Component
@@ -400,11 +366,6 @@ namespace UnityEngine
                 return null;
             }
             return Host.StartRoutine(this, routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Host.StopRoutines(this);
         }
 
         public void Invoke(string methodName, float time)
@@ -520,14 +481,13 @@ namespace UnityEngine
 
     /// <summary>
     /// Every GameObject's transform. anchoredPosition is localPosition's x and y; rect and the offsets
-    /// follow from the anchors, the parent's rect, sizeDelta and pivot as in Unity.
+    /// follow from the anchors, the parent's rect and sizeDelta as in Unity, with the pivot at the centre.
     /// </summary>
     public sealed class RectTransform : Transform
     {
         public Vector2 sizeDelta;
         public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchoredPosition
         {
@@ -547,29 +507,29 @@ namespace UnityEngine
                     size.x += pr.width * (anchorMax.x - anchorMin.x);
                     size.y += pr.height * (anchorMax.y - anchorMin.y);
                 }
-                return new Rect(-size.x * pivot.x, -size.y * pivot.y, size.x, size.y);
+                return new Rect(-size.x / 2, -size.y / 2, size.x, size.y);
             }
         }
 
         public Vector2 offsetMin
         {
-            get { return anchoredPosition - new Vector2(sizeDelta.x * pivot.x, sizeDelta.y * pivot.y); }
+            get { return anchoredPosition - sizeDelta * 0.5f; }
             set
             {
                 Vector2 d = value - offsetMin;
                 sizeDelta -= d;
-                anchoredPosition += new Vector2(d.x * (1 - pivot.x), d.y * (1 - pivot.y));
+                anchoredPosition += d * 0.5f;
             }
         }
 
         public Vector2 offsetMax
         {
-            get { return anchoredPosition + new Vector2(sizeDelta.x * (1 - pivot.x), sizeDelta.y * (1 - pivot.y)); }
+            get { return anchoredPosition + sizeDelta * 0.5f; }
             set
             {
                 Vector2 d = value - offsetMax;
                 sizeDelta += d;
-                anchoredPosition += new Vector2(d.x * pivot.x, d.y * pivot.y);
+                anchoredPosition += d * 0.5f;
             }
         }
 
@@ -578,10 +538,10 @@ namespace UnityEngine
         {
             Rect r = rect;
             Vector3 p = position;
-            fourCornersArray[0] = new Vector3(p.x + r.xMin, p.y + r.yMin, p.z);
-            fourCornersArray[1] = new Vector3(p.x + r.xMin, p.y + r.yMax, p.z);
-            fourCornersArray[2] = new Vector3(p.x + r.xMax, p.y + r.yMax, p.z);
-            fourCornersArray[3] = new Vector3(p.x + r.xMax, p.y + r.yMin, p.z);
+            fourCornersArray[0] = new Vector3(p.x + r.x, p.y + r.y, p.z);
+            fourCornersArray[1] = new Vector3(p.x + r.x, p.y + r.y + r.height, p.z);
+            fourCornersArray[2] = new Vector3(p.x + r.x + r.width, p.y + r.y + r.height, p.z);
+            fourCornersArray[3] = new Vector3(p.x + r.x + r.width, p.y + r.y, p.z);
         }
     }
 

@@ -177,7 +177,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class InputField : MonoBehaviour, IDeselectHandler
+    public class InputField : MonoBehaviour
     {
         [Serializable]
         public class SubmitEvent : UnityEvent<string>
@@ -195,15 +195,10 @@ namespace UnityEngine.UI
 
         public bool shouldHideMobileInput { get; set; }
 
-        /// <summary>Ends editing: raises onEndEdit with the text (what the keyboard's Done does).</summary>
-        public void DeactivateInputField()
-        {
-            onEndEdit.Invoke(value);
-        }
-
+        /// <summary>Ends editing: raises onEndEdit with the text.</summary>
         public virtual void OnDeselect(BaseEventData eventData)
         {
-            DeactivateInputField();
+            onEndEdit.Invoke(value);
         }
     }
 
