@@ -57,6 +57,8 @@ public class GameDataManager : MonoBehaviour
 		strTheme = user ["Theme"].Value;
 		if (strTheme.Length > 0) {
 			Theme = HexColor.HexToColor (strTheme);
+			// The saved theme colours the background, as ColorButton does when it is picked.
+			GameManager.Instance.bg.color = Theme;
 		}
 
 		if (strAvatar != string.Empty && strAvatar != "null") {

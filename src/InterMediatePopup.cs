@@ -45,6 +45,9 @@ public class InterMediatePopup : MonoBehaviour
 
 	private string CurrentGameId = string.Empty;
 
+	// Seconds between two reloads while the player waits (state "2").
+	const float RefreshTime = 10f;
+
 	private void Awake()
 	{
 		Instance = this;
@@ -261,6 +264,13 @@ public class InterMediatePopup : MonoBehaviour
 				// Cancels every pending Invoke on this component once the player is no longer in
 				// state "2".
 				CancelInvoke();
+			}
+			else if (playerStateId.Equals("2") && gameObject.activeInHierarchy)
+			{
+				// While the player waits, the scores reload by themselves, one Invoke per answer
+				// as in GameListPopup.
+				CancelInvoke();
+				Invoke("AutoRefreshList", RefreshTime);
 			}
 
 			// OrderByDescending is stable, so tied players keep the order the server sent them in.
@@ -543,6 +553,7 @@ public class InterMediatePopup : MonoBehaviour
 	/// </summary>
 	void OnDisable()
 	{
+		CancelInvoke();
 		chatIconBtn.SetActive(false);
 		NextRoundButton.SetActive(false);
 		WaitingText.SetActive(false);

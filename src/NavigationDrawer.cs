@@ -194,6 +194,12 @@ public class NavigationDrawer : MonoBehaviour
 
     public void HideInformation()
     {
+        // Reached by a screen switch (create game's information button): switch back to what was there.
+        if (ScreenManager.Instance.CurrentScreen.screen == ScreenType.Information)
+        {
+            ScreenManager.Instance.CurrentScreen.OnBack();
+            return;
+        }
         // Snap to x = 0 first, so the slide out always covers the full width, even if a slide in
         // was still running. With a width of 720, it moves from 0 to -720.
         InformationPopup.anchoredPosition = new Vector3( 0, InformationPopup.anchoredPosition.y );

@@ -56,6 +56,12 @@ public class Driver
                 case "drag":
                     output = Drag(rest);
                     break;
+                case "pull":
+                    output = Pull(rest);
+                    break;
+                case "pinch":
+                    output = Pinch(rest);
+                    break;
                 case "wait":
                     Wait(double.Parse(rest, CultureInfo.InvariantCulture));
                     return string.Empty;
@@ -156,9 +162,15 @@ public class Driver
     {
         GameObject go = FindActive(path);
         PointerEventData data = EventAt(go);
+        // The finger stays on the screen from hold until release.
+        Input.Current = new Touch[] { new Touch { position = data.position } };
         GameObject handled = down
             ? ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler)
             : ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
+        if (!down)
+        {
+            Input.Current = new Touch[0];
+        }
         return handled == null ? "error: nothing to " + (down ? "hold" : "release") + " at " + path : string.Empty;
     }
 
@@ -210,6 +222,49 @@ public class Driver
         ExecuteEvents.Execute(tile, data, ExecuteEvents.dragHandler);
         ExecuteEvents.ExecuteHierarchy(to, data, ExecuteEvents.dropHandler);
         ExecuteEvents.Execute(tile, data, ExecuteEvents.endDragHandler);
+        return string.Empty;
+    }
+
+    string Pull(string path)
+    {
+        ScrollRect scroll = FindActive(path).GetComponent<ScrollRect>();
+        if (scroll == null)
+        {
+            return "error: no scroll view at " + path;
+        }
+        // The finger pulls the content 150 px down over 5 frames and lets go; it springs back over 5.
+        Vector2 start = scroll.content.anchoredPosition;
+        for (int i = 1; i <= 10; i++)
+        {
+            scroll.content.anchoredPosition = start - new Vector2(0, 30 * (i <= 5 ? i : 10 - i));
+            Host.RunFrame();
+        }
+        return string.Empty;
+    }
+
+    string Pinch(string rest)
+    {
+        // "pinch PATH FACTOR": the pointer enters the object, two fingers 200 px apart across its
+        // centre end FACTOR times as far apart over 10 frames, are lifted, and the pointer leaves.
+        string[] p = rest.Split(' ');
+        GameObject go = FindActive(p[0]);
+        float factor = float.Parse(p[1], CultureInfo.InvariantCulture);
+        Vector2 centre = go.transform.position;
+        ExecuteEvents.ExecuteHierarchy(go, EventAt(go), ExecuteEvents.pointerEnterHandler);
+        for (int i = 1; i <= 10; i++)
+        {
+            float half = 100 * (1 + (factor - 1) * i / 10);
+            float step = 100 * (factor - 1) / 10;
+            Input.Current = new Touch[]
+            {
+                new Touch { position = centre - new Vector2(half, 0), deltaPosition = new Vector2(-step, 0) },
+                new Touch { position = centre + new Vector2(half, 0), deltaPosition = new Vector2(step, 0) },
+            };
+            Host.RunFrame();
+        }
+        Input.Current = new Touch[0];
+        Host.RunFrame();
+        ExecuteEvents.ExecuteHierarchy(go, EventAt(go), ExecuteEvents.pointerExitHandler);
         return string.Empty;
     }
 

@@ -63,7 +63,10 @@ public partial class SceneBuilder
         Ui.Button("MenuButton", header.transform, "Menu", () => NavigationDrawer.Instance.ShowGameList());
         screen.UserPhoto = Ui.Image("Photo", header.transform);
         screen.GameTypeTxt = Ui.Text("GameType", header.transform);
-        Ui.Button("PlayersButton", header.transform, "Spelers", screen.ShowOpponentPopup);
+        // Held shows the opponents, released hides them (as a game-list row does).
+        PointerEvents players = Ui.Pointer(Ui.Button("PlayersButton", header.transform, "Spelers").gameObject);
+        Ui.On(players.onDown, screen.ShowOpponentPopup);
+        Ui.On(players.onUp, Screens.BoardOpponentPopup.gameObject.SetActive, false);
         screen.Turntxt = Ui.Text("Turn", header.transform);
         Button chat = Ui.Button("ChatButton", header.transform, "Chat", () => NavigationDrawer.Instance.ShowChatPopup());
         screen.ChatCountMenu = Ui.Text("ChatCount", chat.transform);
@@ -263,7 +266,7 @@ public partial class SceneBuilder
         popup.ContestDetailBtn = Ui.Button("ContestButton", panel, "Wedstrijd", popup.OnContestInfoClick).gameObject;
 
         RectTransform content;
-        Ui.Scroll("Scroll", panel, out content);
+        Ui.On(Ui.Scroll("Scroll", panel, out content).onValueChanged, popup.OnScrollChange);
         popup.content = content;
         NameChildren(content, "Row");
         popup.sampleCurrentGameButton = ScoreRowPrefab();

@@ -146,9 +146,9 @@ public partial class SceneBuilder
         GameObject audio = Ui.Obj("AudioManager", m);
         audioManager = audio.AddComponent<AudioManager>();
         audioManager.audioSource = audio.AddComponent<AudioSource>();
-        audioManager.CorrectWord = Ui.BlankClip();
-        audioManager.ButtonSound = Ui.BlankClip();
-        audioManager.TileDrop = Ui.BlankClip();
+        audioManager.CorrectWord = Ui.BlankClip("CorrectWord");
+        audioManager.ButtonSound = Ui.BlankClip("ButtonSound");
+        audioManager.TileDrop = Ui.BlankClip("TileDrop");
 
         Ui.Add<AdsManager>("AdsManager", m);
         Ui.Add<CoroutineManager>("CoroutineManager", m);

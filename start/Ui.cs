@@ -10,7 +10,6 @@ using UnityEngine.UI;
 public static class Ui
 {
     static Sprite blankSprite;
-    static AudioClip blankClip;
 
     /// <summary>
     /// A new GameObject under parent. With parent null it is a scene root and starts inactive, so
@@ -150,20 +149,18 @@ public static class Ui
         return blankSprite;
     }
 
-    public static AudioClip BlankClip()
+    /// <summary>A blank placeholder sound, named after the sound it stands for.</summary>
+    public static AudioClip BlankClip(string name)
     {
-        if (blankClip == null)
-        {
-            blankClip = new AudioClip();
-        }
-        return blankClip;
+        AudioClip clip = new AudioClip();
+        clip.name = name;
+        return clip;
     }
 
     /// <summary>Forget the cached art (Host.Reset drops every object).</summary>
     public static void Reset()
     {
         blankSprite = null;
-        blankClip = null;
         Prefabs.Clear();
     }
 

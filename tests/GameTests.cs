@@ -3,6 +3,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
+using System.Text;
+using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -111,7 +114,8 @@ public class GameTests
         h.Do("tap GenericPopup/Ok", "tap Menu/Profile", "tap Profile/Random", "tap Profile/Save");
         h = new Harness();
         h.Register("Ann");
-        h.Do("tap GenericPopup/Ok", "tap Menu/NewGame", "tap CreateGame/Create");
+        // The information button and back, then on with the panel.
+        h.Do("tap GenericPopup/Ok", "tap Menu/NewGame", "tap CreateGame/Info", "tap Information/Back", "tap CreateGame/Create");
         string shown = h.Show();
         Assert.Contains("GenericPopup/Message: kies speltype", shown);
         h.Do("tap GenericPopup/Ok", "tap CreateGame/GameType", "tap CreateGame/GameTypePopup/Type2", "tap CreateGame/Create");
@@ -139,6 +143,8 @@ public class GameTests
         Assert.Contains(name, opponents);
         Assert.Contains(sam, opponents);
         Assert.Contains("Menu/Games/Content/Game0/Turn: Jouw beurt - ronde 1", shown);
+        h.Do("tap Menu/Games/Content/Game0");
+        Assert.True(h.Active("GameScreen/Tray/Slot0/*"));
         h.NoErrors();
     }
 
@@ -180,13 +186,47 @@ public class GameTests
         h.NoErrors();
     }
 
+    /// <summary>What another player's client sends: one call with that player's token; returns the data.</summary>
+    static JSONNode Call(string token, string method, params string[] fields)
+    {
+        using (HttpClient client = new HttpClient())
+        {
+            string body = "method=" + method + "&token=" + token + "&" + string.Join("&", fields);
+            StringContent form = new StringContent(body, Encoding.UTF8, "application/x-www-form-urlencoded");
+            JSONNode reply = JSON.Parse(client.PostAsync(Harness.Url, form).Result.Content.ReadAsStringAsync().Result);
+            Assert.Equal("success", reply["status"].Value);
+            return reply["data"];
+        }
+    }
+
+    /// <summary>Another player accepts the invitation in their own client and submits round 1 without a word.</summary>
+    static void PlayRoundElsewhere(string token, string gameId)
+    {
+        string boardId = Call(token, "getboard", "GameId=" + gameId)["0"]["BoardId"].Value;
+        Call(token, "AcceptInvite", "BoardId=" + boardId);
+        Call(token, "submitround", "GameId=" + gameId, "BoardId=" + boardId, "Turn=1", "Score=0");
+    }
+
     [Fact]
     public void SubmitRefusesLooseTilesConfirmsShowsTheScoresAndTheRoundBoard()
     {
+        // Ann plays with Bob and Cas, whose clients play their rounds while she waits.
         Harness h = new Harness();
+        h.Register("Bob");
+        int bob = SceneBuilder.Api.userId;
+        string bobToken = SceneBuilder.Api.token;
+        h = new Harness();
+        h.Register("Cas");
+        int cas = SceneBuilder.Api.userId;
+        string casToken = SceneBuilder.Api.token;
+        string ann = TempPrefs();
+        h = new Harness(prefs: ann);
         h.Register("Ann");
-        h.Do("tap GenericPopup/Ok");
-        OpenSoloGame(h);
+        SceneBuilder.Api.CreateGame("1", "1", "standard", bob + "," + cas, null);
+        h.D.RunUntilIdle();
+        h = new Harness(prefs: ann);
+        h.Do("tap TutorialPopup/CloseButton", "tap Menu/Games/Content/Game0");
+        string gameId = GameManager.Instance.gameId;
         h.Do("drag GameScreen/Tray/Slot0 GameScreen/BoardView/Board/112", "tap GameScreen/Bottom/SubmitButton");
         Assert.Contains("GenericPopup/Message: " + AllString.INDIVIDUALLETTERNOTALLOWED, h.Show());
         h.Do("tap GenericPopup/Ok", "tap GameScreen/Bottom/DeleteButton");
@@ -206,6 +246,27 @@ public class GameTests
         Assert.Contains("CurrentGame/Scroll/Content/Row0/Name: Ann - 1e plaats", shown);
         Assert.Contains("CurrentGame/Scroll/Content/Row0/Total: Totaal: " + points, shown);
         Assert.Contains("CurrentGame/Scroll/Content/Row0/Rounds/Round1: Ronde 1: " + points, shown);
+        Assert.Contains("CurrentGame/Waiting: " + AllString.WAITINGFOROPPONENT, shown);
+        Assert.DoesNotContain("Row1", shown);
+
+        // Bob's round shows at once after a pull; Cas's by itself a while later, with the next round.
+        PlayRoundElsewhere(bobToken, gameId);
+        h.Do("pull CurrentGame/Scroll");
+        shown = h.Show();
+        Assert.Contains("CurrentGame/Scroll/Content/Row1/Name: Bob - 2e plaats", shown);
+        Assert.Contains("CurrentGame/Waiting: " + AllString.WAITINGFOROPPONENT, shown);
+        PlayRoundElsewhere(casToken, gameId);
+        // Ten seconds pass (0.5 s a frame); time is real again while the reload is answered.
+        Host.FixedDeltaTime = 0.5f;
+        for (int i = 0; i < 20; i++)
+        {
+            Host.RunFrame();
+        }
+        Host.FixedDeltaTime = -1;
+        h.D.RunUntilIdle();
+        shown = h.Show();
+        Assert.Contains("CurrentGame/Scroll/Content/Row2/Name: Cas - 2e plaats", shown);
+        Assert.False(h.Active("CurrentGame/Waiting"));
         Assert.True(h.Active("CurrentGame/NextRoundButton"));
 
         // Round 1's board, read-only, then back to the scores.
@@ -259,12 +320,12 @@ public class GameTests
 
         string word = WordFrom(Letters("Board/Rack"));
         h.Do("drag Board/Rack/*/" + word[0] + " Board/Grid/112");
-        Assert.Same(audio.TileDrop, audio.audioSource.LastClip);
+        Assert.Equal("TileDrop", audio.audioSource.LastClip.name);
         h.Do("drag Board/Rack/*/" + word[1] + " Board/Grid/113");
-        Assert.Same(audio.CorrectWord, audio.audioSource.LastClip);
+        Assert.Equal("CorrectWord", audio.audioSource.LastClip.name);
         Assert.Equal(3, audio.audioSource.PlayCount);
         h.Do("tap Board/ShuffleButton");
-        Assert.Same(audio.ButtonSound, audio.audioSource.LastClip);
+        Assert.Equal("ButtonSound", audio.audioSource.LastClip.name);
         Assert.Equal(4, audio.audioSource.PlayCount);
         h.NoErrors();
     }

@@ -45,17 +45,15 @@ public class GestureTests
         Assert.Equal(1f, board.localScale.x);
         Assert.Equal(start, board.position);
 
-        // Pinch: only while the pointer is over the view; 40 px wider is 0.2 more, scrolling is off meanwhile.
-        GameObject view = Driver.Find("GameScreen/BoardView");
+        // Pinch: fingers twice as far apart zoom in by 1, half as far out by 0.5; scrolling is on again
+        // after the fingers lift; two fingers with the pointer outside the view do nothing.
+        h.Do("pinch GameScreen/BoardView 2");
+        Assert.Equal(2f, board.localScale.x, 3);
+        h.Do("pinch GameScreen/BoardView 0.5");
+        Assert.Equal(1.5f, board.localScale.x, 3);
+        Assert.True(Driver.Find("GameScreen/BoardView").GetComponent<ScrollRect>().enabled);
         Pinch(40);
-        Assert.Equal(1f, board.localScale.x);
-        ExecuteEvents.Execute(view, At(0, 0), ExecuteEvents.pointerEnterHandler);
-        Pinch(40);
-        Assert.Equal(1.2f, board.localScale.x, 3);
-        Assert.False(view.GetComponent<ScrollRect>().enabled);
-        Host.RunFrame();
-        Assert.True(view.GetComponent<ScrollRect>().enabled);
-        ExecuteEvents.Execute(view, At(0, 0), ExecuteEvents.pointerExitHandler);
+        Assert.Equal(1.5f, board.localScale.x, 3);
 
         foreach (string score in new[] { "Word", "Round", "Total", "Opponents" })
         {
@@ -82,8 +80,9 @@ public class GestureTests
         Assert.False(toggle.isOn);
 
         // A solo game has no opponents to show; leaving the board zooms it out.
-        h.Do("tap GameScreen/Header/PlayersButton");
+        h.Do("hold GameScreen/Header/PlayersButton");
         Assert.False(h.Active("GenericOpponentPopup"));
+        h.Do("release GameScreen/Header/PlayersButton");
         h.Do("tap GameScreen/BoardView/Board/100 2", "tap GameScreen/Header/MenuButton");
         Assert.Equal(1f, board.localScale.x);
         Assert.False(GameView.Instance.zoomed);
@@ -91,7 +90,7 @@ public class GestureTests
     }
 
     [Fact]
-    public void PlayersButtonInAGameOfThreeShowsTheOpponentsUnderTheFinger()
+    public void PlayersButtonInAGameOfThreeShowsTheOpponentsUnderTheFingerWhileHeld()
     {
         Harness h = new Harness();
         h.Register("Bob");
@@ -106,10 +105,12 @@ public class GestureTests
         h.D.RunUntilIdle();
 
         h = new Harness(prefs: ann);
-        h.Do("tap TutorialPopup/CloseButton", "tap Menu/Games/Content/Game0", "tap GameScreen/Header/PlayersButton");
+        h.Do("tap TutorialPopup/CloseButton", "tap Menu/Games/Content/Game0", "hold GameScreen/Header/PlayersButton");
         Assert.Contains("GenericOpponentPopup/Opponents: Bob, Cas", h.Show());
         float y = Driver.Find("GameScreen/Header/PlayersButton").transform.position.y - Screen.height * 7.84f / 100f;
         Assert.Equal(y, Driver.Find("GenericOpponentPopup").transform.position.y, 2);
+        h.Do("release GameScreen/Header/PlayersButton");
+        Assert.False(h.Active("GenericOpponentPopup"));
         h.NoErrors();
     }
 

@@ -105,6 +105,12 @@ public class MenuTests
         Assert.False(h.Active("Menu"));
         Assert.Equal(string.Empty, SceneBuilder.Api.token);
         Assert.False(PlayerPrefs.HasKey("Email"));
+
+        // The next start's login colours the background with the saved theme.
+        h = new Harness();
+        Assert.NotEqual(blue, SceneBuilder.Game.bg.color);
+        h.Do("tap Welcome/Login", "type Login/Email " + email, "type Login/Password geheim", "tap Login/LoginButton");
+        Assert.Equal(blue, SceneBuilder.Game.bg.color);
         h.NoErrors();
     }
 

@@ -87,7 +87,8 @@ public partial class GameServer
 
     /// <summary>
     /// contests.json: [{"Id","Name","Description","GameTypeId","StartInDays","RoundHours"}]; the
-    /// dates are counted from today 10:00, so the contests stay current.
+    /// dates are counted from the full hour after the next, so the contests stay current (one that
+    /// began a day earlier always has its next round one to two hours ahead).
     /// </summary>
     void LoadContests(string file)
     {
@@ -95,7 +96,7 @@ public partial class GameServer
         {
             return;
         }
-        DateTime today = DateTime.Today.AddHours(10);
+        DateTime today = DateTime.Today.AddHours(DateTime.Now.Hour + 2);
         foreach (JsonElement e in JsonDocument.Parse(File.ReadAllText(file)).RootElement.EnumerateArray())
         {
             Contest c = new Contest

@@ -228,8 +228,26 @@ namespace UnityEngine.UI
 
     public class ScrollRect : MonoBehaviour
     {
+        [Serializable]
+        public class ScrollRectEvent : UnityEvent<Vector2>
+        {
+        }
+
         public RectTransform content;
+        public ScrollRectEvent onValueChanged = new ScrollRectEvent();
         public Vector2 velocity { get; set; }
+        Vector2 seen;
+
+        /// <summary>Raises onValueChanged with the content's position in a frame where the content has moved.</summary>
+        void Update()
+        {
+            Vector2 now = content.anchoredPosition;
+            if (now.x != seen.x || now.y != seen.y)
+            {
+                seen = now;
+                onValueChanged.Invoke(now);
+            }
+        }
     }
 
     public class GridLayoutGroup : MonoBehaviour
