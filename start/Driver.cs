@@ -250,11 +250,11 @@ public class Driver
         GameObject go = FindActive(p[0]);
         float factor = float.Parse(p[1], CultureInfo.InvariantCulture);
         Vector2 centre = go.transform.position;
+        float step = 100 * (factor - 1) / 10;
         ExecuteEvents.ExecuteHierarchy(go, EventAt(go), ExecuteEvents.pointerEnterHandler);
         for (int i = 1; i <= 10; i++)
         {
-            float half = 100 * (1 + (factor - 1) * i / 10);
-            float step = 100 * (factor - 1) / 10;
+            float half = 100 + step * i;
             Input.Current = new Touch[]
             {
                 new Touch { position = centre - new Vector2(half, 0), deltaPosition = new Vector2(-step, 0) },
