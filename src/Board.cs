@@ -466,21 +466,21 @@ public class Board : MonoBehaviour {
             else
             {
                 // Neighbours are found by sibling offsets: ±1 for left and right, ±15 for up and
-                // down. Edge cells are not special-cased, so ±1 can reach the end of the adjacent
-                // row.
-                if (this.transform.GetChild(position + 1).transform.childCount > 0)  // Right
+                // down. A cell on the board's edge has no neighbour on that side, so ±1 never
+                // reaches the adjacent row and ±15 never leaves the board.
+                if (cell.x < GameManager.CONTAINERS && this.transform.GetChild(position + 1).transform.childCount > 0)  // Right
                 {
                     isCurrectPosition = true;
                 }
-                else if (this.transform.GetChild(position + 15).transform.childCount > 0) // Down
+                else if (cell.y < GameManager.CONTAINERS && this.transform.GetChild(position + 15).transform.childCount > 0) // Down
                 {
                     isCurrectPosition = true;
                 }
-                else if (this.transform.GetChild(position - 15).transform.childCount > 0) // Up
+                else if (cell.y > 1 && this.transform.GetChild(position - 15).transform.childCount > 0) // Up
                 {
                     isCurrectPosition = true;
                 }
-                else if (this.transform.GetChild(position - 1).transform.childCount > 0)  // Left
+                else if (cell.x > 1 && this.transform.GetChild(position - 1).transform.childCount > 0)  // Left
                 {
                     isCurrectPosition = true;
                 }

@@ -67,5 +67,12 @@ public class BoardSceneTests
         Assert.Contains("GameScreen/Turn: Ronde: 2", s);
         Assert.Contains("GameScreen/Score: Score: 6", s);
         h.NoErrors();
+        // A first tile on the top row or the last cell with no tile beside it stays in the rack.
+        GameManager.Instance.Latter = "[\"A\"]";
+        SceneBuilder.ClassicBoard.CreateTileObject();
+        h.D.RunUntilIdle();
+        h.Do("drag Board/Rack/*/A Board/Grid/5", "drag Board/Rack/*/A Board/Grid/224");
+        Assert.True(h.Active("Board/Rack/Slot0/A"));
+        h.NoErrors();
     }
 }
