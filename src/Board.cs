@@ -570,8 +570,9 @@ public class Board : MonoBehaviour {
 
 
     /// <summary>
-    /// Letter multipliers (tl, dl) apply per tile; word multipliers are applied to the sum
-    /// afterwards. For example, letters worth 1, 3 and 2 with tl on the 3 and one dw give (1 + 9 +
+    /// Letter multipliers (tl, dl) apply per tile laid in this move; word multipliers are applied
+    /// to the sum afterwards. A tile committed in an earlier move counts without its cell's
+    /// multiplier. For example, letters worth 1, 3 and 2 with tl on the 3 and one dw give (1 + 9 +
     /// 2) * 2 = 24.
     /// </summary>
     void WordCurrectUpdateBoard()
@@ -584,12 +585,13 @@ public class Board : MonoBehaviour {
         int dw = 0;
         int tw = 0;
         JSONNode latter = JSON.Parse(GameManager.Instance.Latter);
+        List<Tile> placed = new List<Tile>();
         for (int k = 0; k < CheckWordList.Count; k++)
         {
             for (int j = 0; j < CheckWordList[k].WordList.Count; j++)
             {
                 Tile Tile = CheckWordList[k].WordList[j].tile;
-                string ChartType = CheckWordList[k].WordList[j].type;
+                string ChartType = Tile.isWordChar && !placed.Contains(Tile) ? string.Empty : CheckWordList[k].WordList[j].type;
                 if (ChartType.Equals("tl"))
                 {
                     TotalWordScore = TotalWordScore + (Tile.CharacterScore * 3);
@@ -618,6 +620,7 @@ public class Board : MonoBehaviour {
                 // do not add them again.
                 if (!Tile.isWordChar)
                 {
+                    placed.Add(Tile);
                     if (GameManager.Instance.BoardData["BoardData"] != null && GameManager.Instance.BoardData["BoardData"].Count > 0)
                     {
                         int index = GameManager.Instance.BoardData["BoardData"].Count;

@@ -73,6 +73,9 @@ public class BoardSceneTests
         h.D.RunUntilIdle();
         h.Do("drag Board/Rack/*/A Board/Grid/5", "drag Board/Rack/*/A Board/Grid/224");
         Assert.True(h.Active("Board/Rack/Slot0/A"));
+        // NA reuses the N on its double letter, which counts once: 6 + 1 + 1.
+        h.Do("drag Board/Rack/*/A Board/Grid/129");
+        Assert.Contains("GameScreen/Score: Score: 8", h.Show());
         h.NoErrors();
     }
 }
