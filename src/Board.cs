@@ -648,7 +648,10 @@ public class Board : MonoBehaviour {
 
                 }
 
+                // Like a loaded tile, a committed tile is locked, so it cannot be dragged off and
+                // scored again.
                 Tile.isWordChar = true;
+                Tile.enabled = false;
             }
         }
 

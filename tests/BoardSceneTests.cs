@@ -28,9 +28,11 @@ public class BoardSceneTests
         // The first tile goes on the star or next to a tile.
         h.Do("drag Board/Rack/*/D Board/Grid/100");
         Assert.False(h.Active("Board/Grid/100/D"));
-        // DE on the star: 2 + 1; then EN down onto a double letter: 1 + 1*2.
+        // DE on the star: 2 + 1, its tiles no longer move; then EN down onto a double letter: 1 + 1*2.
         h.Do("drag Board/Rack/*/D Board/Grid/112", "drag Board/Rack/*/E Board/Grid/113");
         Assert.Contains("GameScreen/Score: Score: 3", h.Show());
+        h.Do("drag Board/Grid/113 Board/Rack");
+        Assert.True(h.Active("Board/Grid/113/E"));
         h.Do("drag Board/Rack/*/N Board/Grid/128");
         s = h.Show();
         Assert.Contains("GameScreen/Score: Score: 6", s);
