@@ -425,7 +425,7 @@ public class Board : MonoBehaviour {
         // The position is a sibling index, so the joker's cell is looked up by child order.
         Cell goCell = this.transform.GetChild(position).gameObject.transform.GetComponent<Cell>();
         // The chosen letter replaces the joker's letter and score before the words are rebuilt.
-        // OnButtonClear restores JOKERCHAR if the tile is taken back.
+        // OnButtonClear restores JOKERCHAR and its score if the tile is taken back.
         goCell.tile.alphabet = SelectedChar;
         goCell.tile.t.text = SelectedChar;
         goCell.tile.CharacterScore = GetTheSingleCharPoint(SelectedChar);
@@ -696,6 +696,8 @@ public class Board : MonoBehaviour {
                     {
                         Tile.alphabet = GameManager.JOKERCHAR;
                         Tile.t.text = GameManager.JOKERCHAR;
+                        Tile.CharacterScore = GetTheSingleCharPoint(GameManager.JOKERCHAR);
+                        Tile.ScoreText.text = Tile.CharacterScore.ToString();
                     }
 
                 }
