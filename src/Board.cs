@@ -721,8 +721,17 @@ public class Board : MonoBehaviour {
     public void OnButtonShuffle()
     {
         // Returning placed tiles first keeps the rack consistent before the slots are rebuilt from
-        // the dealt letters.
+        // the dealt letters, which are put in a random order (each swaps with one at or before it).
         OnButtonClear();
+        JSONNode Latters = JSON.Parse(GameManager.Instance.Latter);
+        for (int k = Latters != null ? Latters.Count - 1 : 0; k > 0; k--)
+        {
+            int r = UnityEngine.Random.Range(0, k + 1);
+            JSONNode Char = Latters[r];
+            Latters[r] = Latters[k];
+            Latters[k] = Char;
+            GameManager.Instance.Latter = Latters.ToString();
+        }
         CreateTileObject();
     }
 

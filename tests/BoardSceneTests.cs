@@ -46,11 +46,13 @@ public class BoardSceneTests
         Assert.DoesNotContain("Board/Grid/114/", s);
         Assert.Contains("Board/Grid/113/E/Letter: E", s);
         Assert.Contains("GameScreen/Tiles: 4", s);
-        // Shuffle deals the letters left from the first slot on.
+        // Shuffle deals the letters left, in a random order, from the first slot on.
         h.Do("tap Board/ShuffleButton");
         s = h.Show();
-        Assert.Contains("Board/Rack/Slot0/X/Letter: X", s);
-        Assert.Contains("Board/Rack/Slot3/T/Letter: T", s);
+        foreach (string c in new[] { "X", "A", "K", "T" })
+        {
+            Assert.Matches("Board/Rack/Slot[0-3]/" + c + "/Letter: " + c, s);
+        }
         Assert.DoesNotContain("Board/Rack/Slot4/", s);
         Assert.Contains("GameScreen/Tiles: 4", s);
 
