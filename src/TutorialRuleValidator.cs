@@ -1789,7 +1789,7 @@ public class TutorialRuleValidator : MonoBehaviour
             k[i] = UnityEngine.Random.Range(0, 224).ToString();
 
             // Empty tray slots are skipped, so fewer than five letters may be placed.
-            if (tray[i].Letter.latterText.text.Equals(string.Empty))
+            if (tray[i].Letter == null || tray[i].Letter.latterText.text.Equals(string.Empty))
             {
                 continue;
             }
@@ -1822,7 +1822,9 @@ public class TutorialRuleValidator : MonoBehaviour
             tileToTray.transform.SetParent(container.gameObject.transform, false);
             string value = tray[i].Letter.latterText.text;
             tray[i].Occupied = false;
+            alphabet.Remove(tray[i].Letter);
             Destroy(tray[i].transform.GetChild(0).gameObject);
+            tray[i].Letter = null;
 
 
             letter1.latterText.text = value;

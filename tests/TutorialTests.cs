@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -111,6 +112,19 @@ public class TutorialTests
         h.Do("tap VariablePopup/Box/Buttons/Button0");
         Assert.False(h.Active("Tutorial"));
         Assert.True(h.Active("Menu"));
+        h.NoErrors();
+    }
+
+    [Fact]
+    public void UncheckedLettersGoFromTheTrayToTheBoardTwice()
+    {
+        Harness h = ToBoard();
+        TutorialRuleValidator.Instance.placeUnCheckLetters();
+        h.D.RunUntilIdle();
+        // Slots 0-4 are empty now: the second call skips them.
+        TutorialRuleValidator.Instance.placeUnCheckLetters();
+        h.D.RunUntilIdle();
+        Assert.Equal(8, Driver.Find(B + "Tray").transform.Cast<Transform>().Count(t => t.childCount > 0));
         h.NoErrors();
     }
 
