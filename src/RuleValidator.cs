@@ -1229,9 +1229,9 @@ public class RuleValidator : MonoBehaviour {
             // letters. Otherwise it stays null.
             if (letters.Count <= GameManager.TOTAL_LETTERS)
             {
-                if (!readOnly && checkedLetterList != null && checkedLetterList.Count > 0)
+                if (!readOnly)
                 {
-                    foreach (string ch in checkedLetterList)
+                    foreach (string ch in data[0]["interimboardletters"].Value.Split(','))
                     {
                         for (int i = 0; i < letters.Count; i++)
                         {
@@ -1786,7 +1786,7 @@ public class RuleValidator : MonoBehaviour {
         else
         {
 
-            for (int i = 0; i < letterList.Length; i++)
+            for (int i = 0; letterList != null && i < letterList.Length; i++)
             {
                 GameObject letter = Instantiate(TilePrefab);
                 letter.transform.SetParent(TileParents[i], false);

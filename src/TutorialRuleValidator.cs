@@ -1361,7 +1361,7 @@ public class TutorialRuleValidator : MonoBehaviour
         }
         else
         {
-            for (int i = 0; i < letterList.Length; i++)
+            for (int i = 0; letterList != null && i < letterList.Length; i++)
             {
 
                 //place tile on tray
@@ -1737,7 +1737,7 @@ public class TutorialRuleValidator : MonoBehaviour
         // Undo works only after at least one scored turn this round. It returns the letters with
         // the latest order, skipping those coloured as previous-round letters. It then resets the
         // score to the round's starting value, removing all points gained this round.
-        if (currentOrder > 0 && prevScore > prevRoundScore)
+        if (currentOrder > 0 && prevScore > 0)
         {
             foreach (Letter letter in alphabet)
             {
@@ -1760,7 +1760,7 @@ public class TutorialRuleValidator : MonoBehaviour
             }
             
             Debug.Log("curent order : "+currentOrder);
-            prevScore = prevRoundScore;
+            prevScore = 0;
             lastWordScore = 0;
             SetScores();
             slide6.NextSubSlide();
