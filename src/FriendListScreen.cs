@@ -175,7 +175,7 @@ public class FriendListScreen : MonoBehaviour
 	public void refreshFriendSelected ()
 	{
 		int newAdd = 0;
-		if (CreateGameNew.Instance != null || GameDataManager.Instance.isFromCreatGame) {
+		if (CreateGameNew.Instance != null && GameDataManager.Instance.isFromCreatGame) {
 			for (int i = 0; i < PlayerInfoData.Count; i++) {
 				newAdd = 1;
 

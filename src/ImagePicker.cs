@@ -102,6 +102,7 @@ public class ImagePicker : MonoBehaviour
         texFromFile = t;
         setImageButton.SetActive(true);
         image.transform.localScale = Vector3.one;
+        image.transform.localEulerAngles = Vector3.zero;
 
         image.sprite = Sprite.Create(texFromFile, new Rect(0,0,texFromFile.width, texFromFile.height), new Vector2(0.5f, 0.5f));
 

@@ -100,9 +100,8 @@ public class PlayerPrefsManager : MonoBehaviour
     private Dictionary<string, string> GetDict(string dictionaryStr) {
         Dictionary<string, string> d = new Dictionary<string, string>();
         string lines = dictionaryStr;
-        // Empty pieces are dropped, so an empty value moves every pair after it; an odd number of
-        // pieces makes words[i+1] go out of range.
-        string[] words = lines.Split(new char[] { ':', ',' }, System.StringSplitOptions.RemoveEmptyEntries);
+        // Empty pieces are kept, so an empty value reads back as an empty string.
+        string[] words = lines.Split(new char[] { ':', ',' }, System.StringSplitOptions.None);
         for (int i = 0; i < words.Length; i+=2) {
             string key = words[i];
             string value = words[i+1];

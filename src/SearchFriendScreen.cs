@@ -211,12 +211,12 @@ public class SearchFriendScreen : MonoBehaviour
     }
 
     /// <summary>
-    /// Only turning a toggle on for a non-friend asks for confirmation. The pending id stays in
-    /// addFriendId until OnAddFriend reads it.
+    /// Only turning a toggle on for a non-friend, outside create-game mode, asks for confirmation.
+    /// The pending id stays in addFriendId until OnAddFriend or AddFriendReject reads it.
     /// </summary>
     private void OnPlayerSelect(bool isOn, int id)
     {
-        if (isOn)
+        if (isOn && !GameDataManager.Instance.isFromCreatGame)
         {
             int isAdd = 0;
             Debug.Log("add");
@@ -260,7 +260,7 @@ public class SearchFriendScreen : MonoBehaviour
 
     private void AddFriendReject()
     {
-
+        PlayerInfoData.Find(p => p.id.ToString() == addFriendId).PlayerSelectToggle.isOn = false;
     }
 
     private void Clear(Transform parent)

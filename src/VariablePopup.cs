@@ -37,6 +37,7 @@ public class VariablePopup : MonoBehaviour
     public void Show(string _title, string _message, VariablePopupButtonModel[] buttonModels)
     {
         gameObject.SetActive(true);
+        Maximize();
         // The OK button stays hidden while the full box is showing and appears only when
         // minimized.
         OkBtn.SetActive(false);

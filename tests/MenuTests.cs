@@ -43,13 +43,23 @@ public class MenuTests
         h.Register(bob);
         h = new Harness();
         h.Register("Ann");
-        h.Do("tap GenericPopup/Ok", "tap Menu/Friends");
+        // From create game a tick only picks an opponent: no "add as friend?", no request.
+        h.Do("tap GenericPopup/Ok", "tap Menu/NewGame", "tap CreateGame/Search", "type SearchFriend/SearchInput " + bob,
+            "tap SearchFriend/Search", "tap SearchFriend/List/Content/Player0/Select");
+        Assert.False(h.Active("SampleConfirmPopup"));
+        h.Do("tap SearchFriend/Done");
+        Assert.Contains("CreateGame/Participants: " + AllString.PARTICIPANTS + " (1)", h.Show());
+        h.Do("tap CreateGame/Back", "tap Menu/Friends");
         Assert.Contains("SampleConfirmPopup/Message: " + AllString.FRIENNDNOTFOUND, h.Show());
         h.Do("tap SampleConfirmPopup/Ok", "type SearchFriend/SearchInput " + bob, "tap SearchFriend/Search");
         Assert.Contains("SearchFriend/List/Content/Player0/Name: " + bob, h.Show());
         h.Do("tap SearchFriend/List/Content/Player0/Select");
         Assert.Contains("SampleConfirmPopup/Message: " + AllString.ADDASFRIEND, h.Show());
-        h.Do("tap SampleConfirmPopup/Ok", "tap SearchFriend/Back");
+        // Declined, then Done: no request goes out, so there is still no friend.
+        h.Do("tap SampleConfirmPopup/Cancel", "tap SearchFriend/Done");
+        Assert.Contains("SampleConfirmPopup/Message: " + AllString.FRIENNDNOTFOUND, h.Show());
+        h.Do("tap SampleConfirmPopup/Ok", "type SearchFriend/SearchInput " + bob, "tap SearchFriend/Search",
+            "tap SearchFriend/List/Content/Player0/Select", "tap SampleConfirmPopup/Ok", "tap SearchFriend/Back");
         Assert.Contains("FriendList/List/Content/Friend0/Name: " + bob, h.Show());
         h.Do("tap FriendList/List/Content/Friend0/Delete");
         Assert.Contains("GenericPopup/Message: " + AllString.FRIENNDNOTFOUND, h.Show());
@@ -131,6 +141,9 @@ public class MenuTests
         Assert.True(h.Active("Profile/PhotoPopup/SetImage"));
         h.Do("tap Profile/PhotoPopup/Rotate");
         Assert.Equal(270f, image.transform.localEulerAngles.z);
+        // The next picture starts unturned.
+        h.Do("tap Profile/PhotoPopup/Album");
+        Assert.Equal(0f, image.transform.localEulerAngles.z);
         h.Do("tap Profile/PhotoPopup/SetImage", "tap Profile/Save");
         Prime31.EtceteraAndroid.AlbumPicturePath = null;
         // The crop is uploaded, named in the profile, and comes back from the server as the player's picture.
@@ -247,6 +260,18 @@ public class MenuTests
     }
 
     [Fact]
+    public void VariablePopupShowsItsBoxAgainAfterClose()
+    {
+        Harness h = new Harness();
+        VariablePopup popup = Driver.Find("VariablePopup").GetComponent<VariablePopup>();
+        popup.Show("Een", "Eerste", new VariablePopupButtonModel[0]);
+        popup.Close();
+        popup.Show("Twee", "Tweede", new VariablePopupButtonModel[0]);
+        Assert.Contains("VariablePopup/Box/Title: Twee", h.Show());
+        Assert.False(popup.buttonMaximize.activeSelf);
+    }
+
+    [Fact]
     public void PlayerPrefsListAndDictionaryStrings()
     {
         new Harness();
@@ -260,6 +285,9 @@ public class MenuTests
         Dictionary<string, string> scores = new Dictionary<string, string> { { "0", "12" }, { "1", "7" } };
         m.SetDictionaryPlayerPref(scores, "dict");
         Assert.Equal("0:12,1:7", PlayerPrefs.GetString("dict"));
+        Assert.Equal(scores, m.GetDictionaryPlayerPref("dict"));
+        scores["2"] = string.Empty;
+        m.SetDictionaryPlayerPref(scores, "dict");
         Assert.Equal(scores, m.GetDictionaryPlayerPref("dict"));
         m.SetDictionaryPlayerPref(null, "dict");
         Assert.Null(m.GetDictionaryPlayerPref("dict"));
