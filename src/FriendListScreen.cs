@@ -82,6 +82,7 @@ public class FriendListScreen : MonoBehaviour
 
 	void CreateList ()
 	{
+		StopAllCoroutines ();
 		Clear (Parent);
 		PlayerInfoData.Clear ();
 		GameObject go;

@@ -135,7 +135,7 @@ public class GameScreen : BaseScreen
 			bool test = false;
 			float height = Screen.height * 7.84f / 100f;
 			if (!test) {
-				ScreenManager.Instance.ShowBoardOpponentPopup (opponents, ScreenManager.Instance.BoardOpponentPopup.gameObject.transform.position.x, Input.touches [0].position.y - height);
+				ScreenManager.Instance.ShowBoardOpponentPopup (opponents, ScreenManager.Instance.BoardOpponentPopup.gameObject.transform.position.x, Input.mousePosition.y - height);
 			}
 		}
 	}

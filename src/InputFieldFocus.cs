@@ -35,7 +35,7 @@ public class InputFieldFocus : MonoBehaviour, IPointerDownHandler
         if (offset > 0f)
         {
             // Large offsets are capped at 300, so the example value of 560 becomes 300.
-            if(offset > 500f)
+            if(offset > 300f)
             {
                 offset = 300f;
             }

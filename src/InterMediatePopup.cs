@@ -416,7 +416,7 @@ public class InterMediatePopup : MonoBehaviour
 						// Minutes are rounded up, so 4 min 30 s shows as 5 minutes.
 						WaitingText.GetComponent<Text>().text += " " + (ts.Minutes + 1) + " " + AllString.minutes;
 					}
-					else if(ts.Seconds > 0 && WaitingText.GetComponent<Text>().text.Length == 0)
+					else if(ts.Seconds > 0 && ts.TotalMinutes < 1)
 					{
 						WaitingText.GetComponent<Text>().text += " " + 1 + " " + "minuten";
 					}

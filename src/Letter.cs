@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// Runs in edit mode as well, so Start also runs in the editor and expects Value to be set.
+/// Runs in edit mode as well, so Start also runs in the editor, where Value may not be set yet.
 /// </summary>
 [ExecuteInEditMode]
 public class Letter : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
@@ -46,7 +46,7 @@ public class Letter : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHa
         this.OldContainer = Container;
         siblingIndex = this.transform.GetSiblingIndex();
         if (!theJoker) {
-            theJoker = value.Equals(GameManager.JOKERCHAR);
+            theJoker = GameManager.JOKERCHAR.Equals(value);
         }
         // Only a tile already in the Laterchecked state keeps its order; every other tile starts
         // with order -1.

@@ -132,6 +132,7 @@ public class StatisticsPopup : MonoBehaviour
                 else
                 {
                     GridLayout.GetComponent<GridLayoutGroup>().constraintCount = 4;
+                    Destroy(rankText);
                 }
 
                 // The group index is passed on so each entry row adds a rank cell exactly when the

@@ -13,7 +13,9 @@ public class Toast : MonoBehaviour {
 		ErrorMessage = gameObject.GetComponentInChildren<Text>();
 		ErrorMessage.text = ToastString (textMessage);
 
-		// Alpha rises over 1 s. 2 s later it falls to 0.1 over 2 s, then the panel hides.
+		// Alpha rises over 1 s. 2 s later it falls to 0.1 over 2 s, then the panel hides. An earlier
+		// toast's pending fade and hide are dropped first.
+		CancelInvoke ();
 		FadOutPanel();
 		Invoke ("FadInPanel", 2);
 	}

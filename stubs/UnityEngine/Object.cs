@@ -368,6 +368,11 @@ namespace UnityEngine
             return Host.StartRoutine(this, routine);
         }
 
+        public void StopAllCoroutines()
+        {
+            Host.StopRoutines(this);
+        }
+
         public void Invoke(string methodName, float time)
         {
             Host.AddInvoke(this, methodName, time);

@@ -210,6 +210,9 @@ namespace UnityEngine
 
         public static Touch[] touches { get { return Current; } }
 
+        /// <summary>As on a device, the first finger stands in for the mouse (zero with none).</summary>
+        public static Vector3 mousePosition { get { return Current.Length > 0 ? (Vector3)Current[0].position : Vector3.zero; } }
+
         public static Touch GetTouch(int index)
         {
             return touches[index];
