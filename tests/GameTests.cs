@@ -128,9 +128,9 @@ public class GameTests
         Assert.Contains("CreateGame/Participants: " + AllString.PARTICIPANTS + " (1)", h.Show());
         string name = Driver.Find("CreateGame/Invited/Content").transform.GetChild(1).GetComponent<PlayerInfo>().playerNameTxt.text;
         Assert.NotEqual("", name);
-        // Search from here picks an invitee (its "add as friend?" is declined).
+        // Search from here picks an invitee (no "add as friend?" is asked).
         h.Do("tap CreateGame/Search", "type SearchFriend/SearchInput " + sam, "tap SearchFriend/Search",
-            "tap SearchFriend/List/Content/Player0/Select", "tap SampleConfirmPopup/Cancel", "tap SearchFriend/Done");
+            "tap SearchFriend/List/Content/Player0/Select", "tap SearchFriend/Done");
         shown = h.Show();
         Assert.Contains("CreateGame/Participants: " + AllString.PARTICIPANTS + " (2)", shown);
         Assert.Contains("/Name: " + sam, shown);

@@ -103,7 +103,7 @@ public class TutorialTests
 
         h.Do("tap " + B + "Bottom/SubmitButton");
         Assert.Contains("SampleConfirmPopup/Message: Wil je deze ronde inleveren?", h.Show());
-        h.Do("tap SampleConfirmPopup/Ok", "tap VariablePopup/MaximizeButton");
+        h.Do("tap SampleConfirmPopup/Ok");
         s = h.Show();
         Assert.Contains("Tutorial/Slide6/Scores/Total: Totaal: 81", s);
         Assert.Contains("VariablePopup/Box/Title: Tussenstand", s);
