@@ -54,7 +54,7 @@ public class LoginScreen : BaseScreen
 		GameDataManager.Instance.IsFirstTimeLogin = true;
 
 		PlayerPrefs.SetString ("Email", EmailAdderss.text.Trim ());
-		PlayerPrefs.SetString ("Password", PassWord.text);
+		PlayerPrefs.SetString ("Password", PassWord.text.Trim ());
 		PlayerPrefs.SetInt ("UserId", data ["Id"].AsInt);
 		PlayerPrefs.SetString ("LoginToken", data ["LoginToken"].Value);
 		if (!ScreenManager.Instance.OneSignalUserId.Equals (string.Empty)) {

@@ -48,8 +48,8 @@ public class RegisterScreen : BaseScreen
 	}
 	void OnAPISignUp (SimpleJSON.JSONNode data)
 	{
-		ScreenManager.Instance.ShowPopup (AllString.REGISTRATIONSUCCESSFUL, AllString.BUTTONOK, null);
-		APIManager.Instance.Login (EmailAdderss.text, PassWord.text,ScreenManager.Instance.OneSignalUserId, OnAPILogIn);
+		ScreenManager.Instance.ShowPopup (AllString.REGISTRATIONSUCCESSFUL, AllString.POPUPTITLE, null);
+		APIManager.Instance.Login (EmailAdderss.text.Trim (), PassWord.text.Trim (),ScreenManager.Instance.OneSignalUserId, OnAPILogIn);
 	}
 
 
@@ -60,7 +60,7 @@ public class RegisterScreen : BaseScreen
 			PlayerPrefs.DeleteAll ();
 		}
 		PlayerPrefs.SetString ("Email", EmailAdderss.text.Trim ());
-		PlayerPrefs.SetString ("Password", PassWord.text);
+		PlayerPrefs.SetString ("Password", PassWord.text.Trim ());
 		PlayerPrefs.SetString ("OneSignalId", ScreenManager.Instance.OneSignalUserId);
 		Debug.Log ("preferences set for email,pass,oneSignalId");
 		APIManager.Instance.token = data ["LoginToken"].Value;

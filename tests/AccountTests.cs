@@ -58,6 +58,21 @@ public class AccountTests
         h.NoErrors();
     }
 
+    [Fact]
+    public void RegisterWithASpaceBeforeThePasswordLogsInNowAndAtTheNextStart()
+    {
+        string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".prefs");
+        Harness h = new Harness(prefs: prefs);
+        h.Do("tap Welcome/Register", "type Register/Email " + Harness.NewEmail(), "type Register/UserName Cas",
+            "type Register/Password  geheim", "type Register/ConfirmPassword  geheim", "tap Register/SignUp");
+        Assert.Contains("Menu/UserName: Cas", h.Show());
+        Assert.Equal("geheim", PlayerPrefs.GetString("Password"));
+
+        h = new Harness(prefs: prefs);
+        Assert.Contains("Menu/UserName: Cas", h.Show());
+        h.NoErrors();
+    }
+
     [Theory]
     [InlineData("", "Ann", "geheim", "geheim", AllString.EMAILADDRESSNOTEMPTY)]
     [InlineData("ann@", "Ann", "geheim", "geheim", AllString.EMAILADDRESSNOTVALID)]
@@ -93,6 +108,20 @@ public class AccountTests
         Assert.Equal(email, PlayerPrefs.GetString("Email"));
         Assert.Equal("geheim", PlayerPrefs.GetString("Password"));
         Assert.Equal(SceneBuilder.Api.token, PlayerPrefs.GetString("LoginToken"));
+        h.NoErrors();
+    }
+
+    [Fact]
+    public void LogInWithASpaceBeforeThePasswordLogsInAtTheNextStart()
+    {
+        string email = new Harness().Register("Dirk");
+        string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".prefs");
+        Harness h = new Harness(prefs: prefs);
+        h.Do("tap Welcome/Login", "type Login/Email " + email, "type Login/Password  geheim", "tap Login/LoginButton");
+        Assert.Contains("Menu/UserName: Dirk", h.Show());
+
+        h = new Harness(prefs: prefs);
+        Assert.Contains("Menu/UserName: Dirk", h.Show());
         h.NoErrors();
     }
 
