@@ -34,6 +34,7 @@ public class APIManager : MonoBehaviour
 
     private MyForm currentForm;
     private APIDelegate currentcallback;
+    private bool currentAllData;
     private float timeOut = 15f;
     public bool IsAutoLogin;
     private int count;
@@ -265,6 +266,7 @@ public class APIManager : MonoBehaviour
         form.AddField("method", "updateboard");
         form.AddField("token", token);
         form.AddField("Id", Id);
+        form.AddField("BoardJson", BoardJson);
         form.AddField("Score", Score);
         form.AddField("LetterJson", LetterJson);
 
@@ -531,6 +533,9 @@ public class APIManager : MonoBehaviour
         APIName = apiName;
         currentForm = form;
         currentcallback = callback;
+        // isAllData belongs to this request: its response and its retry get it, a request started after it does not.
+        bool allData = isAllData;
+        isAllData = false;
 
         loadingCount++;
 
@@ -555,6 +560,14 @@ public class APIManager : MonoBehaviour
             yield return null;
         }
         Debugger.Log(apiName);
+        if (failed || !string.IsNullOrEmpty(www.error))
+        {
+            // A retry (OnOk, OnTimeOutTryAgian) sends this failed request again, not one started since.
+            APIName = apiName;
+            currentForm = form;
+            currentcallback = callback;
+            currentAllData = allData;
+        }
         if (failed)
         {
             www.Dispose();
@@ -566,7 +579,9 @@ public class APIManager : MonoBehaviour
         else
         {
             yield return www;
+            isAllData = allData;
             HandleResponse(www, callback, apiName);
+            isAllData = false;
         }
 
         loadingCount--;
@@ -582,6 +597,7 @@ public class APIManager : MonoBehaviour
 
     public void OnTimeOutTryAgian()
     {
+        isAllData = currentAllData;
         StartCoroutine(Request(APIName, currentForm, currentcallback));
     }
 
@@ -628,12 +644,12 @@ public class APIManager : MonoBehaviour
                 else if (status == "error")
                 {
                     msg += data["message"].Value;
-                    if (APIName.Equals("updateboard"))
+                    if (apiName.Equals("updateboard"))
                     {
                         return;
                     }
 
-                    if (ScreenManager.Instance != null && APIName.Equals("LogIn") && IsAutoLogin)
+                    if (ScreenManager.Instance != null && apiName.Equals("LogIn") && IsAutoLogin)
                     {
                         Debug.Log("auto login fail");
                         ScreenManager.Instance.ShowPopup(AllString.AUTOLOGINFAIL, AllString.POPUPTITLE, OnError);
@@ -643,8 +659,8 @@ public class APIManager : MonoBehaviour
                     }
                     else
                     {
-                        if (ScreenManager.Instance != null && !APIName.Equals("LoadChat")
-                            && !APIName.Equals("friendlist"))
+                        if (ScreenManager.Instance != null && !apiName.Equals("LoadChat")
+                            && !apiName.Equals("friendlist"))
                         {
                             ScreenManager.Instance.ShowPopup(msg, AllString.POPUPTITLE, null);
                         }
@@ -655,11 +671,11 @@ public class APIManager : MonoBehaviour
             {
                 msg += "Error \n" + www.error;
                 count++;
-                if (APIName.Equals("getNewgames"))
+                if (apiName.Equals("getNewgames"))
                 {
                     GameListPopup.Instance.RefreshingText.SetActive(false);
                 }
-                else if (APIName.Equals("getScores"))
+                else if (apiName.Equals("getScores"))
                 {
                     InterMediatePopup.Instance.RefreshingText.SetActive(false);
                 }
@@ -684,6 +700,7 @@ public class APIManager : MonoBehaviour
 
     void OnOk()
     {
+        isAllData = currentAllData;
         StartCoroutine(Request(APIName, currentForm, currentcallback));
     }
 

@@ -1,7 +1,12 @@
 // Jobs 1-3 (start and auto-login, register, log in and forgot password) and the checks of the
-// register and login screens, driven as a player would.
+// register and login screens, driven as a player would; then the retry of a failed request.
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -137,5 +142,55 @@ public class AccountTests
         Assert.True(h.Active("Login"));
         Assert.False(h.Active("Menu"));
         Assert.False(PlayerPrefs.HasKey("Email"));
+    }
+
+    [Fact]
+    public void ARequestThatFailsIsSentAgainNotTheOneStartedAfterIt()
+    {
+        // Between the game and the server: the first getprofile call fails (503), the rest pass.
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        HttpListener net = new HttpListener();
+        net.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        net.Start();
+        bool failed = false;
+        Task.Run(async () =>
+        {
+            HttpClient client = new HttpClient();
+            while (net.IsListening)
+            {
+                HttpListenerContext c = await net.GetContextAsync();
+                string body = new StreamReader(c.Request.InputStream).ReadToEnd();
+                if (!failed && body.Contains("method=getprofile"))
+                {
+                    failed = true;
+                    c.Response.StatusCode = 503;
+                }
+                else
+                {
+                    HttpResponseMessage reply = await client.PostAsync(Harness.Url, new StringContent(body, Encoding.UTF8, "application/x-www-form-urlencoded"));
+                    c.Response.OutputStream.Write(await reply.Content.ReadAsByteArrayAsync());
+                }
+                c.Response.Close();
+            }
+        });
+        string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".prefs");
+        new Harness(prefs: prefs).Register("Eva");
+        SceneBuilder.BuildMain("http://127.0.0.1:" + port + "/public/api");
+        Driver d = new Driver();
+        d.RunUntilIdle();
+        Assert.Contains("Menu/UserName: Eva", d.Run("show"));
+
+        // Two requests at once; the earlier one fails and is sent again.
+        int profiles = 0, games = 0;
+        SceneBuilder.Api.GetProfile(data => profiles++);
+        SceneBuilder.Api.GetGames(data => games++);
+        d.RunUntilIdle();
+        net.Close();
+        Assert.True(failed);
+        Assert.Equal(1, profiles);
+        Assert.Equal(1, games);
     }
 }
