@@ -75,6 +75,8 @@ public class NewProfileScreen : MonoBehaviour
 		}
 		if (userName.text.Length > 0)
 			fname = userName.text;
+		else
+			fname = string.Empty;
 
 		string mail = email.text.Trim ();
 		string password1 = password.text.Trim ();
@@ -93,7 +95,7 @@ public class NewProfileScreen : MonoBehaviour
 			ScreenManager.Instance.ShowPopup (AllString.EMAILADDRESSNOTEMPTY, AllString.POPUPTITLE, null);
 		} else if (fname != GameDataManager.Instance.strFirstName || 
 			mail != GameDataManager.Instance.strEmail ||
-			randomOnOffId != GameDataManager.Instance.strIsRandom.ToString () ||  ThemeImage.color != GameDataManager.Instance.Theme || PhotoEncdeString != string.Empty) {
+			randomOnOffId != GameDataManager.Instance.strIsRandom.ToString () ||  ThemeImage.color != GameDataManager.Instance.Theme || PhotoEncdeString != string.Empty || password1 != string.Empty) {
 
 			if (ThemeImage.color != GameDataManager.Instance.Theme) {
 				GameDataManager.Instance.Theme = ThemeImage.color;
@@ -109,6 +111,9 @@ public class NewProfileScreen : MonoBehaviour
 	void OnAPIEditProfile (SimpleJSON.JSONNode data)
 	{
 		PhotoEncdeString = string.Empty;
+		PlayerPrefs.SetString ("Email", email.text.Trim ());
+		if (password.text.Trim () != string.Empty)
+			PlayerPrefs.SetString ("Password", password.text.Trim ());
 		GameDataManager.Instance.SaveLoginData (data);
 		NavigationDrawer.Instance.HideProfileMenu ();
 	}

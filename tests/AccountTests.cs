@@ -1,5 +1,6 @@
 // Jobs 1-3 (start and auto-login, register, log in and forgot password) and the checks of the
-// register and login screens, driven as a player would; then the retry of a failed request.
+// register and login screens, driven as a player would; a login changed in the profile, and the
+// retry of a failed request.
 using System;
 using System.IO;
 using System.Net;
@@ -127,6 +128,24 @@ public class AccountTests
 
         h = new Harness(prefs: prefs);
         Assert.Contains("Menu/UserName: Dirk", h.Show());
+        h.NoErrors();
+    }
+
+    [Fact]
+    public void AnEmailAndPasswordChangedInTheProfileAreKeptForTheNextStart()
+    {
+        string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".prefs");
+        Harness h = new Harness(prefs: prefs);
+        h.Register("Fien");
+        string email = Harness.NewEmail();
+        h.Do("tap GenericPopup/Ok", "tap Menu/Profile", "type Profile/Email " + email, "tap Profile/Save");
+        h.Do("tap Menu/Profile", "type Profile/Password nieuw", "tap Profile/Save");
+        Assert.False(h.Active("Profile"));
+
+        h = new Harness(prefs: prefs);
+        Assert.Contains("Menu/UserName: Fien", h.Show());
+        Assert.Equal(email, PlayerPrefs.GetString("Email"));
+        Assert.Equal("nieuw", PlayerPrefs.GetString("Password"));
         h.NoErrors();
     }
 
