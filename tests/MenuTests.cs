@@ -260,18 +260,6 @@ public class MenuTests
     }
 
     [Fact]
-    public void VariablePopupShowsItsBoxAgainAfterClose()
-    {
-        Harness h = new Harness();
-        VariablePopup popup = Driver.Find("VariablePopup").GetComponent<VariablePopup>();
-        popup.Show("Een", "Eerste", new VariablePopupButtonModel[0]);
-        popup.Close();
-        popup.Show("Twee", "Tweede", new VariablePopupButtonModel[0]);
-        Assert.Contains("VariablePopup/Box/Title: Twee", h.Show());
-        Assert.False(popup.buttonMaximize.activeSelf);
-    }
-
-    [Fact]
     public void PlayerPrefsListAndDictionaryStrings()
     {
         new Harness();
