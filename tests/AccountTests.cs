@@ -5,7 +5,6 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using UnityEngine;
@@ -16,7 +15,7 @@ public class AccountTests
     [Fact]
     public void StartLogsInWithTheSavedLoginAndAFailedOneReturnsToWelcome()
     {
-        string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".prefs");
+        string prefs = Harness.TempPrefs();
         Harness h = new Harness(prefs: prefs);
         Assert.True(h.Active("Welcome"));
         Assert.False(h.Active("Splash"));
@@ -67,7 +66,7 @@ public class AccountTests
     [Fact]
     public void RegisterWithASpaceBeforeThePasswordLogsInNowAndAtTheNextStart()
     {
-        string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".prefs");
+        string prefs = Harness.TempPrefs();
         Harness h = new Harness(prefs: prefs);
         h.Do("tap Welcome/Register", "type Register/Email " + Harness.NewEmail(), "type Register/UserName Cas",
             "type Register/Password  geheim", "type Register/ConfirmPassword  geheim", "tap Register/SignUp");
@@ -121,7 +120,7 @@ public class AccountTests
     public void LogInWithASpaceBeforeThePasswordLogsInAtTheNextStart()
     {
         string email = new Harness().Register("Dirk");
-        string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".prefs");
+        string prefs = Harness.TempPrefs();
         Harness h = new Harness(prefs: prefs);
         h.Do("tap Welcome/Login", "type Login/Email " + email, "type Login/Password  geheim", "tap Login/LoginButton");
         Assert.Contains("Menu/UserName: Dirk", h.Show());
@@ -134,7 +133,7 @@ public class AccountTests
     [Fact]
     public void AnEmailAndPasswordChangedInTheProfileAreKeptForTheNextStart()
     {
-        string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".prefs");
+        string prefs = Harness.TempPrefs();
         Harness h = new Harness(prefs: prefs);
         h.Register("Fien");
         string email = Harness.NewEmail();
@@ -167,10 +166,7 @@ public class AccountTests
     public void ARequestThatFailsIsSentAgainNotTheOneStartedAfterIt()
     {
         // Between the game and the server: the first getprofile call fails (503), the rest pass.
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        int port = Harness.FreePort();
         HttpListener net = new HttpListener();
         net.Prefixes.Add("http://127.0.0.1:" + port + "/");
         net.Start();
@@ -195,7 +191,7 @@ public class AccountTests
                 c.Response.Close();
             }
         });
-        string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".prefs");
+        string prefs = Harness.TempPrefs();
         new Harness(prefs: prefs).Register("Eva");
         SceneBuilder.BuildMain("http://127.0.0.1:" + port + "/public/api");
         Driver d = new Driver();

@@ -13,7 +13,7 @@ public class BoardSceneTests
         h.Do("tap Welcome/Register", "type Register/Email user@example.com", "type Register/UserName Bas",
             "type Register/Password 123", "type Register/ConfirmPassword 123", "tap Register/SignUp");
 
-        string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".prefs");
+        string prefs = Harness.TempPrefs();
         h = new Harness(board: true, prefs: prefs);
         string s = h.Show();
         Assert.Contains("GameScreen/Turn: Ronde: 1", s);

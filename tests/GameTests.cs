@@ -15,11 +15,6 @@ public class GameTests
     static readonly string[] TwoLetterWords = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "words.txt"))
         .Where(w => w.Length == 2 && w.All(char.IsLetter)).Select(w => w.ToUpperInvariant()).ToArray();
 
-    static string TempPrefs()
-    {
-        return Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".prefs");
-    }
-
     /// <summary>Creates a solo 5x20 game on the standard board through the create-game panel and opens it.</summary>
     static void OpenSoloGame(Harness h)
     {
@@ -59,7 +54,7 @@ public class GameTests
     [Fact]
     public void GameListShowsInvitationsThatCanBeHeldAcceptedRefusedAndDeleted()
     {
-        string bob = TempPrefs();
+        string bob = Harness.TempPrefs();
         Harness h = new Harness(prefs: bob);
         h.Register("Bob");
         int bobId = SceneBuilder.Api.userId;
@@ -219,7 +214,7 @@ public class GameTests
         h.Register("Cas");
         int cas = SceneBuilder.Api.userId;
         string casToken = SceneBuilder.Api.token;
-        string ann = TempPrefs();
+        string ann = Harness.TempPrefs();
         h = new Harness(prefs: ann);
         h.Register("Ann");
         SceneBuilder.Api.CreateGame("1", "1", "standard", bob + "," + cas, null);
@@ -309,7 +304,7 @@ public class GameTests
     [Fact]
     public void SoundsPlayForATileDropACorrectWordAndAButtonAtTheSavedVolume()
     {
-        string prefs = TempPrefs();
+        string prefs = Harness.TempPrefs();
         Harness h = new Harness(prefs: prefs);
         h.Register("Ann");
         PlayerPrefs.SetInt("audio", 0);

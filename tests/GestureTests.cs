@@ -98,7 +98,7 @@ public class GestureTests
         h = new Harness();
         h.Register("Cas");
         int cas = SceneBuilder.Api.userId;
-        string ann = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".prefs");
+        string ann = Harness.TempPrefs();
         h = new Harness(prefs: ann);
         h.Register("Ann");
         APIManager.Instance.CreateGame("1", "1", "standard", bob + "," + cas, null);

@@ -23,10 +23,7 @@ public partial class Harness
         {
             if (server == null)
             {
-                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
+                int port = FreePort();
                 server = new GameServer(Path.Combine(AppContext.BaseDirectory, "words.txt"));
                 server.Start(port);
                 url = "http://127.0.0.1:" + port + "/public/api";
@@ -35,11 +32,25 @@ public partial class Harness
         }
     }
 
+    public static int FreePort()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
+    public static string TempPrefs()
+    {
+        return Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".prefs");
+    }
+
     /// <summary>Builds the main scene (or the classic Board scene) with a fresh prefs file.</summary>
     public Harness(bool board = false, string prefs = null)
     {
         Host.FixedDeltaTime = -1;
-        Host.PrefsPath = prefs ?? Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".prefs");
+        Host.PrefsPath = prefs ?? TempPrefs();
         if (board)
         {
             SceneBuilder.BuildBoard(Url);

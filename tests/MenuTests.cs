@@ -216,7 +216,7 @@ public class MenuTests
         TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
         silent.Start();
         int port = ((IPEndPoint)silent.LocalEndpoint).Port;
-        Host.PrefsPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".prefs");
+        Host.PrefsPath = Harness.TempPrefs();
         SceneBuilder.BuildMain("http://127.0.0.1:" + port + "/public/api");
         Host.FixedDeltaTime = 0.5f;
         GameServer server = null;

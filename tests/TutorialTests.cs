@@ -36,7 +36,7 @@ public class TutorialTests
     [Fact]
     public void LoginOffersTheIntroUntilDontShowAgainIsTicked()
     {
-        string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".prefs");
+        string prefs = Harness.TempPrefs();
         Harness h = new Harness(prefs: prefs);
         h.Register("Ina");
         Assert.False(h.Active("TutorialPopup"));
