@@ -1,4 +1,4 @@
-// Jobs 1-3 (start and auto-login, register, log in and forgot password) and the checks of the
+// Start and auto-login, register, log in and forgot password, and the checks of the
 // register and login screens, driven as a player would; a login changed in the profile, and the
 // retry of a failed request.
 using System;

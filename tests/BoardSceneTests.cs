@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using Xunit;
 
-// Job 17: the classic Board scene (--scene board).
+// The classic Board scene (--scene board).
 public class BoardSceneTests
 {
     [Fact]

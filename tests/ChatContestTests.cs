@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Job 14 (chat in a game) and job 15 (contests: list, details with rounds, join).
+// Chat in a game, and contests: list, details with rounds, join.
 public class ChatContestTests
 {
     [Fact]

@@ -1,4 +1,4 @@
-// Jobs 4-7, 16 and 19: the game list, creating a game, playing and submitting a round, the ad after
+// The game list, creating a game, playing and submitting a round, the ad after
 // a round and the sounds, each driven through the start's scene as a player would.
 using System;
 using System.IO;

@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 18: the board view's gestures, the score tool tips, the opponents popup, the switch handle and
+// The board view's gestures, the score tool tips, the opponents popup, the switch handle and
 // the input field lift.
 public class GestureTests
 {

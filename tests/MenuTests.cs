@@ -1,5 +1,5 @@
-// Jobs 8-12 and 20 (friends, profile, statistics, achievements, information, popups and the
-// time-out overlay) driven as a player would; then PlayerPrefsManager's list and dictionary
+// Friends, profile, statistics, achievements, information, popups and the time-out overlay,
+// driven as a player would; then PlayerPrefsManager's list and dictionary
 // strings, Toast's line breaking and Achievement's average rounding.
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 13: the tutorial from the menu to its end, and the practice board's word stages.
+// The tutorial from the menu to its end, and the practice board's word stages.
 public class TutorialTests
 {
     const string B = "Tutorial/Slide5/";
