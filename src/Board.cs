@@ -40,7 +40,7 @@ public class Board : MonoBehaviour {
     /// One fixed slot per dealt tile, 20 in all. CreateTileObject indexes these slots by letter
     /// position, so a deal longer than 20 letters would run past the end.
     /// </summary>
-    private Transform[] TileParents = new Transform[20];
+    private Transform[] TileParents = new Transform[GameManager.TOTAL_PLACES];
 
     public GameObject SimpleTile;
 
@@ -122,7 +122,7 @@ public class Board : MonoBehaviour {
             {
 
                 index++;
-                GameObject go = (GameObject)Instantiate(CellPrefab);
+                GameObject go = Instantiate(CellPrefab);
                 go.transform.SetParent(cellParent, false);
                 Cell goCell = go.GetComponent<Cell>();
                 goCell.x = j;
@@ -131,19 +131,19 @@ public class Board : MonoBehaviour {
                 goCell.image.sprite = __;
             }
         }
-        for (int i = 0; i < 20; i++)
+        for (int i = 0; i < TileParents.Length; i++)
         {
-            GameObject tileTrans = (GameObject)Instantiate(SimpleTile);
-            TileParents[i] = tileTrans.transform;
-            tileTrans.transform.SetParent(TileParent, false);
+            GameObject slot = Instantiate(SimpleTile);
+            TileParents[i] = slot.transform;
+            slot.transform.SetParent(TileParent, false);
         }
 
 
         GridLayoutGroup glg = GetComponent<GridLayoutGroup>();
         // Square cells sized so that w columns fill the canvas width. For example, a 900-unit-wide
         // canvas with w = 15 gives 60-unit cells.
-        float cachedAxis = CanvasRectTransform.rect.width / w;
-        glg.cellSize = new Vector2(cachedAxis, cachedAxis);
+        float cellSide = CanvasRectTransform.rect.width / w;
+        glg.cellSize = new Vector2(cellSide, cellSide);
         glg.constraintCount = w;
         scrollRect.sizeDelta = new Vector2(glg.cellSize.x * w, glg.cellSize.y * h);
     }
@@ -159,9 +159,7 @@ public class Board : MonoBehaviour {
         string Word = string.Empty;
         string column = string.Empty;
         int i = 0;
-        int k = GameManager.CONTAINERS * GameManager.CONTAINERS;
-
-        int currectIndex = cell.Index;
+        int cellCount = GameManager.CONTAINERS * GameManager.CONTAINERS;
 
 
 
@@ -173,7 +171,7 @@ public class Board : MonoBehaviour {
 
         // Index - x is the sibling index of the row's first cell. For example, with 15 columns a
         // cell at x = 4, y = 2 has Index 19, so the row spans siblings 15 to 29.
-        int limitStart = currectIndex - cell.x;                                //left cell   position
+        int limitStart = cell.Index - cell.x;                                //left cell   position
         // The row end uses a fixed width of 15 cells rather than CONTAINERS.
         int limitEnd = limitStart + 14;  // right Cell Position
 
@@ -189,7 +187,7 @@ public class Board : MonoBehaviour {
         while (limitStart != i)
         {
             i--;
-            GameObject goLeft = (GameObject)this.transform.GetChild(i).gameObject;
+            GameObject goLeft = this.transform.GetChild(i).gameObject;
 
             if (goLeft.transform.childCount != 0)
             {
@@ -204,7 +202,7 @@ public class Board : MonoBehaviour {
         while (limitEnd != i)
         {
             i++;
-            GameObject goRight = (GameObject)this.transform.GetChild(i).gameObject;
+            GameObject goRight = this.transform.GetChild(i).gameObject;
             if (goRight.transform.childCount != 0)
             {
                 positionRight.Add(goRight.transform.GetComponent<Cell>());
@@ -217,15 +215,14 @@ public class Board : MonoBehaviour {
 
         if (positionLeft != null && positionLeft.Count > 0)
         {
-            int Loop = positionLeft.Count - 1;
             // Left cells are reversed so that positionRow reads left to right.
-            for (int k1 = Loop; k1 >= 0; k1--)
+            for (int k1 = positionLeft.Count - 1; k1 >= 0; k1--)
             {
                 positionRow.Add(positionLeft[k1]);
             }
         }
 
-        positionRow.Add(this.transform.GetChild(SiblingIndex).gameObject.transform.GetComponent<Cell>());
+        positionRow.Add(this.transform.GetChild(SiblingIndex).GetComponent<Cell>());
 
         if (positionRight != null && positionRight.Count > 0)
         {
@@ -247,7 +244,7 @@ public class Board : MonoBehaviour {
                 // True means the word is new. It is cleared when an already queued word contains
                 // this one; that entry is then overwritten with this word and its cells instead of
                 // a second entry being added.
-                bool isDuplicate = true;
+                bool isNewWord = true;
 
                 if (CheckWordList != null && CheckWordList.Count > 0)
                 {
@@ -257,10 +254,10 @@ public class Board : MonoBehaviour {
                         {
                             CheckWordList[i1].word = Word;
                             CheckWordList[i1].WordList = positionRow;
-                            isDuplicate = false;
+                            isNewWord = false;
                         }
                     }
-                    if (isDuplicate)
+                    if (isNewWord)
                     {
                         CheckWordList.Add(new CheckWordModel(Word, false, positionRow));
                     }
@@ -287,16 +284,15 @@ public class Board : MonoBehaviour {
 
         // Sibling index of the bottom cell in this column. With 15 columns and x = 4 this is 225 -
         // 11 - 1 = 213, which is 14 * 15 + 3.
-        int endlimitColumn = k - (GameManager.CONTAINERS - cell.x) - 1; 
+        int endlimitColumn = cellCount - (GameManager.CONTAINERS - cell.x) - 1; 
 
         positionColumn = new List<Cell>();
         i = SiblingIndex;
         while (startLimitColumn != i)
         {
-            // A stride of 15 child indices moves up or down one row. This is hard-coded to match
-            // the 15-wide row span.
-            i = i - 15;
-            GameObject goUp = (GameObject)this.transform.GetChild(i).gameObject;
+            // A stride of CONTAINERS child indices moves up or down one row.
+            i = i - GameManager.CONTAINERS;
+            GameObject goUp = this.transform.GetChild(i).gameObject;
 
             if (goUp.transform.childCount != 0)
             {
@@ -311,8 +307,8 @@ public class Board : MonoBehaviour {
         i = SiblingIndex;
         while (endlimitColumn != i)
         {
-            i = i + 15;
-            GameObject goDown = (GameObject)this.transform.GetChild(i).gameObject;
+            i = i + GameManager.CONTAINERS;
+            GameObject goDown = this.transform.GetChild(i).gameObject;
 
             if (goDown.transform.childCount != 0)
             {
@@ -326,14 +322,13 @@ public class Board : MonoBehaviour {
 
         if (positionUp != null && positionUp.Count > 0)
         {
-            int Loop = positionUp.Count - 1;
-            for (int k1 = Loop; k1 >= 0; k1--)
+            for (int k1 = positionUp.Count - 1; k1 >= 0; k1--)
             {
                 positionColumn.Add(positionUp[k1]);
             }
         }
 
-        positionColumn.Add(this.transform.GetChild(SiblingIndex).gameObject.transform.GetComponent<Cell>());
+        positionColumn.Add(this.transform.GetChild(SiblingIndex).GetComponent<Cell>());
 
         if (positionDown != null && positionDown.Count > 0)
         {
@@ -350,7 +345,7 @@ public class Board : MonoBehaviour {
                 column = column + positionColumn[m].tile.alphabet;
             }
 
-            bool isDuplicate = true;
+            bool isNewWord = true;
 
 
             if (column != null && column.Length > 1)
@@ -364,10 +359,10 @@ public class Board : MonoBehaviour {
                         {
                             CheckWordList[i1].word = column;
                             CheckWordList[i1].WordList = positionColumn;
-                            isDuplicate = false;
+                            isNewWord = false;
                         }
                     }
-                    if (isDuplicate)
+                    if (isNewWord)
                     {
                         CheckWordList.Add(new CheckWordModel(column, false, positionColumn));
                     }
@@ -423,7 +418,7 @@ public class Board : MonoBehaviour {
     void OnPopupSelect(string SelectedChar, int position)
     {
         // The position is a sibling index, so the joker's cell is looked up by child order.
-        Cell goCell = this.transform.GetChild(position).gameObject.transform.GetComponent<Cell>();
+        Cell goCell = this.transform.GetChild(position).GetComponent<Cell>();
         // The chosen letter replaces the joker's letter and score before the words are rebuilt.
         // OnButtonClear restores JOKERCHAR and its score if the tile is taken back.
         goCell.tile.alphabet = SelectedChar;
@@ -472,11 +467,11 @@ public class Board : MonoBehaviour {
                 {
                     isCurrectPosition = true;
                 }
-                else if (cell.y < GameManager.CONTAINERS && this.transform.GetChild(position + 15).transform.childCount > 0) // Down
+                else if (cell.y < GameManager.CONTAINERS && this.transform.GetChild(position + GameManager.CONTAINERS).transform.childCount > 0) // Down
                 {
                     isCurrectPosition = true;
                 }
-                else if (cell.y > 1 && this.transform.GetChild(position - 15).transform.childCount > 0) // Up
+                else if (cell.y > 1 && this.transform.GetChild(position - GameManager.CONTAINERS).transform.childCount > 0) // Up
                 {
                     isCurrectPosition = true;
                 }
@@ -499,11 +494,11 @@ public class Board : MonoBehaviour {
     }
 
 
-    void CheckWord(int position)
+    void CheckWord(int wordIndex)
     {
-        if (CheckWordList != null && CheckWordList.Count >= position)
+        if (CheckWordList != null && CheckWordList.Count >= wordIndex)
         {
-            string word = CheckWordList[position].word;
+            string word = CheckWordList[wordIndex].word;
             if (word != null && word.Length > 0)
             {
                 APIManager.Instance.CheckWord(word, true, GameManager.Instance.boardId, GameManager.Instance.GameType, OnAPICheckWord);
@@ -561,7 +556,6 @@ public class Board : MonoBehaviour {
                     if (!Tile.isWordChar)
                     {
                         Tile.TileOriginalColor();
-                        Tile.isWordChar = false;
                     }
                 }
             }
@@ -582,35 +576,35 @@ public class Board : MonoBehaviour {
 
         previousCell = null;
         int TotalWordScore = 0;
-        int dw = 0;
-        int tw = 0;
-        JSONNode latter = JSON.Parse(GameManager.Instance.Latter);
+        int doubleWordCount = 0;
+        int tripleWordCount = 0;
+        JSONNode letters = JSON.Parse(GameManager.Instance.Latter);
         List<Tile> placed = new List<Tile>();
         for (int k = 0; k < CheckWordList.Count; k++)
         {
             for (int j = 0; j < CheckWordList[k].WordList.Count; j++)
             {
                 Tile Tile = CheckWordList[k].WordList[j].tile;
-                string ChartType = Tile.isWordChar && !placed.Contains(Tile) ? string.Empty : CheckWordList[k].WordList[j].type;
-                if (ChartType.Equals("tl"))
+                string cellType = Tile.isWordChar && !placed.Contains(Tile) ? string.Empty : CheckWordList[k].WordList[j].type;
+                if (cellType.Equals("tl"))
                 {
                     TotalWordScore = TotalWordScore + (Tile.CharacterScore * 3);
                     Tile.ScoreText.text = (Tile.CharacterScore * 3).ToString();
                 }
-                else if (ChartType.Equals("dl"))
+                else if (cellType.Equals("dl"))
                 {
                     TotalWordScore = TotalWordScore + (Tile.CharacterScore * 2);
                     Tile.ScoreText.text = (Tile.CharacterScore * 2).ToString();
                 }
                 else
                 {
-                    if (ChartType.Equals("dw"))
+                    if (cellType.Equals("dw"))
                     {
-                        dw = dw + 1;
+                        doubleWordCount = doubleWordCount + 1;
                     }
-                    if (ChartType.Equals("tw"))
+                    if (cellType.Equals("tw"))
                     {
-                        tw = tw + 1;
+                        tripleWordCount = tripleWordCount + 1;
                     }
                     TotalWordScore = TotalWordScore + Tile.CharacterScore;
                 }
@@ -636,12 +630,12 @@ public class Board : MonoBehaviour {
 
                     // Indexes go stale once a letter has left the list, so the first entry with
                     // this tile's letter (a joker's "*") leaves it.
-                    for (int n = 0; latter != null && n < latter.Count; n++)
+                    for (int n = 0; letters != null && n < letters.Count; n++)
                     {
-                        if (latter[n].Value.Equals(Tile.isJoker ? GameManager.JOKERCHAR : Tile.alphabet))
+                        if (letters[n].Value.Equals(Tile.isJoker ? GameManager.JOKERCHAR : Tile.alphabet))
                         {
-                            latter.Remove(n);
-                            GameManager.Instance.Latter = latter.ToString();
+                            letters.Remove(n);
+                            GameManager.Instance.Latter = letters.ToString();
                             break;
                         }
                     }
@@ -657,11 +651,11 @@ public class Board : MonoBehaviour {
 
         // Each tw triples the total and each dw doubles it, so the multipliers stack
         // multiplicatively.
-        for (int k = 0; k < tw; k++)
+        for (int k = 0; k < tripleWordCount; k++)
         {
             TotalWordScore = TotalWordScore * 3;
         }
-        for (int k = 0; k < dw; k++)
+        for (int k = 0; k < doubleWordCount; k++)
         {
             TotalWordScore = TotalWordScore * 2;
         }
@@ -679,11 +673,11 @@ public class Board : MonoBehaviour {
         }
         for (int i = 0; i < this.transform.childCount; i++)
         {
-            GameObject goCell = (GameObject)this.transform.GetChild(i).gameObject;
+            GameObject goCell = this.transform.GetChild(i).gameObject;
 
             if (goCell.transform.childCount != 0)
             {
-                GameObject go = (GameObject)goCell.transform.GetChild(0).gameObject;
+                GameObject go = goCell.transform.GetChild(0).gameObject;
                 Tile Tile = go.GetComponent<Tile>();
 
                 // Only uncommitted tiles go back to their rack slot and original sibling order.
@@ -723,14 +717,14 @@ public class Board : MonoBehaviour {
         // Returning placed tiles first keeps the rack consistent before the slots are rebuilt from
         // the dealt letters, which are put in a random order (each swaps with one at or before it).
         OnButtonClear();
-        JSONNode Latters = JSON.Parse(GameManager.Instance.Latter);
-        for (int k = Latters != null ? Latters.Count - 1 : 0; k > 0; k--)
+        JSONNode letters = JSON.Parse(GameManager.Instance.Latter);
+        for (int k = letters != null ? letters.Count - 1 : 0; k > 0; k--)
         {
             int r = UnityEngine.Random.Range(0, k + 1);
-            JSONNode Char = Latters[r];
-            Latters[r] = Latters[k];
-            Latters[k] = Char;
-            GameManager.Instance.Latter = Latters.ToString();
+            JSONNode Char = letters[r];
+            letters[r] = letters[k];
+            letters[k] = Char;
+            GameManager.Instance.Latter = letters.ToString();
         }
         CreateTileObject();
     }
@@ -788,7 +782,6 @@ public class Board : MonoBehaviour {
         GameManager.Instance.boardId = data[0]["BoardId"].Value;
         GameManager.Instance.GameTurn = data[0]["Turn"].AsInt;
         GameManager.Instance.GameType = data[0]["GameTypeId"].Value;
-        string GameType = data[0]["BoardType"].Value;
 
         GameManager.Instance.Latter = Letter;
         GameManager.Instance.BoardLayout = JSON.Parse(boardLayout);
@@ -821,8 +814,8 @@ public class Board : MonoBehaviour {
 
     public void CreateTileObject()
     {
-        JSONNode Latters = JSON.Parse(GameManager.Instance.Latter);
-        if (Latters != null && Latters.Count > 0)
+        JSONNode letters = JSON.Parse(GameManager.Instance.Latter);
+        if (letters != null && letters.Count > 0)
         {
             // Every slot is emptied, as committed letters have left the list and the slots past
             // its end would keep their old tiles. Each dealt letter k goes into slot k; Tile.index
@@ -831,13 +824,13 @@ public class Board : MonoBehaviour {
             {
                 Utilitties.Clear(slot);
             }
-            for (int k = 0; k < Latters.Count; k++)
+            for (int k = 0; k < letters.Count; k++)
             {
-                GameObject newTile = (GameObject)Instantiate(TilePrefab);
+                GameObject newTile = Instantiate(TilePrefab);
                 Tile Tile = newTile.GetComponent<Tile>();
-                Tile.alphabet = Latters[k];
-                Tile.t.text = Latters[k];
-                Tile.CharacterScore = GetTheSingleCharPoint(Latters[k]);
+                Tile.alphabet = letters[k];
+                Tile.t.text = letters[k];
+                Tile.CharacterScore = GetTheSingleCharPoint(letters[k]);
                 Tile.ScoreText.text = Tile.CharacterScore.ToString();
                 if (Tile.alphabet.Equals(GameManager.JOKERCHAR))
                 {
@@ -853,11 +846,11 @@ public class Board : MonoBehaviour {
     void ReadCharPoint()
     {
         latersScore.Clear();
-        JSONNode soreLatter = JSON.Parse(AllString.STRJSON);
+        JSONNode scoreTable = JSON.Parse(AllString.STRJSON);
 
-        for (int i = 0; i < soreLatter["score"].Count; i++)
+        for (int i = 0; i < scoreTable["score"].Count; i++)
         {
-            latersScore.Add(new LaterScoreValue(soreLatter["score"][i]["char"].Value, soreLatter["score"][i]["latterScore"].AsInt));
+            latersScore.Add(new LaterScoreValue(scoreTable["score"][i]["char"].Value, scoreTable["score"][i]["latterScore"].AsInt));
         }
     }
 
@@ -881,7 +874,7 @@ public class Board : MonoBehaviour {
     {
         for (int i = 0; i < this.transform.childCount; i++)
         {
-            GameObject goCell = (GameObject)this.transform.GetChild(i).gameObject;
+            GameObject goCell = this.transform.GetChild(i).gameObject;
 
             // Existing tiles are taken off their cells and destroyed before rebuilding. Destroy
             // takes effect at the end of the frame, so a tile left on its cell would keep the cell
@@ -897,13 +890,13 @@ public class Board : MonoBehaviour {
         {
             for (int p = 0; p < GameManager.Instance.BoardData["BoardData"].Count; p++)
             {
-                Transform gameObject = (Transform)this.transform.GetChild(GameManager.Instance.BoardData["BoardData"][p]["position"].AsInt).transform;
-                if (gameObject.childCount == 0)
+                Transform cellTransform = this.transform.GetChild(GameManager.Instance.BoardData["BoardData"][p]["position"].AsInt);
+                if (cellTransform.childCount == 0)
                 {
-                    GameObject newTile = (GameObject)Instantiate(TilePrefab);
+                    GameObject newTile = Instantiate(TilePrefab);
 
                     Tile Tile = newTile.GetComponent<Tile>();
-                    Cell goCell = (gameObject).GetComponent<Cell>();
+                    Cell goCell = cellTransform.GetComponent<Cell>();
                     goCell.tile = Tile;
                     Tile.cell = goCell;
                     Tile.alphabet = GameManager.Instance.BoardData["BoardData"][p]["Char"].Value;
@@ -915,7 +908,7 @@ public class Board : MonoBehaviour {
                     Tile.TileChangeColor();
                     Tile.isWordChar = true;
                     Tile.enabled = false;
-                    newTile.transform.SetParent(gameObject, false);
+                    newTile.transform.SetParent(cellTransform, false);
                 }
             }
         }
@@ -926,21 +919,21 @@ public class Board : MonoBehaviour {
         {
             for (int i = 0; i < BoardLayout["dw"].Count; i++)
             {
-                GameObject go = (GameObject)this.transform.GetChild(int.Parse(BoardLayout["dw"][i])).gameObject;
+                GameObject go = this.transform.GetChild(int.Parse(BoardLayout["dw"][i])).gameObject;
                 go.GetComponent<Image>().sprite = dw;
                 Cell Cell = go.GetComponent<Cell>();
                 Cell.type = "dw";
             }
             for (int i = 0; i < BoardLayout["tw"].Count; i++)
             {
-                GameObject go = (GameObject)this.transform.GetChild(int.Parse(BoardLayout["tw"][i])).gameObject;
+                GameObject go = this.transform.GetChild(int.Parse(BoardLayout["tw"][i])).gameObject;
                 go.GetComponent<Image>().sprite = tw;
                 Cell Cell = go.GetComponent<Cell>();
                 Cell.type = "tw";
             }
             for (int i = 0; i < BoardLayout["tl"].Count; i++)
             {
-                GameObject go = (GameObject)this.transform.GetChild(int.Parse(BoardLayout["tl"][i])).gameObject;
+                GameObject go = this.transform.GetChild(int.Parse(BoardLayout["tl"][i])).gameObject;
                 go.GetComponent<Image>().sprite = tl;
                 Cell Cell = go.GetComponent<Cell>();
                 Cell.type = "tl";
@@ -953,7 +946,7 @@ public class Board : MonoBehaviour {
             }
             for (int i = 0; i < BoardLayout["dl"].Count; i++)
             {
-                GameObject go = (GameObject)this.transform.GetChild(int.Parse(BoardLayout["dl"][i])).gameObject;
+                GameObject go = this.transform.GetChild(int.Parse(BoardLayout["dl"][i])).gameObject;
                 go.GetComponent<Image>().sprite = dl;
                 Cell Cell = go.GetComponent<Cell>();
                 Cell.type = "dl";
@@ -964,7 +957,7 @@ public class Board : MonoBehaviour {
             }
             // The centre cell is set last, so its "st" type overrides any multiplier type listed
             // at that position.
-            GameObject goCenter = (GameObject)this.transform.GetChild(GameManager.BOARDCENTER).gameObject;
+            GameObject goCenter = this.transform.GetChild(GameManager.BOARDCENTER).gameObject;
             goCenter.GetComponent<Image>().sprite = st;
             Cell CenterCell = goCenter.GetComponent<Cell>();
             CenterCell.type = "st";
@@ -988,16 +981,16 @@ public class Board : MonoBehaviour {
     /// </summary>
     public void setDiceCount()
     {
-        int string_length = 0;
+        int filledSlots = 0;
         for (int k = 0; k < TileParents.Length; k++)
         {
             if (TileParents[k].childCount > 0)
             {
-                string_length = string_length + 1;
+                filledSlots = filledSlots + 1;
             }
         }
 
-        GameScreen.Instance.SetDiceCount(string_length);
+        GameScreen.Instance.SetDiceCount(filledSlots);
     }
 
 

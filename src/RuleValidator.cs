@@ -134,7 +134,7 @@ public class RuleValidator : MonoBehaviour {
     /// <summary>
     /// Parent transform of each of the 20 tray slots, indexed by slot.
     /// </summary>
-    private Transform[] TileParents = new Transform[20];
+    private Transform[] TileParents = new Transform[GameManager.TOTAL_PLACES];
 
     #region Awake & Click Events
     private void Awake()
@@ -189,7 +189,7 @@ public class RuleValidator : MonoBehaviour {
 
         // An allocated grid is reused. plusGameCleanup nulls it, so each board load gets a fresh
         // array.
-        if (grid == null || (grid != null && grid.Length == 0))
+        if (grid == null || grid.Length == 0)
             grid = new LetterContainer[225];
 
         int count = 0;
@@ -197,15 +197,15 @@ public class RuleValidator : MonoBehaviour {
         for (int i = 0, length = GameManager.CONTAINERS * GameManager.CONTAINERS; i < length; i++)
         {
             GameObject container = Instantiate(CellPrefab);
-            LetterContainer letterConntainer = container.GetComponent<LetterContainer>();
+            LetterContainer letterContainer = container.GetComponent<LetterContainer>();
 
-            letterConntainer.name = letterConntainer.Value = string.Empty + count;
+            letterContainer.name = letterContainer.Value = string.Empty + count;
 
             string tile = getCorrectTile(count + "");
 
-            letterConntainer.IsBoardLetterContainer = true;
-            letterConntainer.Tile = tile;
-            grid[i] = letterConntainer;
+            letterContainer.IsBoardLetterContainer = true;
+            letterContainer.Tile = tile;
+            grid[i] = letterContainer;
             count++;
             container.transform.SetParent(cellParent, false);
 
@@ -224,32 +224,32 @@ public class RuleValidator : MonoBehaviour {
         }
 
         //make center tile star  
-        grid[112].GetComponent<Image>().sprite = st;
+        grid[GameManager.BOARDCENTER].GetComponent<Image>().sprite = st;
 
         tray = new List<LetterContainer>();
 
         // Create Tray
-        for (int i = 0; i < 20; i++)
+        for (int i = 0; i < GameManager.TOTAL_PLACES; i++)
         {
             // TileParents[i] and tray[i] refer to the same slot, and placeLetters relies on that
             // pairing.
-            GameObject letter1 = Instantiate(BlankTile);
-            TileParents[i] = letter1.transform;
-            letter1.transform.SetParent(TileParent, false);
-            LetterContainer trays = letter1.GetComponent<LetterContainer>();
-            trays.IsBoardLetterContainer = false;
-            trays.Tile = GameManager.Plank;
-            tray.Add(trays);
+            GameObject slotObject = Instantiate(BlankTile);
+            TileParents[i] = slotObject.transform;
+            slotObject.transform.SetParent(TileParent, false);
+            LetterContainer slot = slotObject.GetComponent<LetterContainer>();
+            slot.IsBoardLetterContainer = false;
+            slot.Tile = GameManager.Plank;
+            tray.Add(slot);
         }
 
         GridLayoutGroup gridLayout = GetComponent<GridLayoutGroup>();
         // Fifteen cells fill the canvas width minus 50 units of margin, so a 1080-wide canvas
         // gives cells about 68.67 units square.
-        float width = (CanvasRectTransform.rect.width - 50) / 15f;
+        float width = (CanvasRectTransform.rect.width - 50) / GameManager.CONTAINERS;
         gridLayout.cellSize = new Vector2(width ,width);
         gridLayout.constraintCount = GameManager.CONTAINERS;
         // The scroll area is sized to exactly 15 cells each way.
-        scrollRect.sizeDelta = new Vector2(gridLayout.cellSize.x * 15, gridLayout.cellSize.y * 15);
+        scrollRect.sizeDelta = new Vector2(gridLayout.cellSize.x * GameManager.CONTAINERS, gridLayout.cellSize.y * GameManager.CONTAINERS);
     }
     #endregion
 
