@@ -43,11 +43,10 @@ public class Cell : MonoBehaviour, IDropHandler {
 
             // The tile's position is the cell's sibling index, which is the same index CheckLater
             // and BoardData use.
-            tile = Tile.draggedTile.transform.transform.transform.gameObject.GetComponent<Tile>();
+            tile = Tile.draggedTile.GetComponent<Tile>();
             tile.position = this.transform.GetSiblingIndex();
             tile.cell = this;
-            Vector3 position = this.transform.position;
-            Debug.Log("position" + position);
+            Debug.Log("position" + this.transform.position);
             RectTransform rt = Tile.draggedTile.transform as RectTransform;
             rt.SetParent(this.transform, false);
             rt.localScale = new Vector3(1f, 1f, 1f);
@@ -58,7 +57,7 @@ public class Cell : MonoBehaviour, IDropHandler {
             Debug.Log("GetSiblingIndex : " + this.transform.GetSiblingIndex());
 
 
-            if (tile.isJoker == true)
+            if (tile.isJoker)
             {
                 GameManager.Instance.board.showJokerPopup(this.transform.GetSiblingIndex());
             }
