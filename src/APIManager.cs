@@ -13,7 +13,7 @@ public class APIManager : MonoBehaviour
     const string liveServer = "http://live-server.example/public/api";
     const string developement = "http://dev-server.example/public/api";
 
-    private string URL = "http://live-server.example/public/api";
+    private string URL = liveServer;
     public string imageURl = IMAGEPATHLIVE;
 
     private string isEncrypted = "no";
@@ -37,7 +37,7 @@ public class APIManager : MonoBehaviour
     private bool currentAllData;
     private float timeOut = 15f;
     public bool IsAutoLogin;
-    private int count;
+    private int failedRequestCount;
     public bool DeletePlayerprefs;
     public bool IsTestBuild;
     // Server address set by the start (--server); when set, Awake uses it in place of the live/dev addresses.
@@ -311,13 +311,13 @@ public class APIManager : MonoBehaviour
     #endregion
 
     #region Friend List
-    public void SearchFriend(string sreachStr, APIDelegate callback)
+    public void SearchFriend(string searchWord, APIDelegate callback)
     {
         needLoadingScreen = true;
         MyForm form = new MyForm();
         form.AddField("method", "searchfriend");
         form.AddField("token", token);
-        form.AddField("searchword", sreachStr);
+        form.AddField("searchword", searchWord);
         form.AddField("isEncrypted", isEncrypted);
         StartCoroutine(Request("searchfriend", form, callback));
     }
@@ -610,7 +610,7 @@ public class APIManager : MonoBehaviour
         {
             if (string.IsNullOrEmpty(www.error))
             {
-                count = 0;
+                failedRequestCount = 0;
                 JSONNode data = JSON.Parse(www.text);
 
                 if (isAllData || apiName.Equals("CheckWord"))
@@ -670,7 +670,7 @@ public class APIManager : MonoBehaviour
             else
             {
                 msg += "Error \n" + www.error;
-                count++;
+                failedRequestCount++;
                 if (apiName.Equals("getNewgames"))
                 {
                     GameListPopup.Instance.RefreshingText.SetActive(false);
@@ -680,7 +680,7 @@ public class APIManager : MonoBehaviour
                     InterMediatePopup.Instance.RefreshingText.SetActive(false);
                 }
 
-                if (count > 3)
+                if (failedRequestCount > 3)
                 {
                     ScreenManager.Instance.ShowConfirm(AllString.POPUPTITLE,
                          msg + "\n" + AllString.RETRY, AllString.BUTTONJaa, AllString.BUTTONNee, 
