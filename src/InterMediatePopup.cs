@@ -24,7 +24,7 @@ public class InterMediatePopup : MonoBehaviour
 	public GameObject sampleCurrentGameButton;
 	public bool Finished;
 	public bool IsFromSubmitRound;
-	private string GameTyeId = string.Empty;
+	private string GameTypeId = string.Empty;
 	private bool IsNextRoundAvailable;
 	public Text titleTxt;
 	private string BoardType = string.Empty;
@@ -306,14 +306,14 @@ public class InterMediatePopup : MonoBehaviour
 	/// </summary>
 	void CreateSortedList()
 	{
-		GameTyeId = GameManager.Instance.GameType;
+		GameTypeId = GameManager.Instance.GameType;
 
 		NoRoundFound.SetActive(UserScoresData.Count == 0);
 		for (int i = 0; i < UserScoresData.Count; i++)
 		{
-			GameObject gameObject = Instantiate(sampleCurrentGameButton);
-			childexpandable child = gameObject.GetComponent<childexpandable>();
-			gameObject.transform.SetParent(content.transform, false);
+			GameObject row = Instantiate(sampleCurrentGameButton);
+			childexpandable child = row.GetComponent<childexpandable>();
+			row.transform.SetParent(content.transform, false);
 			// Tied totals share the place of the row above. The next distinct total takes its list
 			// position, so totals of 100, 100 and 80 get places 1, 1 and 3.
 			if (i > 0 && UserScoresData[i].TotalScore == UserScoresData[i - 1].TotalScore)
@@ -401,7 +401,6 @@ public class InterMediatePopup : MonoBehaviour
 					DateTime startDate 			= System.Convert.ToDateTime(GameDataManager.Instance.CurrentContestRoundInfo[currentRound - 1]["StartDate"].Value);
 					DateTime currentTime 		= System.Convert.ToDateTime(ServerCurrentTime);
 					TimeSpan ts					= startDate - currentTime;
-					WaitingText.GetComponent<Text>().text	= string.Empty;
 					WaitingText.GetComponent<Text>().text	= AllString.ROUND + " " + currentRound + " " + AllString.startin + " ";
 					if(ts.Days > 0)
 					{
@@ -418,7 +417,7 @@ public class InterMediatePopup : MonoBehaviour
 					}
 					else if(ts.Seconds > 0 && ts.TotalMinutes < 1)
 					{
-						WaitingText.GetComponent<Text>().text += " " + 1 + " " + "minuten";
+						WaitingText.GetComponent<Text>().text += " " + 1 + " " + AllString.minutes;
 					}
 				}
 			}
@@ -485,9 +484,9 @@ public class InterMediatePopup : MonoBehaviour
 
 	void Clear(Transform parent)
 	{
-		foreach (Transform children in parent)
+		foreach (Transform child in parent)
 		{
-			Destroy(children.gameObject);
+			Destroy(child.gameObject);
 		}
 	}
 
@@ -534,9 +533,10 @@ public class InterMediatePopup : MonoBehaviour
 
 	public void Rematch()
 	{
-		// "1" is passed as the random-join flag. The other players come from PlayersAdded.
-		string isRandomGameJoin = "1";
-		APIManager.Instance.CreateGame(GameTyeId, isRandomGameJoin, BoardType, PlayersAdded, OnAPICreateNewGame);
+		// "1" is passed as the game state, as a new game from CreateGameNew. The other players come
+		// from PlayersAdded.
+		string gameStateId = "1";
+		APIManager.Instance.CreateGame(GameTypeId, gameStateId, BoardType, PlayersAdded, OnAPICreateNewGame);
 	}
 
 	void OnAPICreateNewGame(JSONNode data)
@@ -566,8 +566,7 @@ public class InterMediatePopup : MonoBehaviour
 
 	private List<UserScores> SortListByTotalScore(List<UserScores> data)
 	{
-		var newList = data.OrderByDescending(user => user.TotalScore);
-		return newList.ToList<UserScores>();
+		return data.OrderByDescending(user => user.TotalScore).ToList();
 	}
 
 	public void OnContestInfoClick()
@@ -577,17 +576,15 @@ public class InterMediatePopup : MonoBehaviour
 
 	void OnGetContest(JSONNode data)
 	{
-		ContestDetailPopup.gameObject.SetActive(true);
+		ContestDetailPopup.SetActive(true);
 		// Only the first contest in the response is shown. The start date is reformatted to
 		// dd/MM/yy, while the end date is passed through as received.
 		int index			= 0;
 		Contest contest 	= new Contest();
 		contest.ContestName	= data[index]["Name"].Value;
 		contest.ContestId	= data[index]["Id"].Value;
-		string startDate	= System.Convert.ToDateTime(data[index]["StartDate"].Value).ToString("dd/MM/yy");
-		contest.StartDate	= startDate;
-		string endDate		= data[index]["EndDate"].Value;
-		contest.EndDate		= endDate;
+		contest.StartDate	= System.Convert.ToDateTime(data[index]["StartDate"].Value).ToString("dd/MM/yy");
+		contest.EndDate		= data[index]["EndDate"].Value;
 		contest.Description	= data[index]["Description"].Value;
 		contest.GameTypeId	= data[index]["GameTypeId"].Value;
 		// If no game type matches, contest.GameType is left unset.
