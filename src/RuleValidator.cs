@@ -314,8 +314,8 @@ public class RuleValidator : MonoBehaviour {
             wordArray.Clear();
 
         wordArray = new List<List<LetterContainer>>();
-        int _y = -1;
-        int _x = -1;
+        int prevY = -1;
+        int prevX = -1;
 
         bool isHorizontal = true;
         bool isVertical = true;
@@ -324,19 +324,19 @@ public class RuleValidator : MonoBehaviour {
         {
             LetterContainer letter = potentialWord[i];
             // value is the index in the grid. And grid is a 1Dimensional array so we have to convert 1D to 2D
-            int x = (int)Math.Floor(float.Parse(letter.Value) % GameManager.CONTAINERS);
+            int x = int.Parse(letter.Value) % GameManager.CONTAINERS;
             int y = int.Parse(letter.Value) / GameManager.CONTAINERS;
 
             // A single new tile leaves both isHorizontal and isVertical true, so both gap checks
             // below run for it.
-            if (y != _y && _y != -1)
+            if (y != prevY && prevY != -1)
                 isHorizontal = false;
 
-            if (x != _x && _x != -1)
+            if (x != prevX && prevX != -1)
                 isVertical = false;
 
-            _y = y;
-            _x = x;
+            prevY = y;
+            prevX = x;
         }
         // All new tiles of one move must share one row or one column. Otherwise the placement is
         // rejected before any word is read.
@@ -459,7 +459,7 @@ public class RuleValidator : MonoBehaviour {
 
             // A cell continues the current run only if it sits directly right of the previous
             // occupied cell in the same row. A row change or a gap starts a new run.
-            if ((y == _y) && (x == _x + 1))
+            if ((y == prevY) && (x == prevX + 1))
             {
                 word += letter.Letter.Value;
                 letters.Add(letter);
@@ -506,8 +506,8 @@ public class RuleValidator : MonoBehaviour {
                 letters.Clear();
             }
 
-            _y = y;
-            _x = x;
+            prevY = y;
+            prevX = x;
         }
 
         word = string.Empty;
@@ -518,15 +518,15 @@ public class RuleValidator : MonoBehaviour {
             // Maps i to a column-major walk: x = i / 15 and y = i % 15 with 15 containers, so i =
             // 17 visits column 1, row 2, which is cell 31. This lets the same run logic read
             // vertical words from top to bottom.
-            int x = (int)Math.Floor((float)(i / GameManager.CONTAINERS) * 1.0);
-            int y = (int)Math.Floor((float)(((i) + (GameManager.CONTAINERS) * x) % GameManager.CONTAINERS) * 1.0);
+            int x = i / GameManager.CONTAINERS;
+            int y = i % GameManager.CONTAINERS;
             LetterContainer container = grid[x + GameManager.CONTAINERS * y];
 
             if (container.Occupied)
             {
                 // word was emptied before this scan, so the first occupied cell always starts a
                 // fresh run instead of joining one left from the horizontal pass.
-                if ((y == _y + 1) && (x == _x) && word.Length > 0)
+                if ((y == prevY + 1) && (x == prevX) && word.Length > 0)
                 {
                     word += container.Letter.Value;
                     letters.Add(container);
@@ -557,8 +557,8 @@ public class RuleValidator : MonoBehaviour {
                     letters.Clear();
                     letters.Add(container);
                 }
-                _x = x;
-                _y = y;
+                prevX = x;
+                prevY = y;
             }
 
             // Closes a run that reaches the bottom of the last column.
@@ -622,10 +622,10 @@ public class RuleValidator : MonoBehaviour {
         int size = GameManager.CONTAINERS * GameManager.CONTAINERS;
         int surroundsLimit = 4;
 
-        // Which row is container in?
-        int y = int.Parse(container.Value) % GameManager.CONTAINERS;
         // Which col is container in?
-        int x = int.Parse(container.Value) / GameManager.CONTAINERS;
+        int col = int.Parse(container.Value) % GameManager.CONTAINERS;
+        // Which row is container in?
+        int row = int.Parse(container.Value) / GameManager.CONTAINERS;
         int index = int.Parse(container.Value);
         // Index of left letter
         int l = index - 1;
@@ -655,11 +655,11 @@ public class RuleValidator : MonoBehaviour {
             if (!surroundingContainer.Occupied)
                 continue;
 
-            int sy = int.Parse(surroundingContainer.Value) % GameManager.CONTAINERS;
-            int sx = int.Parse(surroundingContainer.Value) / GameManager.CONTAINERS;
+            int neighbourCol = int.Parse(surroundingContainer.Value) % GameManager.CONTAINERS;
+            int neighbourRow = int.Parse(surroundingContainer.Value) / GameManager.CONTAINERS;
 
-            // does it have x,y-1 or x,y+1
-            if (sy == y || sx == x)
+            // is it in the same column or the same row
+            if (neighbourCol == col || neighbourRow == row)
                 return true;
         }
         return false;
@@ -676,7 +676,7 @@ public class RuleValidator : MonoBehaviour {
     {
         int size = GameManager.CONTAINERS * GameManager.CONTAINERS;
         int surroundsLimit = 4;
-        int starContection = 0;
+        int starConnections = 0;
 
         if (wordsArray.Count == 1)
             return true;
@@ -684,8 +684,7 @@ public class RuleValidator : MonoBehaviour {
         for (int i = 0; i < wordsArray.Count; i++)
         {
 
-            List<LetterContainer> letters = new List<LetterContainer>();
-            letters = wordsArray[i];
+            List<LetterContainer> letters = wordsArray[i];
 
             LetterContainer letter = letters[0];
 
@@ -706,10 +705,10 @@ public class RuleValidator : MonoBehaviour {
 
                 int index = int.Parse(container.Value);
                 // Reaching the centre counts this word once and stops its search.
-                if (index == 112)
+                if (index == GameManager.BOARDCENTER)
                 {
                     toCheck.Remove(container.Value);
-                    starContection++;
+                    starConnections++;
                     break;
                 }
 
@@ -722,9 +721,9 @@ public class RuleValidator : MonoBehaviour {
                 // Cells in the rightmost column (14, 29, …) have no right neighbour, and cells in
                 // the leftmost column (0, 15, …) have no left one. The -1 set here is skipped by
                 // the bounds check below.
-                if ((index + 1) % 15 == 0)
+                if ((index + 1) % GameManager.CONTAINERS == 0)
                     r = -1;
-                if (index % 15 == 0)
+                if (index % GameManager.CONTAINERS == 0)
                     l = -1;
 
                 int[] surrounds = {l,
@@ -762,7 +761,7 @@ public class RuleValidator : MonoBehaviour {
         }
 
         // if num of connect to star equal to num of total all word
-        return (wordsArray.Count == starContection);
+        return (wordsArray.Count == starConnections);
 
     }
     #endregion
@@ -787,9 +786,9 @@ public class RuleValidator : MonoBehaviour {
 
     private void OnAPICheckWord(JSONNode data)
     {
-        string valid = data["status"].Value;
-        Debug.Log("valid : " + valid);
-        if (valid.Equals("success"))
+        string status = data["status"].Value;
+        Debug.Log("valid : " + status);
+        if (status.Equals("success"))
         {
             // The server's form of the word is cached, so the next check of it skips the request.
             wordStringChecked= data["word_found"].Value;
@@ -824,7 +823,7 @@ public class RuleValidator : MonoBehaviour {
         {
             // Good word calculate score     
             calculateTotalScore();
-            bool isNoCheckLetter=true;
+            bool noNewTiles=true;
             //make loop of all board letter and check state==board change state to check laterchecked and get sprite from server and color is selected by user in premium.	
 
             for (int i = 0; i < alphabet.Count; i++)
@@ -838,12 +837,12 @@ public class RuleValidator : MonoBehaviour {
                     // Order groups the tiles of one confirmed move, so reverse can take back the
                     // latest move as a unit.
                     letter.Order = currentOrder;
-                    isNoCheckLetter=false;
+                    noNewTiles=false;
                 }
             }
 
             // With no newly placed tiles nothing is recorded, and currentOrder stays unchanged.
-            if(isNoCheckLetter)
+            if(noNewTiles)
                 return;
 
             //if the score list already has a key in it then update it's value
@@ -876,10 +875,6 @@ public class RuleValidator : MonoBehaviour {
 
             saveLettersInPreferences(false);
         }
-        else
-        {
-
-        }
     }
     #endregion
 
@@ -897,16 +892,15 @@ public class RuleValidator : MonoBehaviour {
         // how many are on a Double Word Landing Space 		
         int DWcount = 0;
 
-        int info = 0;
+        int wordScore = 0;
 
         //2. Get newly wordArray 
-        List<LetterContainer> letters = new List<LetterContainer>();
         lastWordScore = 0;
 
         for (int i = 0; i < wordArray.Count; i++)
         {
             bool isNewLetterOnBoardInCurrentWord = false;
-            letters = wordArray[i];
+            List<LetterContainer> letters = wordArray[i];
 
             if (letters != null && letters.Count > 0)
             {
@@ -926,31 +920,31 @@ public class RuleValidator : MonoBehaviour {
             if (!isNewLetterOnBoardInCurrentWord)
                 continue;
 
-            int eightOrBit = 0;
+            int newTileCount = 0;
             //3. Calculate single word score
             for (int j = 0; j < letters.Count; j++)
             {
                 LetterContainer letter = letters[j];
                 if (letter.Letter.State == Letter.letterState.board)
                 {
-                    eightOrBit++;
+                    newTileCount++;
                 }
 
-                // Look up Letter Value in Script and reset info					
+                // Look up Letter Value in Script and reset wordScore					
                 int letterVal = getScoreForLetter(letter.Letter.Value);
 
                 //Gotcha jokers have no value
                 if (!letter.Letter.TheJoker)
                 {
                     if (letter.Tile.Equals(GameManager.DL) && letter.Letter.State == Letter.letterState.board)
-                        info = info + (letterVal * 2);
+                        wordScore = wordScore + (letterVal * 2);
 
                     //if it's a triple letter tile
                     else if (letter.Tile.Equals(GameManager.TL) && letter.Letter.State == Letter.letterState.board)
-                        info = info + (letterVal * 3);
+                        wordScore = wordScore + (letterVal * 3);
 
                     else
-                        info = info + letterVal;
+                        wordScore = wordScore + letterVal;
                 }
                 // if container has Other Fields ....
                 if (letter.Tile.Equals(GameManager.TW) && letter.Letter.State == Letter.letterState.board)
@@ -959,34 +953,34 @@ public class RuleValidator : MonoBehaviour {
                 else if (letter.Tile.Equals(GameManager.DW) && letter.Letter.State == Letter.letterState.board)
                     DWcount++;
             }
-            Debug.Log("letetrscore : "+info);
+            Debug.Log("letetrscore : "+wordScore);
             // Word multipliers compound: two DW squares in one word multiply by 4, and a DW plus a
             // TW multiply by 6.
             for (int j = 0; j < DWcount; j++)
             {
-                info = info * 2;
+                wordScore = wordScore * 2;
             }
 
             for (int j = 0; j < TWcount; j++)
             {
-                info = info * 3;
+                wordScore = wordScore * 3;
             }
-            Debug.Log("wordScore : "+info);
+            Debug.Log("wordScore : "+wordScore);
             // Using seven or more new tiles in one word adds BONUS_EASY on top of the multiplied
             // score.
-            if (eightOrBit >= 7)
-                info += GameManager.BONUS_EASY;
+            if (newTileCount >= 7)
+                wordScore += GameManager.BONUS_EASY;
 
 
-            Debug.Log("newLettersPlaced : "+info);
+            Debug.Log("newLettersPlaced : "+wordScore);
 
-            // Multiplier counts and info are reset for each word, so one word's squares never
-            // affect another.
+            // Multiplier counts and wordScore are reset for each word, so one word's squares
+            // never affect another.
             TWcount = 0;
             DWcount = 0;
-            prevScore += info;
-            lastWordScore += info;
-            info = 0;
+            prevScore += wordScore;
+            lastWordScore += wordScore;
+            wordScore = 0;
 
             // lastWordScore is the move's running total over its words, so this can be sent more
             // than once per move as it grows.
@@ -1148,14 +1142,11 @@ public class RuleValidator : MonoBehaviour {
         // response.
         plusGameCleanup();
 
-        // Getting Data in Message 
-        string message = (string)data["message"];
-
         // Boardletter Data which is grid Layout of game
-        string letter = (data[0]["LetterJson"].Value);
+        string letterJson = (data[0]["LetterJson"].Value);
 
         // getting dw,dl,tw,tl string value    
-        string tiles = (data[0]["BoardLayout"].Value);
+        string layoutJson = (data[0]["BoardLayout"].Value);
 
         for (int i = 0; i < GameDataManager.Instance.GameTypeData.Count; i++)
         {
@@ -1179,7 +1170,7 @@ public class RuleValidator : MonoBehaviour {
         GameManager.Instance.boardId = data[0]["BoardId"].Value;
 
         GameManager.Instance.GameTurn = data[0]["Turn"].AsInt;
-        GameManager.Instance.Latter =letter;
+        GameManager.Instance.Latter =letterJson;
 
         prevRoundScore = data[0]["PreviousScore"].AsInt;
 
@@ -1192,23 +1183,23 @@ public class RuleValidator : MonoBehaviour {
         GameScreen.Instance.SetScoreText();
 
         //convert layout in to the dictionary
-        JSONNode layout = JSON.Parse(tiles);
+        JSONNode layout = JSON.Parse(layoutJson);
 
         if (layout != null && layout.Count > 0)
         {
             for (int i = 0; i < layout["dw"].Count; i++)
-                this.tiles[(string)layout["dw"][i]] = GameManager.DW;
+                tiles[layout["dw"][i]] = GameManager.DW;
 
 
             for (int i = 0; i < layout["tw"].Count; i++)
-                this.tiles[(string)layout["tw"][i]] = GameManager.TW;
+                tiles[layout["tw"][i]] = GameManager.TW;
 
 
             for (int i = 0; i < layout["tl"].Count; i++)
-                this.tiles[(string)layout["tl"][i]] = GameManager.TL;
+                tiles[layout["tl"][i]] = GameManager.TL;
 
             for (int i = 0; i < layout["dl"].Count; i++)
-                this.tiles[(string)layout["dl"][i]] = "DL";
+                tiles[layout["dl"][i]] = GameManager.DL;
 
         }
 
@@ -1219,12 +1210,12 @@ public class RuleValidator : MonoBehaviour {
        currentOrder = 0;
 
         // letters which are not check
-        if (letter != null && letter.Length > 0)
+        if (letterJson != null && letterJson.Length > 0)
         {
             if (letterList != null)
                 letterList = null;
 
-            JSONNode letters = JSON.Parse(letter);
+            JSONNode letters = JSON.Parse(letterJson);
             // letterList is only refilled when the response holds no more than TOTAL_LETTERS
             // letters. Otherwise it stays null.
             if (letters.Count <= GameManager.TOTAL_LETTERS)
@@ -1295,7 +1286,7 @@ public class RuleValidator : MonoBehaviour {
                     RemainingLettersTxt.text = Remaining+"";
                 }
                 else {
-                    RemainingLettersTxt.text = "" + 0;
+                    RemainingLettersTxt.text = "0";
                 }
             }
 
@@ -1309,7 +1300,7 @@ public class RuleValidator : MonoBehaviour {
         else if (gameType.Equals("X+") || gameType.Equals("X+ mini"))
         {
             RemainingLettersObj.gameObject.SetActive(true);
-            RemainingLettersTxt.text = "" + 94  ;
+            RemainingLettersTxt.text = "94";
         }
 
         // clear order list
@@ -1368,9 +1359,7 @@ public class RuleValidator : MonoBehaviour {
         scoresDictionary = PlayerPrefsManager.Instance.GetDictionaryPlayerPref("roundscores_" + gameID);
 
         // Stored running totals are kept only when this round already has earlier moves.
-        if (scoresDictionary != null && currentOrder > 0)
-        { }
-        else
+        if (scoresDictionary == null || currentOrder <= 0)
             scoresDictionary = new Dictionary<string, string>();
 
         // prevScore starts from the server's total score.
@@ -1386,8 +1375,7 @@ public class RuleValidator : MonoBehaviour {
             if (!data[0]["RoundScore"].Value.Equals("null") && data[0]["RoundScore"].Value != null && data[0]["RoundScore"].Value.Length > 0)
             {
                 currentOrder = 0;
-                string tworderScore = data[0]["RoundScore"].Value;
-                string[] roundScore = tworderScore.Split(',');
+                string[] roundScore = data[0]["RoundScore"].Value.Split(',');
                 for (int i = 0; i < roundScore.Length; i++)
                 {
                     // RoundScore entries are "points_order". currentOrder ends one past the
@@ -1464,26 +1452,26 @@ public class RuleValidator : MonoBehaviour {
         // when at least one entry is non-empty.
         if (trayLetters != null && trayLetters.Length > 0 && !trayLetters.Equals("null"))
         {
-            string[] trayLetter = trayLetters.Split(',');
+            string[] trayEntries = trayLetters.Split(',');
 
-            int count = 0;
-            if (trayLetter != null && trayLetter.Length > 0)
+            int nonEmptyCount = 0;
+            if (trayEntries != null && trayEntries.Length > 0)
             {
-                foreach (string str in trayLetter)
+                foreach (string str in trayEntries)
                 {
-                    if (str.Length > 0) count++;
+                    if (str.Length > 0) nonEmptyCount++;
                 }
             }
-            if (trayLetter != null && trayLetter.Length > 0 && count > 0)
+            if (trayEntries != null && trayEntries.Length > 0 && nonEmptyCount > 0)
             {
-                trayLetterList = new string[trayLetter.Length];
+                trayLetterList = new string[trayEntries.Length];
 
-                for (int i = 0; i < trayLetter.Length; i++)
+                for (int i = 0; i < trayEntries.Length; i++)
                 {
-                    if (trayLetter[i] == string.Empty)
+                    if (trayEntries[i] == string.Empty)
                         trayLetterList[i] = "*";
                     else
-                        trayLetterList[i] = trayLetter[i];
+                        trayLetterList[i] = trayEntries[i];
                 }
             }
         }
@@ -1550,24 +1538,23 @@ public class RuleValidator : MonoBehaviour {
             }
         }
         //convert layout in to the dictionary
-        string _tiles = (data[0]["BoardLayout"].Value);
-        JSONNode layout = JSON.Parse(_tiles);
+        JSONNode layout = JSON.Parse(data[0]["BoardLayout"].Value);
 
         if (layout != null && layout.Count > 0)
         {
             for (int i = 0; i < layout["dw"].Count; i++)
-                tiles[((string)layout["dw"][i])] = "DW";
+                tiles[layout["dw"][i]] = GameManager.DW;
 
 
             for (int i = 0; i < layout["tw"].Count; i++)
-                tiles[((string)layout["tw"][i])] =GameManager.TW;
+                tiles[layout["tw"][i]] =GameManager.TW;
 
 
             for (int i = 0; i < layout["tl"].Count; i++)
-                tiles[((string)layout["tl"][i])] = GameManager.TL;
+                tiles[layout["tl"][i]] = GameManager.TL;
 
             for (int i = 0; i < layout["dl"].Count; i++)
-                tiles[((string)layout["dl"][i])] = "DL";
+                tiles[layout["dl"][i]] = GameManager.DL;
 
         }
 
@@ -1645,8 +1632,8 @@ public class RuleValidator : MonoBehaviour {
                     if (!data[i]["Avatar"].Value.Equals(string.Empty) && !data[i]["Avatar"].Value.Equals("null"))
                     {
                         string avatarUrl = APIManager.Instance.imageURl + data[i]["Avatar"].Value;
-                        LoadImageFromServer loadAvtar = new LoadImageFromServer();
-                        loadAvtar.GetImage(this, avatarUrl, OnImageDownloadComplete);
+                        LoadImageFromServer avatarLoader = new LoadImageFromServer();
+                        avatarLoader.GetImage(this, avatarUrl, OnImageDownloadComplete);
                     }
                     else
                     {
@@ -1696,11 +1683,11 @@ public class RuleValidator : MonoBehaviour {
         }
         GameDataManager.Instance.OnGetAllGameUsers(data);
     }
-    void OnImageDownloadComplete(Sprite ImageDownload)
+    void OnImageDownloadComplete(Sprite sprite)
     {
-        if (ImageDownload != null)
+        if (sprite != null)
         {
-            GameScreen.Instance.UserPhoto.sprite = ImageDownload;
+            GameScreen.Instance.UserPhoto.sprite = sprite;
         }
         else
         {
@@ -1752,21 +1739,21 @@ public class RuleValidator : MonoBehaviour {
                 }
                 GameObject letter = Instantiate(TilePrefab);
                 letter.transform.SetParent(TileParents[i], false);
-                Letter tmp = letter.GetComponent<Letter>();
+                Letter newLetter = letter.GetComponent<Letter>();
 
                 // Stores Value on Every Tile ... From Alphabet Dictionary Which Keep On Changing...
                 string value = trayLetterList[i];
-                tmp.Value = value;
+                newLetter.Value = value;
 
                 if (value == "*")
                 {
-                    tmp.latterText.text = string.Empty;
-                    tmp.ScoreText.text = string.Empty;
+                    newLetter.latterText.text = string.Empty;
+                    newLetter.ScoreText.text = string.Empty;
                 }
                 else
                 {
-                    tmp.latterText.text = value;
-                    tmp.ScoreText.text = string.Empty + getScoreForLetter(value);
+                    newLetter.latterText.text = value;
+                    newLetter.ScoreText.text = string.Empty + getScoreForLetter(value);
                 }
                 LetterContainer container = tray[i];
 
@@ -1776,10 +1763,10 @@ public class RuleValidator : MonoBehaviour {
                 if (container != null)
                 {
                     container.Occupied = true;
-                    tmp.Container = container;
-                    tmp.Container.Letter = tmp;
-                    tmp.State = Letter.letterState.plate;
-                    this.alphabet.Add(tmp);
+                    newLetter.Container = container;
+                    newLetter.Container.Letter = newLetter;
+                    newLetter.State = Letter.letterState.plate;
+                    this.alphabet.Add(newLetter);
                 }
             }
         }
@@ -1790,28 +1777,28 @@ public class RuleValidator : MonoBehaviour {
             {
                 GameObject letter = Instantiate(TilePrefab);
                 letter.transform.SetParent(TileParents[i], false);
-                Letter tmp = letter.GetComponent<Letter>();
+                Letter newLetter = letter.GetComponent<Letter>();
                 // Stores Value on Every Tile ... From Alphabet Dictionary Which Keep On Changing...
                 string value = letterList[i];
-                tmp.Value = value;
+                newLetter.Value = value;
                 if (value == "*")
                 {
-                    tmp.latterText.text = string.Empty;
-                    tmp.ScoreText.text = string.Empty;
+                    newLetter.latterText.text = string.Empty;
+                    newLetter.ScoreText.text = string.Empty;
                 }
                 else
                 {
-                    tmp.latterText.text = value;
-                    tmp.ScoreText.text = string.Empty + getScoreForLetter(value);
+                    newLetter.latterText.text = value;
+                    newLetter.ScoreText.text = string.Empty + getScoreForLetter(value);
                 }
                 LetterContainer container = tray[i];
                 if (container != null)
                 {
-                    tmp.Container = container;
-                    tmp.Container.Letter = tmp;
+                    newLetter.Container = container;
+                    newLetter.Container.Letter = newLetter;
                     container.Occupied = true;
-                    tmp.State = Letter.letterState.plate;
-                    this.alphabet.Add(tmp);
+                    newLetter.State = Letter.letterState.plate;
+                    this.alphabet.Add(newLetter);
                 }
             }
         }
@@ -1844,7 +1831,7 @@ public class RuleValidator : MonoBehaviour {
 
                 GameObject letter = Instantiate(TilePrefab);
                 letter.GetComponent<Image>().color = GameDataManager.Instance.checkedLetter;
-                Letter tmp = letter.GetComponent<Letter>();
+                Letter newLetter = letter.GetComponent<Letter>();
 
                 letter.transform.SetParent(container.gameObject.transform, false);
 
@@ -1854,50 +1841,49 @@ public class RuleValidator : MonoBehaviour {
 
                 if (jokerIndex != -1)
                 {
-                    tmp.Value = chkLetters.Split('*')[0];
-                    tmp.TheJoker = true;
-                    tmp.ScoreText.text = string.Empty;
+                    newLetter.Value = chkLetters.Split('*')[0];
+                    newLetter.TheJoker = true;
+                    newLetter.ScoreText.text = string.Empty;
                 }
                 else
                 {
-                    string vals = checkedLetterList[i].Split('_')[0];
-                    tmp.Value = vals;
-                    tmp.ScoreText.text = string.Empty + getScoreForLetter(tmp.Value);
+                    newLetter.Value = checkedLetterList[i].Split('_')[0];
+                    newLetter.ScoreText.text = string.Empty + getScoreForLetter(newLetter.Value);
                 }
 
-                tmp.latterText.text = tmp.Value;
+                newLetter.latterText.text = newLetter.Value;
 
                 if (container != null)
                 {
 
                     container.Occupied = true;
-                    tmp.Container = container;
-                    tmp.Container.Letter = tmp;
+                    newLetter.Container = container;
+                    newLetter.Container.Letter = newLetter;
                     string status = chkLetters.Split('_')[1];
-                    bool state =status.Equals("1");
+                    bool isConfirmed =status.Equals("1");
 
                     // Only confirmed tiles with a non-negative order become Laterchecked. The rest
                     // stay movable in board state with the tray colour.
-                    if (state && int.Parse(checkedOrderList[i])>=0)
+                    if (isConfirmed && int.Parse(checkedOrderList[i])>=0)
                     {
-                        tmp.State = Letter.letterState.Laterchecked;
-                        tmp.gameObject.GetComponent<Image>().sprite = charSprite;
+                        newLetter.State = Letter.letterState.Laterchecked;
+                        newLetter.gameObject.GetComponent<Image>().sprite = charSprite;
                     }
                     else
                     {
-                        tmp.State = Letter.letterState.board;
-                        tmp.gameObject.GetComponent<Image>().color = GameDataManager.Instance.TrayColor;
+                        newLetter.State = Letter.letterState.board;
+                        newLetter.gameObject.GetComponent<Image>().color = GameDataManager.Instance.TrayColor;
                     }
-                    tmp.Order = int.Parse(checkedOrderList[i]);
+                    newLetter.Order = int.Parse(checkedOrderList[i]);
 
-                    alphabet.Add(tmp);
+                    alphabet.Add(newLetter);
 
                     int specialLetterIndex = chkLetters.IndexOf("*");
 
                     if (specialLetterIndex != -1)
                     {
-                        tmp.Value = chkLetters.Split('*')[0];
-                        tmp.TheJoker = true;
+                        newLetter.Value = chkLetters.Split('*')[0];
+                        newLetter.TheJoker = true;
                     }
                 }
 
@@ -1928,8 +1914,8 @@ public class RuleValidator : MonoBehaviour {
             {
                 for(int j=0;j<alphabet.Count;j++)
                 {
-                    Letter tmppp = alphabet[j];
-                    if(container.Value.Equals(tmppp.gameObject.GetComponentInParent<LetterContainer>().Value))
+                    Letter existingLetter = alphabet[j];
+                    if(container.Value.Equals(existingLetter.gameObject.GetComponentInParent<LetterContainer>().Value))
                     {
                         alphabet.RemoveAt(j);
                     }
@@ -1938,34 +1924,34 @@ public class RuleValidator : MonoBehaviour {
             }
 
             GameObject letter = Instantiate(TilePrefab);
-            Letter tmp = letter.GetComponent<Letter>();
+            Letter newLetter = letter.GetComponent<Letter>();
             letter.GetComponent<Image>().sprite = charSprite;
             letter.GetComponent<Image>().color = GameDataManager.Instance.PrevRoundLetter;
 
             letter.transform.SetParent(container.gameObject.transform, false);
             string str = savedLetterList[i];
-            tmp.latterText.text = str;
-            tmp.ScoreText.text = string.Empty + getScoreForLetter(str);
+            newLetter.latterText.text = str;
+            newLetter.ScoreText.text = string.Empty + getScoreForLetter(str);
 
             // A "*" marks a joker. It is stripped from the value and the score text is cleared.
             string tmpVal = str.Replace("*", string.Empty);
             if (!str.Equals(tmpVal))
             {
                 str = tmpVal;
-                tmp.latterText.text = str;
-                tmp.ScoreText.text = string.Empty;
-                tmp.TheJoker = true;
+                newLetter.latterText.text = str;
+                newLetter.ScoreText.text = string.Empty;
+                newLetter.TheJoker = true;
             }
-            tmp.Value = str;
+            newLetter.Value = str;
             
 
             if (container != null)
             {
                 container.Occupied = true;
-                tmp.Container = container;
-                tmp.Container.Letter = tmp;
-                tmp.State = Letter.letterState.Laterchecked;
-                alphabet.Add(tmp);
+                newLetter.Container = container;
+                newLetter.Container.Letter = newLetter;
+                newLetter.State = Letter.letterState.Laterchecked;
+                alphabet.Add(newLetter);
             }
         }
     }
@@ -1977,9 +1963,6 @@ public class RuleValidator : MonoBehaviour {
         {
             LetterContainer b = new LetterContainer();
             b.Tile = GameManager.Plank;
-            int rackCount = 0;
-            if (i >= GameManager.TRAYS)
-                rackCount = 1;
 
             fln.Add(b);
         }
@@ -1999,10 +1982,9 @@ public class RuleValidator : MonoBehaviour {
         //if there are letters still on the board 
         //(meaning the player has allocated some letters from the tray in this round).
 
-        if (allLettersChecked())
+        if (hasUncheckedLetters())
         {
             Debug.Log("currentorder : "+currentOrder);
-            int getLastOrderToTempSaveCheckedLetters = PlayerPrefsManager.Instance.GetIntPlayerPref("currentorder_" + gameID);
             Debug.Log("game type : " + gameType + "lastWordScore : " + lastWordScore + "currentOrder : " + currentOrder);
             if (lastWordScore > 0 && (gameType.Equals("X+") || gameType.Equals("X+ mini")))
             {
@@ -2025,18 +2007,18 @@ public class RuleValidator : MonoBehaviour {
     /// <summary>
     /// Returns true when at least one letter is in board state, meaning placed but not confirmed.
     /// </summary>
-    private bool allLettersChecked()
+    private bool hasUncheckedLetters()
     {
-        bool unCheck=false;
+        bool found=false;
         foreach (Letter m in alphabet)
         {
             if (m.State == Letter.letterState.board)
             {
-                unCheck = true;
+                found = true;
                 break;
             }
         }
-        return unCheck;
+        return found;
 
     }
     #endregion
@@ -2051,13 +2033,9 @@ public class RuleValidator : MonoBehaviour {
         // Find places where the letter would affect all the words on the screen
 
         //Look to go through trays ...
-        RectTransform rt1 = letter.gameObject.transform as RectTransform;
-
-        int i = 0;
         for(int j=0;j<tray.Count;j++)
         {
             LetterContainer container = tray[j];
-            RectTransform rt2 = container.gameObject.transform as RectTransform;
 
             if (container.Occupied)
                 continue;
@@ -2066,15 +2044,12 @@ public class RuleValidator : MonoBehaviour {
             {
                 return container;
             }
-            i++;
         }
 
         foreach (LetterContainer container in grid)
         {
             if (container.Occupied)
                 continue;
-
-            RectTransform rt2 = container.gameObject.transform as RectTransform;
 
             if (container.gameObject == letter.transform.parent.gameObject)
             {
@@ -2138,7 +2113,6 @@ public class RuleValidator : MonoBehaviour {
         checkedLetterList = new List<string>();
         checkedPositionList = new List<string>();
         checkedOrderList = new List<string>();
-        string s="";
         foreach (Letter item in alphabet)
         {
             // book keeping for interimboardLetters, interimboardPositions, interimboardorders, interimletters that make sense in terms of the board letters in play and orders
@@ -2172,9 +2146,9 @@ public class RuleValidator : MonoBehaviour {
             }
         }
         string letters = string.Empty;
-        foreach (string list in checkedLetterList)
+        foreach (string entry in checkedLetterList)
         {
-            letters = letters + list + ",";
+            letters = letters + entry + ",";
         }
 
         if (letters.Length > 0)
@@ -2183,9 +2157,9 @@ public class RuleValidator : MonoBehaviour {
         }
 
         string positions = string.Empty;
-        foreach (string list in checkedPositionList)
+        foreach (string entry in checkedPositionList)
         {
-            positions = positions + list + ",";
+            positions = positions + entry + ",";
         }
 
         if (positions.Length > 0)
@@ -2194,9 +2168,9 @@ public class RuleValidator : MonoBehaviour {
         }
 
         string orders = string.Empty;
-        foreach (string list in checkedOrderList)
+        foreach (string entry in checkedOrderList)
         {
-            orders = orders + list + ",";
+            orders = orders + entry + ",";
         }
 
         if (orders.Length > 0)
@@ -2204,26 +2178,26 @@ public class RuleValidator : MonoBehaviour {
             orders = orders.Substring(0, orders.Length - 1);
         }
 
-        string letterss = string.Empty;
-        string positionss = string.Empty;
-        foreach (string list in savedLetterList)
+        string savedLetters = string.Empty;
+        string savedPositions = string.Empty;
+        foreach (string entry in savedLetterList)
         {
-            letterss = letterss + list + ",";
+            savedLetters = savedLetters + entry + ",";
         }
 
-        foreach (string list in savedPositionList)
+        foreach (string entry in savedPositionList)
         {
-            positionss = positionss + list + ",";
+            savedPositions = savedPositions + entry + ",";
         }
         
-        if (letterss.Length > 0)
+        if (savedLetters.Length > 0)
         {
-            letterss = letterss.Substring(0, letterss.Length - 1);
+            savedLetters = savedLetters.Substring(0, savedLetters.Length - 1);
         }
 
-        if (positionss.Length > 0)
+        if (savedPositions.Length > 0)
         {
-            positionss= positionss.Substring(0, positionss.Length - 1);
+            savedPositions= savedPositions.Substring(0, savedPositions.Length - 1);
         }
 
         // OnAPIGetBoard rebuilds these lists from the next board response.
@@ -2233,29 +2207,29 @@ public class RuleValidator : MonoBehaviour {
 
 
 
-        string letterstray = string.Empty;
+        string trayLetters = string.Empty;
 
         for (int i = 0; i < tray.Count; i++)
         {
             LetterContainer container = tray[i];
             if (container.Occupied)
             {
-                letterstray += container.Letter.Value;
+                trayLetters += container.Letter.Value;
             }
             else
             {
                 // Empty tray slots are sent as "" so each slot keeps its index, for example
                 // A,"",B.
-                letterstray += "\"\"";
+                trayLetters += "\"\"";
             }
             if (i != tray.Count - 1)
             {
-                letterstray += ',';
+                trayLetters += ',';
             }
         }
 
         Debug.Log("letters : " + letters + "\npositions : " + positions+ "\norders : " + orders
-            + "\nletterstray : " + letterstray+"\n"+ GameManager.Instance.Latter);
+            + "\nletterstray : " + trayLetters+"\n"+ GameManager.Instance.Latter);
 
         string scores = string.Empty;
 
@@ -2285,11 +2259,11 @@ public class RuleValidator : MonoBehaviour {
         {
             APIManager.Instance.SubmitRound(GameManager.Instance.gameId, GameManager.Instance.GameType, GameManager.Instance.boardId,
                 GameManager.Instance.GameTurn.ToString(), string.Empty, prevScore.ToString(), GameManager.Instance.Latter.ToString(),
-                 string.Empty, string.Empty, string.Empty, letterstray, letters, positions, true, OnAPISubmitRound);
+                 string.Empty, string.Empty, string.Empty, trayLetters, letters, positions, true, OnAPISubmitRound);
         }
         else {
             APIManager.Instance.UpDateBoard(GameManager.Instance.boardId, string.Empty, prevScore.ToString(), GameManager.Instance.Latter.ToString()
-                , letters, orders, positions, letterstray, letterss, positionss, scores, GameManager.Instance.GameTurn.ToString(), GameManager.Instance.gameId, OnAPIUpDateBoard);
+                , letters, orders, positions, trayLetters, savedLetters, savedPositions, scores, GameManager.Instance.GameTurn.ToString(), GameManager.Instance.gameId, OnAPIUpDateBoard);
         }
     }
     /// <summary>
@@ -2330,7 +2304,6 @@ public class RuleValidator : MonoBehaviour {
 
         Instance.RoundBoardBlocker.SetActive(true);
 
-        string valid = data["status"].Value;
         string message = data["message"].Value;
 
 
@@ -2386,20 +2359,20 @@ public class RuleValidator : MonoBehaviour {
             bool isCurrentTurnChecked = false;
             for (int i = 0; i < alphabet.Count; i++)
             {
-                Letter tmppp = alphabet[i];
-                if (tmppp.State == Letter.letterState.Laterchecked && tmppp.Order == (currentOrder - 1)
-                    && tmppp.gameObject.GetComponent<Image>().color!=GameDataManager.Instance.PrevRoundLetter)
+                Letter letter = alphabet[i];
+                if (letter.State == Letter.letterState.Laterchecked && letter.Order == (currentOrder - 1)
+                    && letter.gameObject.GetComponent<Image>().color!=GameDataManager.Instance.PrevRoundLetter)
                 {
                     isCurrentTurnChecked = true;
                     foreach (LetterContainer container in tray)
                     {
                         if (!container.Occupied)
                         {
-                            tmppp.returnToTray(container);
-                            tmppp.State = Letter.letterState.plate;
-                            tmppp.Order = -1;
-                            tmppp.gameObject.GetComponent<Image>().sprite = tileSprite;
-                            tmppp.gameObject.GetComponent<Image>().color = Color.white;
+                            letter.returnToTray(container);
+                            letter.State = Letter.letterState.plate;
+                            letter.Order = -1;
+                            letter.gameObject.GetComponent<Image>().sprite = tileSprite;
+                            letter.gameObject.GetComponent<Image>().color = Color.white;
                             break;
                         }
                             
@@ -2456,9 +2429,9 @@ public class RuleValidator : MonoBehaviour {
                     for (int i = 0; i < alphabet.Count; i++)
                     {
                        
-                        Letter tmppp = alphabet[i];
-                        if (tmppp.State == Letter.letterState.Laterchecked && tmppp.Order == (currentOrder - 1)
-                            && tmppp.gameObject.GetComponent<Image>().color != GameDataManager.Instance.PrevRoundLetter)
+                        Letter letter = alphabet[i];
+                        if (letter.State == Letter.letterState.Laterchecked && letter.Order == (currentOrder - 1)
+                            && letter.gameObject.GetComponent<Image>().color != GameDataManager.Instance.PrevRoundLetter)
                         {
                             isCurrentTurnChecked = true;
                             break;
@@ -2530,7 +2503,7 @@ public class RuleValidator : MonoBehaviour {
             GameScreen.Instance.NoDiceText.text = string.Empty + (prevScore - prevRoundScore);
         }
         else {
-            GameScreen.Instance.NoDiceText.text = string.Empty +0;
+            GameScreen.Instance.NoDiceText.text = "0";
         }
        
         GameScreen.Instance.SetTurnText();
@@ -2582,21 +2555,21 @@ public class RuleValidator : MonoBehaviour {
         // For x+
         if (gameType.Equals("X+") ||gameType.Equals("X+ mini"))
         {
-            string tmpLetterPosition = string.Empty;
+            string plateLetters = string.Empty;
             foreach (Letter m in alphabet)
             {
                 if (m.State == Letter.letterState.plate)
                 {
-                    tmpLetterPosition = tmpLetterPosition + m.Value + ",";
+                    plateLetters = plateLetters + m.Value + ",";
                     
                 }
             }
 
-            if (tmpLetterPosition.Length > 0)
+            if (plateLetters.Length > 0)
             {
-                tmpLetterPosition = tmpLetterPosition.Substring(0, tmpLetterPosition.Length - 1);
+                plateLetters = plateLetters.Substring(0, plateLetters.Length - 1);
             }
-            trayLetters = tmpLetterPosition;
+            trayLetters = plateLetters;
         }
 
         Debug.Log("pos : " + positions+ "letters : " + letters);
@@ -2728,19 +2701,19 @@ public class RuleValidator : MonoBehaviour {
         for (int i = 0; i < alphabet.Count; i++)
         {
 
-            Letter tmppp = alphabet[i];
+            Letter letter = alphabet[i];
 
-            if (tmppp.State == Letter.letterState.board)
+            if (letter.State == Letter.letterState.board)
             {
                 foreach (LetterContainer container in tray)
                 {
                     if (!container.Occupied)
                     {
-                        tmppp.returnToTray(container);
-                        tmppp.State = Letter.letterState.plate;
-                        tmppp.Order = -1;
-                        tmppp.gameObject.GetComponent<Image>().sprite = tileSprite;
-                        tmppp.gameObject.GetComponent<Image>().color = Color.white;
+                        letter.returnToTray(container);
+                        letter.State = Letter.letterState.plate;
+                        letter.Order = -1;
+                        letter.gameObject.GetComponent<Image>().sprite = tileSprite;
+                        letter.gameObject.GetComponent<Image>().color = Color.white;
                         break;
                     }
 
