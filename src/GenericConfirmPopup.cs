@@ -15,7 +15,7 @@ public class GenericConfirmPopup : MonoBehaviour
     public Button buttonCancel;
     JSONNode data;
     UnityAction<string> callOk;
-    UnityAction callCencal;
+    UnityAction callCancel;
     public void Show(string _title, string _message, UnityAction<string> _callOk, UnityAction _callCancel)
     {
         // The message must be a JSON array or object whose first element holds FirstName.
@@ -23,7 +23,7 @@ public class GenericConfirmPopup : MonoBehaviour
         this.Title.text = _title;
         this.message.text = AllString.OPPONENTFOUND + "\n" + data[0]["FirstName"].Value;
         this.callOk = _callOk;
-        this.callCencal = _callCancel;
+        this.callCancel = _callCancel;
     }
 
     public void OnButtonOk()
@@ -39,9 +39,9 @@ public class GenericConfirmPopup : MonoBehaviour
     }
     public void OnButtonCancel()
     {
-        if (callCencal != null)
+        if (callCancel != null)
         {
-            callCencal();
+            callCancel();
         }
         this.gameObject.SetActive(false);
     }

@@ -8,7 +8,7 @@ using UnityEngine.Events;
 public class JokerPopup : MonoBehaviour
 {
 	private	UnityAction	OkCall;
-	private	UnityAction	CancalCall;
+	private	UnityAction	CancelCall;
 	public Button Okbutton;
 	public string[] Alphabets;
 	public GameObject AlphabestObject;
@@ -18,11 +18,11 @@ public class JokerPopup : MonoBehaviour
 		
 	}
 	
-	public void Show(Letter letter,UnityAction	_OkCall,UnityAction	_CancalCall)
+	public void Show(Letter letter,UnityAction	_OkCall,UnityAction	_CancelCall)
 	{
 		this.letter	= letter;
 		OkCall		= _OkCall;
-		CancalCall	= _CancalCall;
+		CancelCall	= _CancelCall;
 		gameObject.SetActive (true);
 		CreateJokerPrefab ();
 	}
@@ -32,22 +32,22 @@ public class JokerPopup : MonoBehaviour
 		// Clears the old tiles first, so repeated Show calls do not stack duplicates.
 		Utilitties.Clear (Parent);
 		for (int i = 0; i < Alphabets.Length; i++) {
-			GameObject gameObject	= Instantiate(AlphabestObject);
-			Aphabet tile		= gameObject.GetComponent<Aphabet>();
+			GameObject tileObject	= Instantiate(AlphabestObject);
+			Aphabet tile		= tileObject.GetComponent<Aphabet>();
 			tile.alphabet		= Alphabets[i];
 			tile.alphabetText.text	= Alphabets[i];
 			// tile is declared inside the loop, so each listener captures its own tile.
 			tile.OnSelect.onClick.AddListener (() => {
 				OnOkButton (tile.alphabet);
 			});
-			gameObject.transform.SetParent(Parent, false);
+			tileObject.transform.SetParent(Parent, false);
 		}
 	}
 
 	public void OnCancelButton()
 	{
-		if (CancalCall != null) {
-			CancalCall.Invoke ();
+		if (CancelCall != null) {
+			CancelCall.Invoke ();
 		}
 		this.gameObject.SetActive (false);
 	}

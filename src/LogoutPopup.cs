@@ -15,7 +15,7 @@ public class LogoutPopup : MonoBehaviour {
 	public Button buttonCancel;
 	JSONNode data;
 	UnityAction<string> callOk;
-	UnityAction callCencal;
+	UnityAction callCancel;
 
 	/// <summary>
 	/// Does not activate the popup. _message is parsed as JSON and handed back, re-serialized, to
@@ -28,7 +28,7 @@ public class LogoutPopup : MonoBehaviour {
 		
 		Title.text		= _title;
 		callOk			= _callOk;
-		callCencal		= _callCancel;
+		callCancel		= _callCancel;
 	}
 
 	public void OnButtonOk()
@@ -41,8 +41,8 @@ public class LogoutPopup : MonoBehaviour {
 
 	public void OnButtonCancel()
 	{
-		if (callCencal != null) {
-			callCencal.Invoke ();
+		if (callCancel != null) {
+			callCancel.Invoke ();
 		}
 		this.gameObject.SetActive (false);
 	}

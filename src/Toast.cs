@@ -56,7 +56,7 @@ public class Toast : MonoBehaviour {
 					Debug.Log ("length : " + 0);
 				}
 				
-				String stringOne = stringMessage.Substring (sourceStringIndex, length);
+				string line = stringMessage.Substring (sourceStringIndex, length);
 
 				if (stringMessage.Length - sourceStringIndex > 41) {
 					int lineStart = sourceStringIndex;
@@ -68,12 +68,9 @@ public class Toast : MonoBehaviour {
 							break;
 						}
 						if (Char.IsWhiteSpace (stringMessage, j)) {
-							if (i == 0)
-								stringOne = stringMessage.Substring (sourceStringIndex, j - sourceStringIndex);
-							else
-								stringOne = stringMessage.Substring (sourceStringIndex, j - sourceStringIndex);
+							line = stringMessage.Substring (sourceStringIndex, j - sourceStringIndex);
 							
-							sourceStringIndex = sourceStringIndex + (j - sourceStringIndex) + 1;
+							sourceStringIndex = j + 1;
 						}
 					}
 					// No space was found, so the line breaks hard after length characters.
@@ -81,7 +78,7 @@ public class Toast : MonoBehaviour {
 						sourceStringIndex += length;
 
 				}
-				stringBuild.Append (stringOne);
+				stringBuild.Append (line);
 				stringBuild.AppendLine ();
 
 			}

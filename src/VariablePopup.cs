@@ -48,7 +48,7 @@ public class VariablePopup : MonoBehaviour
             buttonsParent.gameObject.SetActive(true);
         for (int i = 0; i < buttonModels.Length; ++i)
         {
-            VariablePopupButton button = Instantiate(buttonPrefab, buttonsParent, false) as VariablePopupButton;
+            VariablePopupButton button = Instantiate(buttonPrefab, buttonsParent, false);
             button.Init(buttonModels[i], this);
         }
     }
