@@ -101,21 +101,21 @@ public class CreateGameNew : MonoBehaviour {
         {
             boardType = "random";
         }
-        string Gametype = string.Empty;
+        string selectedTypeId = string.Empty;
         
-        // The first selected toggle from index 1 wins. If only toggle 0 is on, Gametype stays
-        // empty.
+        // The first selected toggle from index 1 wins. If only toggle 0 is on, selectedTypeId
+        // stays empty.
         for (int i = 1; i <GameTypeToggle.Length; i++)
         {
             if (GameTypeToggle[i].isOn)
             {
-                Gametype = GameDataManager.Instance.GameTypeData[i - 1].Id;
+                selectedTypeId = GameDataManager.Instance.GameTypeData[i - 1].Id;
                 break;
             }
         }
         string gamestate = "1";
-        Debug.Log("frndsAdded : "+ frndsAdded + "gameTypeId : "+ Gametype + "gameStateId : " + gamestate + "boardType : " + boardType);
-        APIManager.Instance.CreateGame(Gametype, gamestate, boardType, frndsAdded, OnAPICreateNewGame);
+        Debug.Log("frndsAdded : "+ frndsAdded + "gameTypeId : "+ selectedTypeId + "gameStateId : " + gamestate + "boardType : " + boardType);
+        APIManager.Instance.CreateGame(selectedTypeId, gamestate, boardType, frndsAdded, OnAPICreateNewGame);
     }
     public void OnDropDownValueChange()
     {
@@ -215,48 +215,48 @@ public class CreateGameNew : MonoBehaviour {
     {
         
             Debug.Log(data);
-            JSONNode _data = JSON.Parse(data);
+            JSONNode opponentJson = JSON.Parse(data);
             // Only the first element of the response is used. Its Id is checked against random
             // picks and against every shown invitee row.
             for (int i = 0; i < RandomGameUserData.Count; i++)
             {
-                if (RandomGameUserData[i].id == _data[0]["Id"].AsInt)
+                if (RandomGameUserData[i].id == opponentJson[0]["Id"].AsInt)
                 {
-                    Debug.Log("id : "+RandomGameUserData[i].id+ "   "+ _data[0]["Id"].AsInt);
+                    Debug.Log("id : "+RandomGameUserData[i].id+ "   "+ opponentJson[0]["Id"].AsInt);
                 ScreenManager.Instance.ShowPopup(AllString.PLAYERALREADYADDED, AllString.POPUPTITLE, null);
                 return;
                 }
             }
             for (int i = 0; i < GameUserData.Count; i++)
             {
-                if (GameUserData[i].id == _data[0]["Id"].AsInt)
+                if (GameUserData[i].id == opponentJson[0]["Id"].AsInt)
                 {
-                    Debug.Log("id : " + GameUserData[i].id + "   " + _data[0]["Id"].AsInt);
+                    Debug.Log("id : " + GameUserData[i].id + "   " + opponentJson[0]["Id"].AsInt);
                     ScreenManager.Instance.ShowPopup(AllString.PLAYERALREADYADDED, AllString.POPUPTITLE, null);
                     return;
                 }
             }
-        Info InviterName = new Info();
-        InviterName.id = _data[0]["Id"].AsInt;
-        InviterName.name = _data[0]["FirstName"].Value;
-        InviterName.email = _data[0]["Email"].Value;
+        Info opponent = new Info();
+        opponent.id = opponentJson[0]["Id"].AsInt;
+        opponent.name = opponentJson[0]["FirstName"].Value;
+        opponent.email = opponentJson[0]["Email"].Value;
         // An Avatar that is empty or the literal text "null" means no image. Any other value is
         // appended to the image base URL.
-        if (!_data[0]["Avatar"].Value.Equals(string.Empty) && !_data[0]["Avatar"].Value.Equals("null"))
+        if (!opponentJson[0]["Avatar"].Value.Equals(string.Empty) && !opponentJson[0]["Avatar"].Value.Equals("null"))
         {
-            InviterName.imageUrl = APIManager.Instance.imageURl + _data[0]["Avatar"].Value;
+            opponent.imageUrl = APIManager.Instance.imageURl + opponentJson[0]["Avatar"].Value;
         }
         else
         {
-            InviterName.imageUrl = string.Empty;
+            opponent.imageUrl = string.Empty;
         }
         GameObject ob = Instantiate(friendAddedPrefab);
         ob.transform.SetParent(InvitedContent, false);
         PlayerInfo playerInfo = ob.GetComponent<PlayerInfo>();
-        playerInfo.id = InviterName.id;
-        playerInfo.playerNameTxt.text = InviterName.name;
-        playerInfo.PhotoUrl = InviterName.imageUrl;
-        RandomGameUserData.Add(InviterName);
+        playerInfo.id = opponent.id;
+        playerInfo.playerNameTxt.text = opponent.name;
+        playerInfo.PhotoUrl = opponent.imageUrl;
+        RandomGameUserData.Add(opponent);
         GameUserData.Add(playerInfo);
         StartCoroutine(playerInfo.DownloadImages());
         // Uses the same sum of the three lists as CreateInvitedFriendsList.
@@ -275,7 +275,7 @@ public class CreateGameNew : MonoBehaviour {
         GameUserData.Clear();
         GameUser.Clear();
         Clear(InvitedContent);
-        AddedParticipantsCount.text = AllString.PARTICIPANTS + " (" + 0 + ")";
+        AddedParticipantsCount.text = AllString.PARTICIPANTS + " (0)";
     }
     /// <summary>
     /// The isOn argument is ignored. The label comes from the first toggle that is on, including

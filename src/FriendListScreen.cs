@@ -94,9 +94,9 @@ public class FriendListScreen : MonoBehaviour
 		for (int i = 0; i < PlayerData.Count; i++) {
 			Info info = PlayerData [i];
 
-			GameObject temp = Instantiate (go) as GameObject;
+			GameObject row = Instantiate (go);
 
-			PlayerInfo element = temp.GetComponent<PlayerInfo> ();
+			PlayerInfo element = row.GetComponent<PlayerInfo> ();
 			element.id = info.id;
 			element.index = i;
 			element.playerNameTxt.text = info.name;
@@ -127,7 +127,7 @@ public class FriendListScreen : MonoBehaviour
 			if (element.PhotoUrl == string.Empty) {
 				element.UserPhoto.sprite = GameDataManager.Instance.DefaultUserSprite;
 			}
-			temp.transform.SetParent (Parent, false);
+			row.transform.SetParent (Parent, false);
 			PlayerInfoData.Add (element);
 		}
 		StartCoroutine (download ());

@@ -30,7 +30,7 @@ public class InfomationMenu : MonoBehaviour
 	
 	public void ExplainGamesClick()
     {
-        InformationMenu.gameObject.SetActive(false);
+        InformationMenu.SetActive(false);
         Content.gameObject.SetActive(true);
 		// Game types already held in memory are listed directly; otherwise they are fetched from
 		// the server first.
@@ -59,21 +59,21 @@ public class InfomationMenu : MonoBehaviour
 			{
 				GameType data = GameDataManager.Instance.GameTypeData[i];
 				
-				GameObject items = Instantiate(GameTypePrefab) as GameObject;
-				items.name = data.Name;
-				items.GetComponent<Text>().text = data.Name;
+				GameObject item = Instantiate(GameTypePrefab);
+				item.name = data.Name;
+				item.GetComponent<Text>().text = data.Name;
 				data.index = i;
 				// The lambda captures this loop's data object, so each button opens the
 				// explanation at its own index.
-				items.GetComponent<Button>().onClick.AddListener(() => { NavigationDrawer.Instance.ShowExplainGames(data.index); } );
-				items.transform.SetParent(Content, false);
+				item.GetComponent<Button>().onClick.AddListener(() => { NavigationDrawer.Instance.ShowExplainGames(data.index); } );
+				item.transform.SetParent(Content, false);
 			}
 		}
 	}
 
     void OnDisable()
     {
-        InformationMenu.gameObject.SetActive(true);
+        InformationMenu.SetActive(true);
         
         // Returns to the game list only when an API token is set.
         if (APIManager.Instance.token != string.Empty)

@@ -91,11 +91,11 @@ public class SearchFriendScreen : MonoBehaviour
         Debug.Log("Onsearch");
         Clear(Parent);
 
-        string name = searchInputField.text.Trim();
+        string searchText = searchInputField.text.Trim();
         // An empty or whitespace-only entry sends no request and leaves the list cleared.
-        if (name != null && name.Length > 0)
+        if (searchText != null && searchText.Length > 0)
         {
-            APIManager.Instance.SearchFriend(name, OnAPISearchFriend);
+            APIManager.Instance.SearchFriend(searchText, OnAPISearchFriend);
         }
     }
 
@@ -116,27 +116,27 @@ public class SearchFriendScreen : MonoBehaviour
                 continue;
             }
 
-            Info temp = new Info();
-            temp.id = data[i]["Id"].AsInt;
+            Info info = new Info();
+            info.id = data[i]["Id"].AsInt;
 
             // A missing name arrives as the text "null"; the name is then left unset.
             if (!data[i]["FirstName"].Value.Equals("null"))
             {
-                temp.name = data[i]["FirstName"].Value;
+                info.name = data[i]["FirstName"].Value;
             }
 
             // An empty or "null" avatar gives an empty url, which CreateList shows as the default
             // sprite.
             if (!(data[i]["Avatar"].Value.Equals(string.Empty)) && !(data[i]["Avatar"].Value.Equals("null")))
             {
-                temp.imageUrl = APIManager.Instance.imageURl + data[i]["Avatar"].Value;
+                info.imageUrl = APIManager.Instance.imageURl + data[i]["Avatar"].Value;
             }
             else
             {
-                temp.imageUrl = string.Empty;
+                info.imageUrl = string.Empty;
             }
 
-            PlayerData.Add(temp);
+            PlayerData.Add(info);
         }
 
         CreateList();
@@ -152,23 +152,22 @@ public class SearchFriendScreen : MonoBehaviour
             Info player = PlayerData[i];
             GameObject go = Instantiate(Player);
             go.transform.SetParent(Parent, false);
-            PlayerInfo obj = go.GetComponent<PlayerInfo>();
+            PlayerInfo playerInfo = go.GetComponent<PlayerInfo>();
 
-            obj.id = player.id;
-            obj.index = i;
-            obj.playerNameTxt.text = player.name;
+            playerInfo.id = player.id;
+            playerInfo.index = i;
+            playerInfo.playerNameTxt.text = player.name;
             
-            go.transform.SetParent(Parent, false);
-            obj.PhotoUrl = player.imageUrl;
+            playerInfo.PhotoUrl = player.imageUrl;
 
-            if (obj.PhotoUrl == string.Empty)
+            if (playerInfo.PhotoUrl == string.Empty)
             {
-                obj.UserPhoto.sprite = GameDataManager.Instance.DefaultUserSprite;
+                playerInfo.UserPhoto.sprite = GameDataManager.Instance.DefaultUserSprite;
             }
             else
             {
                 LoadImageFromServer img = new LoadImageFromServer();
-                img.GetImage(this, obj.PhotoUrl, obj.OnImageDownloadComplete);
+                img.GetImage(this, playerInfo.PhotoUrl, playerInfo.OnImageDownloadComplete);
             }
 
             // In create-game mode, players already in GameUserData start checked. Otherwise
@@ -184,11 +183,11 @@ public class SearchFriendScreen : MonoBehaviour
 
                 for (int j = 0; j < CreateGameNew.Instance.GameUserData.Count; j++)
                 {
-                    if (CreateGameNew.Instance.GameUserData[j].id == obj.id)
+                    if (CreateGameNew.Instance.GameUserData[j].id == playerInfo.id)
                     {
                         // isOn is set before the listener is attached below, so preselected rows
                         // do not trigger OnPlayerSelect.
-                        obj.PlayerSelectToggle.isOn = true;
+                        playerInfo.PlayerSelectToggle.isOn = true;
                         break;
                     }
                 }
@@ -197,16 +196,16 @@ public class SearchFriendScreen : MonoBehaviour
             {
                 for (int j = 0; j < friendsId.Length; j++)
                 {
-                    if(friendsId[j] == obj.id)
+                    if(friendsId[j] == playerInfo.id)
                     {
-                        obj.PlayerSelectToggle.gameObject.SetActive(false);
+                        playerInfo.PlayerSelectToggle.gameObject.SetActive(false);
                         break;
                     }
                 }
             }
 
-            obj.PlayerSelectToggle.onValueChanged.AddListener((bool value) => { OnPlayerSelect(value, obj.id); });
-            PlayerInfoData.Add(obj);
+            playerInfo.PlayerSelectToggle.onValueChanged.AddListener((bool value) => { OnPlayerSelect(value, playerInfo.id); });
+            PlayerInfoData.Add(playerInfo);
         }
     }
 
@@ -218,20 +217,20 @@ public class SearchFriendScreen : MonoBehaviour
     {
         if (isOn && !GameDataManager.Instance.isFromCreatGame)
         {
-            int isAdd = 0;
+            bool isFriend = false;
             Debug.Log("add");
 
             for (int i = 0; i < friendsId.Length; i++)
             {
                 if (friendsId[i] == id)
                 {
-                    isAdd = 1;
+                    isFriend = true;
                     addFriendId = id.ToString();
                     break;
                 }
             }
 
-            if (isAdd == 0)
+            if (!isFriend)
             {
                 addFriendId = id.ToString();
                 ScreenManager.Instance.ShowConfirm(AllString.POPUPTITLE, AllString.ADDASFRIEND, AllString.BUTTONJaa, AllString.BUTTONNee, OnAddFriend, AddFriendReject);

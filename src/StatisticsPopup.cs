@@ -100,23 +100,23 @@ public class StatisticsPopup : MonoBehaviour
                     labelInfo.labelTxt.text = AllString.XPLUSMINI;
                 }
                 // The header row has a blank name cell followed by the column titles.
-                GameObject GridLayout = Instantiate(GridLayoutPrefab);
-                GridLayout.transform.SetParent(parent, false);
+                GameObject headerGrid = Instantiate(GridLayoutPrefab);
+                headerGrid.transform.SetParent(parent, false);
                 GameObject NameText = Instantiate(LabelTextPrefab);
-                NameText.transform.SetParent(GridLayout.transform, false);
+                NameText.transform.SetParent(headerGrid.transform, false);
                 NameText.GetComponent<Text>().text = string.Empty;
                 NameText.GetComponent<Text>().alignment = TextAnchor.UpperLeft;
 
                 GameObject wonText = Instantiate(LabelTextPrefab);
-                wonText.transform.SetParent(GridLayout.transform, false);
+                wonText.transform.SetParent(headerGrid.transform, false);
                 wonText.GetComponent<Text>().text = AllString.WON;
 
                 GameObject drawText = Instantiate(LabelTextPrefab);
-                drawText.transform.SetParent(GridLayout.transform, false);
+                drawText.transform.SetParent(headerGrid.transform, false);
                 drawText.GetComponent<Text>().text = AllString.DRAW;
 
                 GameObject lostText = Instantiate(LabelTextPrefab);
-                lostText.transform.SetParent(GridLayout.transform, false);
+                lostText.transform.SetParent(headerGrid.transform, false);
                 lostText.GetComponent<Text>().text = AllString.LOST;
 
                 GameObject rankText = Instantiate(LabelTextPrefab);
@@ -125,19 +125,19 @@ public class StatisticsPopup : MonoBehaviour
                 // columns.
                 if (i != 0)
                 {
-                    rankText.transform.SetParent(GridLayout.transform, false);
+                    rankText.transform.SetParent(headerGrid.transform, false);
                     rankText.GetComponent<Text>().text = AllString.RANK;
-                    GridLayout.GetComponent<GridLayoutGroup>().constraintCount = 5;
+                    headerGrid.GetComponent<GridLayoutGroup>().constraintCount = 5;
                 }
                 else
                 {
-                    GridLayout.GetComponent<GridLayoutGroup>().constraintCount = 4;
+                    headerGrid.GetComponent<GridLayoutGroup>().constraintCount = 4;
                     Destroy(rankText);
                 }
 
                 // The group index is passed on so each entry row adds a rank cell exactly when the
                 // header has one.
-                addChildData(data[i], GridLayout.transform, i);
+                addChildData(data[i], headerGrid.transform, i);
             }
         }
     }
@@ -176,7 +176,6 @@ public class StatisticsPopup : MonoBehaviour
                 GameObject rankText = Instantiate(LabelTextPrefab);
                 rankText.transform.SetParent(grid, false);
                 StatisticsLabelText rankTxt = rankText.GetComponent<StatisticsLabelText>();
-                rankTxt.labelTxt.text = string.Empty;
                 rankTxt.labelTxt.text = data[i]["Rank"].Value;
             }
         }
