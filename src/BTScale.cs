@@ -13,19 +13,19 @@ public class BTScale : MonoBehaviour
     {
         // Scales the size by the smaller ratio of the parent to an 800×1136 reference, keeping the
         // aspect ratio. For example, a 400×1136 parent gives 0.5. Recomputed every frame.
-        float a1 = parentsize.rect.width / 800f;
-        float a2 = parentsize.rect.height / 1136f;
+        float widthRatio = parentsize.rect.width / 800f;
+        float heightRatio = parentsize.rect.height / 1136f;
 
-        float sacleFactor = 0;
-        if(a1 < a2)
+        float scaleFactor = 0;
+        if(widthRatio < heightRatio)
         {
-            sacleFactor = a1;
+            scaleFactor = widthRatio;
         }
         else
         {
-            sacleFactor = a2;
+            scaleFactor = heightRatio;
         }
 
-        gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(realwidth * sacleFactor, realheight * sacleFactor);
+        gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(realwidth * scaleFactor, realheight * scaleFactor);
     }
 }

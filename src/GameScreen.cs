@@ -58,7 +58,7 @@ public class GameScreen : BaseScreen
 	public void ShowAnimation (Vector3 pos)
 	{
 		animation.transform.position = pos;
-		animation.gameObject.SetActive (true);
+		animation.SetActive (true);
 		TweenAnimation ();
 
 	}
@@ -81,7 +81,7 @@ public class GameScreen : BaseScreen
 
 	void DisableAnimation ()
 	{
-		animation.gameObject.SetActive (false);
+		animation.SetActive (false);
 	}
 
 	public void SetTurnText ()
@@ -94,34 +94,34 @@ public class GameScreen : BaseScreen
 		Scoretxt.text = AllString.SCORE + GameManager.Instance.GameScore;
 	}
 
-	public void SetDiceCount (System.Int32 count)
+	public void SetDiceCount (int count)
 	{
 		NoDiceText.text = count.ToString ();
 	}
 
-	// flag represents which button is pressed.
+	// tooltip represents which button is pressed.
 	// 1 - Word, 2 - Dice, 3 - Total, 4 - O-score
-	public void OnPointerDown (int flag)
+	public void OnPointerDown (int tooltip)
 	{
-		if (flag == 1)
+		if (tooltip == 1)
 			WordToolTip.SetActive (true);
-		else if (flag == 2)
+		else if (tooltip == 2)
 			DiceToolTip.SetActive (true);
-		else if (flag == 3)
+		else if (tooltip == 3)
 			TotalToolTip.SetActive (true);
-		else if (flag == 4)
+		else if (tooltip == 4)
 			OScoreToolTip.SetActive (true);
 	}
 
-	public void OnpointerUp (int flag)
+	public void OnpointerUp (int tooltip)
 	{
-		if (flag == 1)
+		if (tooltip == 1)
 			WordToolTip.SetActive (false);
-		else if (flag == 2)
+		else if (tooltip == 2)
 			DiceToolTip.SetActive (false);
-		else if (flag == 3)
+		else if (tooltip == 3)
 			TotalToolTip.SetActive (false);
-		else if (flag == 4)
+		else if (tooltip == 4)
 			OScoreToolTip.SetActive (false);
 
 	}
@@ -132,11 +132,8 @@ public class GameScreen : BaseScreen
 	{
 		Debug.Log ("total user : " + GameDataManager.Instance.TotalUsersInGame);
 		if (GameDataManager.Instance.TotalUsersInGame > 2) {
-			bool test = false;
 			float height = Screen.height * 7.84f / 100f;
-			if (!test) {
-				ScreenManager.Instance.ShowBoardOpponentPopup (opponents, ScreenManager.Instance.BoardOpponentPopup.gameObject.transform.position.x, Input.mousePosition.y - height);
-			}
+			ScreenManager.Instance.ShowBoardOpponentPopup (opponents, ScreenManager.Instance.BoardOpponentPopup.transform.position.x, Input.mousePosition.y - height);
 		}
 	}
 }

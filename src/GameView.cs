@@ -37,14 +37,14 @@ public class GameView : MonoBehaviour, IPointerClickHandler
             // Stops the scroll inertia so it does not move the layout while the tween runs.
             scrollRect.velocity = Vector2.zero;
 
-            var local = (Vector3)eventData.position;
+            var tapPoint = (Vector3)eventData.position;
 
             if (zoomed)
             {
                 LeanTween.scale(layout, new Vector2(2f, 2f), duration);
                 // Keeps the tapped point still while the scale doubles. For a tap at x 100 with
                 // the layout at x 300, the layout moves to 100 + 200 * 2 = 500.
-                LeanTween.move(layout, local + (layout.transform.position - local) * 2f, duration);
+                LeanTween.move(layout, tapPoint + (layout.transform.position - tapPoint) * 2f, duration);
             }
             else
             {

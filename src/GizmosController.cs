@@ -61,8 +61,6 @@ public class GizmosController : MonoBehaviour, IPointerDownHandler, IDragHandler
         float clampedX = Mathf.Clamp(rawPointerPosition.x, corners[0].x, corners[2].x);
         float clampedY = Mathf.Clamp(rawPointerPosition.y, corners[0].y, corners[2].y);
 
-        Vector2 newPointerPosition = new Vector2(clampedX, clampedY);
-
-        return newPointerPosition;
+        return new Vector2(clampedX, clampedY);
     }
 }

@@ -16,18 +16,18 @@ public class InputFieldFocus : MonoBehaviour, IPointerDownHandler
         // screen never moves otherwise.
         if (!inputField.shouldHideMobileInput) return;
 
-        var topPos = new Vector3[4];
-        (transform as RectTransform).GetWorldCorners(topPos);
+        var fieldCorners = new Vector3[4];
+        (transform as RectTransform).GetWorldCorners(fieldCorners);
 
-        var bottomPos = new Vector3[4];
-        (ScreenManager.Instance.CurrentScreen.transform as RectTransform).GetWorldCorners(bottomPos);
+        var screenCorners = new Vector3[4];
+        (ScreenManager.Instance.CurrentScreen.transform as RectTransform).GetWorldCorners(screenCorners);
 
         var referenceResolution = ScreenManager.Instance.rootCanvas.GetComponent<CanvasScaler>().referenceResolution;
 
         // Distance from the field's bottom up to half the screen height, in reference units. On a
         // 1920-high screen with the field bottom at 400 and reference 1920, this gives 960 - 400 =
         // 560.
-        offset = Mathf.Max(0f, (0.5f * bottomPos[2].y - topPos[0].y) * referenceResolution.y / bottomPos[2].y);
+        offset = Mathf.Max(0f, (0.5f * screenCorners[2].y - fieldCorners[0].y) * referenceResolution.y / screenCorners[2].y);
     }
 
     public void OnPointerDown(PointerEventData eventData)

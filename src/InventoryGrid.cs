@@ -7,8 +7,8 @@ public class InventoryGrid : MonoBehaviour {
     {
         GridLayoutGroup glg = this.GetComponent<GridLayoutGroup>();
         // Fixed 57-unit square slots, whatever the screen size.
-        float cachedAxis = 57;
-        glg.cellSize = new Vector2(cachedAxis, cachedAxis);
+        float slotSize = 57;
+        glg.cellSize = new Vector2(slotSize, slotSize);
     }
 	
 }
