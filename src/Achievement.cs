@@ -32,8 +32,8 @@ public class Achievement : MonoBehaviour
         {
             // Throws if the dot is the last character or if the part before it is not a plain
             // integer.
-            int num = int.Parse(achieve.AverageScore.Substring(achieve.AverageScore.LastIndexOf('.') + 1, 1));
-            if (num >= 5)
+            int firstDecimal = int.Parse(achieve.AverageScore.Substring(achieve.AverageScore.LastIndexOf('.') + 1, 1));
+            if (firstDecimal >= 5)
             {
                 achieve.AverageScore = (int.Parse(achieve.AverageScore.Substring(0, achieve.AverageScore.LastIndexOf('.'))) + 1).ToString();
             }

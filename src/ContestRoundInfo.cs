@@ -13,13 +13,11 @@ public class ContestRoundInfo : MonoBehaviour
     {
         roundName.text = round.roundTitle;
 
-        string date = round.StartTime;
-
         Debug.Log("round.StartTime : " + round.StartTime);
 
         // DateTime.Parse follows the current culture and throws on text it cannot read. Output is
         // day/month/year and 24-hour time.
-        var t = DateTime.Parse(date);
+        var t = DateTime.Parse(round.StartTime);
 
         roundStartDate.text = t.ToString("dd/MM/yyyy");
         roundStartTime.text = t.ToString("HH:mm");

@@ -108,8 +108,6 @@ public class ImagePicker : MonoBehaviour
 
         image.SetNativeSize();
 
-        byte[] bytes = t.EncodeToJPG();
-
         image.transform.localPosition = Vector3.zero;
     }
 

@@ -39,7 +39,6 @@ public class NewProfileScreen : MonoBehaviour
 	void OnShow ()
 	{
 		LoadProfileData ();
-		string strdate = GameDataManager.Instance.strAvatar;
 		ThemeImage.color = GameDataManager.Instance.Theme;
 		APIManager.Instance.GetProfile (GetProfile);
 	}
@@ -73,13 +72,10 @@ public class NewProfileScreen : MonoBehaviour
 		} else {
 			randomOnOffId = "0";
 		}
-		if (userName.text.Length > 0)
-			fname = userName.text;
-		else
-			fname = string.Empty;
+		fname = userName.text;
 
 		string mail = email.text.Trim ();
-		string password1 = password.text.Trim ();
+		string newPassword = password.text.Trim ();
 		if (ImagePicker.Instance != null) {
 			if (ImagePicker.Instance.PhotoEncdeString != null) {
 				PhotoEncdeString = ImagePicker.Instance.PhotoEncdeString;
@@ -95,14 +91,14 @@ public class NewProfileScreen : MonoBehaviour
 			ScreenManager.Instance.ShowPopup (AllString.EMAILADDRESSNOTEMPTY, AllString.POPUPTITLE, null);
 		} else if (fname != GameDataManager.Instance.strFirstName || 
 			mail != GameDataManager.Instance.strEmail ||
-			randomOnOffId != GameDataManager.Instance.strIsRandom.ToString () ||  ThemeImage.color != GameDataManager.Instance.Theme || PhotoEncdeString != string.Empty || password1 != string.Empty) {
+			randomOnOffId != GameDataManager.Instance.strIsRandom.ToString () ||  ThemeImage.color != GameDataManager.Instance.Theme || PhotoEncdeString != string.Empty || newPassword != string.Empty) {
 
 			if (ThemeImage.color != GameDataManager.Instance.Theme) {
 				GameDataManager.Instance.Theme = ThemeImage.color;
 				GameDataManager.Instance.strTheme = HexColor.ColorToHex (GameDataManager.Instance.Theme);
 			}
 			Debug.Log("PhotoEncdeString : " + PhotoEncdeString);
-			APIManager.Instance.EditProfile (fname, lname, mail, password1, string.Empty, randomOnOffId, PhotoEncdeString,GameDataManager.Instance.strTheme, OnAPIEditProfile);
+			APIManager.Instance.EditProfile (fname, lname, mail, newPassword, string.Empty, randomOnOffId, PhotoEncdeString,GameDataManager.Instance.strTheme, OnAPIEditProfile);
 		} else {
 			NavigationDrawer.Instance.HideProfileMenu ();
 		}

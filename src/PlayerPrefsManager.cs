@@ -99,18 +99,16 @@ public class PlayerPrefsManager : MonoBehaviour
 
     private Dictionary<string, string> GetDict(string dictionaryStr) {
         Dictionary<string, string> d = new Dictionary<string, string>();
-        string lines = dictionaryStr;
         // Empty pieces are kept, so an empty value reads back as an empty string.
-        string[] words = lines.Split(new char[] { ':', ',' }, System.StringSplitOptions.None);
+        string[] words = dictionaryStr.Split(new char[] { ':', ',' }, System.StringSplitOptions.None);
         for (int i = 0; i < words.Length; i+=2) {
             string key = words[i];
             string value = words[i+1];
-            string saveText = value;
             // A repeated key has its values joined end to end: "a:1,a:2" reads as a → "12".
             if (d.ContainsKey(key)) {
-                d[key] = d[key] + saveText;
+                d[key] = d[key] + value;
             } else {
-                d.Add(key, saveText);
+                d.Add(key, value);
             }
         }
 
@@ -156,8 +154,7 @@ public class PlayerPrefsManager : MonoBehaviour
     /// </summary>
     private List<string> GetList(string listStr) {
         List<string> list = new List<string>();
-        string lines = listStr;
-        string[] words = lines.Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
+        string[] words = listStr.Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
         for (int i = 0; i < words.Length; i++) {
             if (!list.Contains(words[i])) {
                 list.Add(words[i]);
