@@ -160,7 +160,6 @@ public class Letter : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHa
     /// </summary>
     public void releaseFromFinger(bool isOpenJokerCharPopup = true)
     {
-        bool occupiedAtRelease = false;
         //이전 글자 칸 점유를 풀어줌.
         if (Container != null) {
             Container.Occupied = false;
@@ -209,7 +208,6 @@ public class Letter : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHa
             }
 
             //타일 위치하고 있음
-            occupiedAtRelease = true;
             hittest.Occupied = true;
             Container = OldContainer = hittest;
             Container.Letter = this;

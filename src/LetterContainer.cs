@@ -77,15 +77,15 @@ public class LetterContainer : MonoBehaviour, IDropHandler, System.IComparable<L
     /// animated from old to new.
     /// </summary>
     void TweenPositions(LetterContainer emptyContainer, int newIndex) {
-        List<LetterContainer> transformToAnimate = new List<LetterContainer>();
+        List<LetterContainer> containersToAnimate = new List<LetterContainer>();
         foreach (Transform child in this.transform.parent) {
             LetterContainer container = child.GetComponent<LetterContainer>();
             container.oldPos = child.position;
-            transformToAnimate.Add(container);
+            containersToAnimate.Add(container);
         }
 
         emptyContainer.transform.SetSiblingIndex(newIndex);
-        StartCoroutine(AnimatePositions(transformToAnimate));
+        StartCoroutine(AnimatePositions(containersToAnimate));
     }
  
     public IEnumerator AnimatePositions(List<LetterContainer> containers) {
@@ -122,7 +122,7 @@ public class LetterContainer : MonoBehaviour, IDropHandler, System.IComparable<L
 		}
         
         if (!isBoardLetterContainer) {
-            LetterContainer oldCon = this;
+            LetterContainer targetContainer = this;
             // A tray slot that already holds a tile: a tile coming from the board takes any empty
             // slot, a tile from another row needs an empty slot in the target row, and a tile from
             // the same row swaps with its own old slot.
@@ -132,7 +132,7 @@ public class LetterContainer : MonoBehaviour, IDropHandler, System.IComparable<L
 
                 if (Letter.draggedTile.OldContainer.isBoardLetterContainer) 
                 {
-                    oldCon = GetEmptyContainer();
+                    targetContainer = GetEmptyContainer();
                 } else {
                     int oldIndex = Letter.draggedTile.OldContainer.transform.GetSiblingIndex();
 
@@ -146,18 +146,18 @@ public class LetterContainer : MonoBehaviour, IDropHandler, System.IComparable<L
                             // the tile.
                             return;
                         }
-                        oldCon = emptyContainerInRow;
+                        targetContainer = emptyContainerInRow;
                     } else {
-                        oldCon = Letter.draggedTile.OldContainer;
+                        targetContainer = Letter.draggedTile.OldContainer;
                     }
                 }
 
-                TweenPositions(oldCon, newIndex);
+                TweenPositions(targetContainer, newIndex);
                 RuleValidator.Instance.OnTrayReordered();
             }
 
-            oldCon.Letter = Letter.draggedTile;
-            Letter.draggedTile.transform.SetParent(oldCon.transform, false);
+            targetContainer.Letter = Letter.draggedTile;
+            Letter.draggedTile.transform.SetParent(targetContainer.transform, false);
             Letter.draggedTile.transform.localScale = new Vector3(1, 1, 1);
             Letter.draggedTile = null;
         } else if (this.transform.childCount == 0) {
@@ -173,12 +173,12 @@ public class LetterContainer : MonoBehaviour, IDropHandler, System.IComparable<L
     /// </summary>
     void OnTransformChildrenChanged() {
         if (this.transform.childCount == 1) {
-            RectTransform letter = this.transform.GetChild(0) as RectTransform;
-            if (letter != null) {
-                letter.anchorMin = Vector2.zero;
-                letter.anchorMax = Vector2.one;
-                letter.offsetMin = Vector2.zero;
-                letter.offsetMax = Vector2.zero;
+            RectTransform childRect = this.transform.GetChild(0) as RectTransform;
+            if (childRect != null) {
+                childRect.anchorMin = Vector2.zero;
+                childRect.anchorMax = Vector2.one;
+                childRect.offsetMin = Vector2.zero;
+                childRect.offsetMax = Vector2.zero;
             }
         }
     }

@@ -27,7 +27,7 @@ public class TutorialRuleValidator : MonoBehaviour
 
 	#region Variables Initialized at Game
 
-	private Transform[] TileParents = new Transform[20];
+	private Transform[] TileParents = new Transform[GameManager.TOTAL_PLACES];
 
 	private LetterContainer[] grid;
 
@@ -144,10 +144,10 @@ public class TutorialRuleValidator : MonoBehaviour
 
         for (int i = 0; i < TileParent.childCount; i++)
         {
-            var temp = TileParent.GetChild(i).gameObject.GetComponent<LetterContainer>();
-            temp.IsBoardLetterContainer = false;
-            temp.Tile = "Plank";
-            tray.Add(temp);
+            var container = TileParent.GetChild(i).gameObject.GetComponent<LetterContainer>();
+            container.IsBoardLetterContainer = false;
+            container.Tile = "Plank";
+            tray.Add(container);
         }
     }
 
@@ -178,7 +178,6 @@ public class TutorialRuleValidator : MonoBehaviour
         // effect it rebuilds wordArray and calls checkWord for each word.
         List<LetterContainer> occupiedTiles = new List<LetterContainer>();
         bool newWords = false;
-        int newWordsCount = 0;
         List<LetterContainer> newWordPlaceholders = new List<LetterContainer>();
 
         // First pass collects only letters in board state, i.e. placed this turn. Any one with no
@@ -237,7 +236,7 @@ public class TutorialRuleValidator : MonoBehaviour
 
             // Index to coordinates is row = index / CONTAINERS and col = index % CONTAINERS. With
             // 15 columns, 112 gives row 7, column 7.
-            int colValue = (int)(Math.Floor((float.Parse(letterContainer.Value)) % GameManager.CONTAINERS));
+            int colValue = int.Parse(letterContainer.Value) % GameManager.CONTAINERS;
             int rowValue = int.Parse(letterContainer.Value) / GameManager.CONTAINERS;
 
             if (rowValue != prevRowValue && prevRowValue != -1)
@@ -324,10 +323,10 @@ public class TutorialRuleValidator : MonoBehaviour
         //we have a horizontal word row
         if (isSameRow)
         {
-            // largestX ends as the smallest new column and lowestX as the largest. 200 and 0 are
+            // minCol ends as the smallest new column and maxCol as the largest. 200 and 0 are
             // seeds outside any column.
-            int lowestX = 0;
-            int largestX = 200;
+            int maxCol = 0;
+            int minCol = 200;
             int relevantIndex = 0;
 
             //sort on x axis and glue words together
@@ -342,21 +341,21 @@ public class TutorialRuleValidator : MonoBehaviour
                 int colValue = int.Parse(letterContainer.Value) % GameManager.CONTAINERS;
                 relevantIndex = int.Parse(letterContainer.Value) / GameManager.CONTAINERS;
 
-                if (colValue < largestX)
+                if (colValue < minCol)
                 {
-                    largestX = colValue;
+                    minCol = colValue;
                 }
 
-                if (colValue > lowestX)
+                if (colValue > maxCol)
                 {
-                    lowestX = colValue;
+                    maxCol = colValue;
                 }
             }
 
             // Every cell between the outermost new letters must hold a tile, new or old, or the
             // move is rejected. Example: new letters at columns 3 and 6 pass only if columns 4 and
             // 5 are occupied too.
-            for (int i = largestX; i <= lowestX; i++)
+            for (int i = minCol; i <= maxCol; i++)
             {
                 LetterContainer letterContainer = grid[i + GameManager.CONTAINERS * relevantIndex];
 
@@ -372,8 +371,8 @@ public class TutorialRuleValidator : MonoBehaviour
         {
             // Same as the row case with rows and columns swapped. relevantIndex holds the shared
             // column.
-            int lowestY = 0;
-            int largestY = 200;
+            int maxRow = 0;
+            int minRow = 200;
             int relevantIndex = 0;
 
             //sort on x axis and glue words together
@@ -388,18 +387,18 @@ public class TutorialRuleValidator : MonoBehaviour
                 relevantIndex = int.Parse(letterContainer.Value) % GameManager.CONTAINERS;
                 int rowValue = int.Parse(letterContainer.Value) / GameManager.CONTAINERS;
 
-                if (rowValue < largestY)
+                if (rowValue < minRow)
                 {
-                    largestY = rowValue;
+                    minRow = rowValue;
                 }
 
-                if (rowValue > lowestY)
+                if (rowValue > maxRow)
                 {
-                    lowestY = rowValue;
+                    maxRow = rowValue;
                 }
             }
 
-            for (int i = largestY; i <= lowestY; i++)
+            for (int i = minRow; i <= maxRow; i++)
             {
                 LetterContainer letterContainer = grid[relevantIndex + GameManager.CONTAINERS * i];
 
@@ -457,7 +456,6 @@ public class TutorialRuleValidator : MonoBehaviour
 					// words new.
 					if(containsNewWord)
 					{
-						newWordsCount += 1;
 						containsNewWord = false;	
 					}
                 }
@@ -488,21 +486,20 @@ public class TutorialRuleValidator : MonoBehaviour
         {
 
             //330/15
-            int currentIndex = (int)Math.Floor((float)i / GameManager.CONTAINERS * 1);
+            int col = i / GameManager.CONTAINERS;
             //330%15
-            int value = (int)Math.Floor((i + GameManager.CONTAINERS * currentIndex) % GameManager.CONTAINERS * 1d);
+            int row = i % GameManager.CONTAINERS;
 
-            // currentIndex is i / CONTAINERS and value reduces to i % CONTAINERS, and this lookup
-            // swaps them. The grid is therefore walked column by column, with currentIndex the
-            // column and value the row. With 15 columns, i = 17 reads grid[1 + 15*2] = 31, which
-            // is row 2, column 1.
-            var container = grid[currentIndex + GameManager.CONTAINERS * value];
+            // col is i / CONTAINERS and row is i % CONTAINERS, and this lookup swaps them. The
+            // grid is therefore walked column by column, with col the column and row the row.
+            // With 15 columns, i = 17 reads grid[1 + 15*2] = 31, which is row 2, column 1.
+            var container = grid[col + GameManager.CONTAINERS * row];
 
             if (container.Occupied)
             {
                 // A tile continues the vertical run only if it is one row below the previous
                 // occupied tile in the same column.
-                if (value == prevRowValue + 1 && currentIndex == prevColValue && wordString.Length > 0)
+                if (row == prevRowValue + 1 && col == prevColValue && wordString.Length > 0)
                 {
                     wordString += container.Letter.Value;
                     wordAr.Add(container);
@@ -529,7 +526,6 @@ public class TutorialRuleValidator : MonoBehaviour
 
                         if(containsNewWord)
 					    {
-						    newWordsCount += 1;
 						    containsNewWord = false;	
 					    }
                     }
@@ -539,8 +535,8 @@ public class TutorialRuleValidator : MonoBehaviour
                     wordAr.Add(container);
                 }
 
-                prevRowValue = value;
-                prevColValue = currentIndex;
+                prevRowValue = row;
+                prevColValue = col;
             }
 
             if (i == grid.Length - 1 && wordString != null && !wordString.Equals(string.Empty) && wordString.Replace(":", string.Empty).Length > 1)
@@ -592,7 +588,7 @@ public class TutorialRuleValidator : MonoBehaviour
         // row/column test below drops hits that wrapped across a row edge. From column
         // CONTAINERS-1, index + 1 lands on column 0 of the next row, which shares neither row nor
         // column with the cell.
-        int occupiedContainers = GameManager.CONTAINERS * GameManager.CONTAINERS;
+        int cellCount = GameManager.CONTAINERS * GameManager.CONTAINERS;
 
         int availableSpots = 4;
 
@@ -618,7 +614,7 @@ public class TutorialRuleValidator : MonoBehaviour
             //check bounds
             int lPosition = searchPositions[i];
             // Positions off the top or bottom of the board are skipped.
-            if (lPosition < 0 || lPosition >= occupiedContainers)
+            if (lPosition < 0 || lPosition >= cellCount)
             {
                 continue;
             }
@@ -630,12 +626,12 @@ public class TutorialRuleValidator : MonoBehaviour
                 continue;
 
             //combination of position of current container
-            int tempRowValue = int.Parse(newContainer.Value) % GameManager.CONTAINERS;
-            // tempRowValue holds the neighbour's column and tempColValue its row, so each is
+            int neighbourCol = int.Parse(newContainer.Value) % GameManager.CONTAINERS;
+            // neighbourCol holds the neighbour's column and neighbourRow its row, so each is
             // compared with the matching coordinate of the cell.
-            int tempColValue = int.Parse(newContainer.Value) / GameManager.CONTAINERS;
+            int neighbourRow = int.Parse(newContainer.Value) / GameManager.CONTAINERS;
 
-            if (tempRowValue == colValue || tempColValue == rowValue)
+            if (neighbourCol == colValue || neighbourRow == rowValue)
             {
                 return true;
             }
@@ -653,7 +649,7 @@ public class TutorialRuleValidator : MonoBehaviour
         // counts once the search reaches cell 112, and the result is true only if every word
         // reaches it. A single word skips the search because validateRound separately requires the
         // star cell to be occupied.
-        int occupiedContainers = GameManager.CONTAINERS * GameManager.CONTAINERS;
+        int cellCount = GameManager.CONTAINERS * GameManager.CONTAINERS;
 
         int availableSpots = 4;
 
@@ -669,11 +665,9 @@ public class TutorialRuleValidator : MonoBehaviour
         // if there are unreachable words the count of found words will differ
         for (int i = 0; i < wordsArray.Count; i++)
         {
-            List<LetterContainer> words = new List<LetterContainer>();
+            List<LetterContainer> word = wordsArray[i];
 
-            words = wordsArray[i];
-
-            LetterContainer container = words[0];
+            LetterContainer container = word[0];
             List<string> toBeChecked = new List<string>();
             toBeChecked.Add(container.Value);
             List<string> checkedContainers = new List<string>();
@@ -693,7 +687,7 @@ public class TutorialRuleValidator : MonoBehaviour
                 //check if we are at p112
                 int containerValue = int.Parse(currentContainer.Value);
 
-                if (containerValue == 112)
+                if (containerValue == GameManager.BOARDCENTER)
                 {
                     toBeChecked.Remove(currentContainer.Value);
                     foundWords++;
@@ -716,7 +710,7 @@ public class TutorialRuleValidator : MonoBehaviour
                 {
                     //check bounds
                     int lPosition = searchPositions[j];
-                    if (lPosition < 0 || lPosition >= occupiedContainers)
+                    if (lPosition < 0 || lPosition >= cellCount)
                     {
                         continue;
                     }
@@ -766,7 +760,7 @@ public class TutorialRuleValidator : MonoBehaviour
         // 112, stage 1 expects VERMAKEN, and stage 2 expects DE.
         if (wordOrderCount == 0)
         {
-            if (!word.Equals("MAKEN") || grid[112].Letter == null || !grid[112].Letter.latterText.text.Equals("N"))
+            if (!word.Equals("MAKEN") || grid[GameManager.BOARDCENTER].Letter == null || !grid[GameManager.BOARDCENTER].Letter.latterText.text.Equals("N"))
             {
                 ShowErrorMsg();
                 return;
@@ -776,7 +770,7 @@ public class TutorialRuleValidator : MonoBehaviour
         // && binds tighter than ||, so this reads as (stage 1 and not VERMAKEN), or no letter on
         // 112, or 112 not showing N. The N-on-star test therefore applies at every stage, stage 2
         // included.
-        if (wordOrderCount == 1 && !word.Equals("VERMAKEN") || grid[112].Letter == null || !grid[112].Letter.latterText.text.Equals("N"))
+        if (wordOrderCount == 1 && !word.Equals("VERMAKEN") || grid[GameManager.BOARDCENTER].Letter == null || !grid[GameManager.BOARDCENTER].Letter.latterText.text.Equals("N"))
         {
             ShowErrorMsg();
             return;
@@ -854,27 +848,25 @@ public class TutorialRuleValidator : MonoBehaviour
         // add nothing. Letter bonuses apply only under new letters, and word bonuses compound.
         // Example: letters worth 1, 2 and 3 with the 2 on DL give 1 + 4 + 3 = 8. A DW under a new
         // letter doubles that to 16, and two DW give 32.
-        int wordMultiplier = 0;
-        int doubleWordMultiplier = 0;
+        int doubleWordCount = 0;
+        int tripleWordCount = 0;
         int wordScore = 0;
         lastWordScore = 0;
-
-        List<LetterContainer> wordAr = new List<LetterContainer>();
 
         for (int i = 0; i < wordArray.Count; i++)
         {
             bool containsMainLetter = false;
 
-            wordAr = wordArray[i];
+            List<LetterContainer> wordAr = wordArray[i];
 
             if (wordAr != null && wordAr.Count > 0)
             {
                 for (int j = 0; j < wordAr.Count; j++)
                 {
 
-                    var tiles = wordAr[j];
+                    var cell = wordAr[j];
 
-                    if (tiles.Letter.State == Letter.letterState.board)
+                    if (cell.Letter.State == Letter.letterState.board)
                     {
                         containsMainLetter = true;
                         break;
@@ -890,26 +882,26 @@ public class TutorialRuleValidator : MonoBehaviour
 
             for (int j = 0; j < wordAr.Count; j++)
             {
-                var letter = wordAr[j];
+                var cell = wordAr[j];
 
 
-                if (letter.Letter.State == Letter.letterState.board)
+                if (cell.Letter.State == Letter.letterState.board)
                 {
                     newLettersPlaced += 1;
                 }
 
-                int letterScore = getScoreForLetter(letter.Letter.Value);
+                int letterScore = getScoreForLetter(cell.Letter.Value);
 
 
                 // A joker adds no letter points, but a DW or TW under it still multiplies the
                 // word.
-                if (!letter.Letter.TheJoker)
+                if (!cell.Letter.TheJoker)
                 {
-                    if (letter.Tile.Equals("DL") && letter.Letter.State == Letter.letterState.board)
+                    if (cell.Tile.Equals("DL") && cell.Letter.State == Letter.letterState.board)
                     {
                         wordScore = wordScore + letterScore * 2;
                     }
-                    else if (letter.Tile.Equals("TL") && letter.Letter.State == Letter.letterState.board)
+                    else if (cell.Tile.Equals("TL") && cell.Letter.State == Letter.letterState.board)
                     {
                         wordScore = wordScore + letterScore * 3;
                     }
@@ -919,24 +911,24 @@ public class TutorialRuleValidator : MonoBehaviour
                     }
                 }
 
-                if (letter.Tile.Equals("TW") && letter.Letter.State == Letter.letterState.board)
+                if (cell.Tile.Equals("TW") && cell.Letter.State == Letter.letterState.board)
                 {
-                    doubleWordMultiplier += 1;
+                    tripleWordCount += 1;
                 }
-                else if (letter.Tile.Equals("DW") && letter.Letter.State == Letter.letterState.board)
+                else if (cell.Tile.Equals("DW") && cell.Letter.State == Letter.letterState.board)
                 {
-                    wordMultiplier += 1;
+                    doubleWordCount += 1;
                 }
             }
 
             UnityEngine.Debug.Log("letetrscore : "+ wordScore);
             // Multipliers repeat once per bonus cell: two DW give ×4, and DW plus TW give ×6.
-            for (int j = 0; j < wordMultiplier; j++)
+            for (int j = 0; j < doubleWordCount; j++)
             {
                 wordScore *= 2;
             }
 
-            for (int j = 0; j < doubleWordMultiplier; j++)
+            for (int j = 0; j < tripleWordCount; j++)
             {
                 wordScore *= 3;
             }
@@ -953,8 +945,8 @@ public class TutorialRuleValidator : MonoBehaviour
 
             // Multipliers are per word. Resetting here keeps one word's bonus cells from carrying
             // into the next.
-            wordMultiplier = 0;
-            doubleWordMultiplier = 0;
+            doubleWordCount = 0;
+            tripleWordCount = 0;
 
             // prevScore is the running total; lastWordScore sums this turn's words.
             prevScore += wordScore;
@@ -963,18 +955,18 @@ public class TutorialRuleValidator : MonoBehaviour
         }
 
         //5gesloten , full board
-        int totalContainers = 0;
+        int occupiedCells = 0;
         foreach (var container in grid)
         {
             if (container.Occupied)
             {
-                totalContainers += 1;
+                occupiedCells += 1;
             }
         }
 
         // Full-board bonuses depend on both the count of occupied cells and gameType: 102 for the
         // X+ types, 100 for the 5x20 and 10x10 types, 60 for 3x20 mini, and 30 for 3x10 mini.
-        if (totalContainers == 102)
+        if (occupiedCells == 102)
         {
             if (gameType.Equals("X+") || gameType.Equals("X+ mini"))
             {
@@ -983,7 +975,7 @@ public class TutorialRuleValidator : MonoBehaviour
             }
         }
 
-        else if (totalContainers == 100)
+        else if (occupiedCells == 100)
         {
             if (gameType.Equals("5x20") || gameType.Equals("10x10") || gameType.Equals("5x20+") || gameType.Equals("10x10+") || gameType.Equals("5x20 mini") || gameType.Equals("10x10 mini"))
             {
@@ -992,13 +984,13 @@ public class TutorialRuleValidator : MonoBehaviour
             }
         }
 
-        else if (totalContainers == 60 && gameType.Equals("3x20 mini"))
+        else if (occupiedCells == 60 && gameType.Equals("3x20 mini"))
         {
             prevScore += GameManager.BONUS_EASY_100;
             lastWordScore += GameManager.BONUS_EASY_100;
         }
 
-        else if (totalContainers == 30 && gameType.Equals("3x10 mini"))
+        else if (occupiedCells == 30 && gameType.Equals("3x10 mini"))
         {
             prevScore += GameManager.BONUS_EASY_100;
             lastWordScore += GameManager.BONUS_EASY_100;
@@ -1043,7 +1035,7 @@ public class TutorialRuleValidator : MonoBehaviour
         for (int i = 0; i < totalContainerSize; i++)
         {
 
-            GameObject cell = Instantiate(CellPrefab) as GameObject;
+            GameObject cell = Instantiate(CellPrefab);
             LetterContainer letterContainer = cell.GetComponent<LetterContainer>();
             letterContainer.gameObject.name = letterContainer.Value = string.Empty + position;
 
@@ -1086,14 +1078,14 @@ public class TutorialRuleValidator : MonoBehaviour
         }
 
         // Cell 112 always shows the star, whatever the layout says.
-        grid[112].GetComponent<Image>().sprite = st;
+        grid[GameManager.BOARDCENTER].GetComponent<Image>().sprite = st;
 
 
         tray = new List<LetterContainer>();
 
         // Twenty tray slots, matching the length of TileParents; placeLetters parents letter i
         // under slot i.
-        for (int i = 0; i < 20; i++)
+        for (int i = 0; i < GameManager.TOTAL_PLACES; i++)
         {
             var parent = GameObject.Instantiate(BlankTile);
             TileParents[i] = parent.transform;
@@ -1110,10 +1102,10 @@ public class TutorialRuleValidator : MonoBehaviour
 
         // Fifteen equal square cells span the canvas less a 50-unit margin. A 1130-wide canvas
         // gives 72-unit cells and a 1080-unit board.
-        float width = (CanvasRectTransform.rect.width - 50) / 15;
+        float width = (CanvasRectTransform.rect.width - 50) / GameManager.CONTAINERS;
         layoutGroup.cellSize = new Vector2(width, width);
         layoutGroup.constraintCount = GameManager.CONTAINERS;
-        scrollRect.sizeDelta = new Vector2(layoutGroup.cellSize.x * 15, layoutGroup.cellSize.y * 15);
+        scrollRect.sizeDelta = new Vector2(layoutGroup.cellSize.x * GameManager.CONTAINERS, layoutGroup.cellSize.y * GameManager.CONTAINERS);
 
     }
 
@@ -1321,7 +1313,7 @@ public class TutorialRuleValidator : MonoBehaviour
                 }
 
                 //place tile on tray
-                GameObject tileToTray = Instantiate(TilePrefab) as GameObject;
+                GameObject tileToTray = Instantiate(TilePrefab);
                 tileToTray.transform.SetParent(TileParents[i], false);
 
                 Letter letter = tileToTray.GetComponent<Letter>();
@@ -1365,7 +1357,7 @@ public class TutorialRuleValidator : MonoBehaviour
             {
 
                 //place tile on tray
-                GameObject tileToTray = Instantiate(TilePrefab) as GameObject;
+                GameObject tileToTray = Instantiate(TilePrefab);
                 tileToTray.transform.SetParent(TileParents[i], false);
 
                 Letter letter = tileToTray.GetComponent<Letter>();
@@ -1416,11 +1408,6 @@ public class TutorialRuleValidator : MonoBehaviour
         {
             LetterContainer container = new LetterContainer();
             container.Tile = "Plank";
-            int direction = 0;
-            if (i >= GameManager.TRAYS)
-            {
-                direction = 1;
-            }
 
             trayContainers.Add(container);
         }
@@ -1432,7 +1419,7 @@ public class TutorialRuleValidator : MonoBehaviour
     {
         // Validation runs only when at least one letter was placed on the board this turn.
         // Otherwise the step's failure message shows.
-        if (allLettersChecked())
+        if (hasLetterOnBoard())
         {
             //validate round
 
@@ -1453,19 +1440,19 @@ public class TutorialRuleValidator : MonoBehaviour
         }
     }
 
-    bool allLettersChecked()
+    bool hasLetterOnBoard()
     {
-        bool allLettersChecked = false;
+        bool found = false;
         foreach (Letter letter in alphabet)
         {
             if (letter.State == Letter.letterState.board)
             {
-                allLettersChecked = true;
+                found = true;
                 break;
             }
         }
 
-        return allLettersChecked;
+        return found;
     }
 
     /// <summary>
@@ -1475,13 +1462,8 @@ public class TutorialRuleValidator : MonoBehaviour
     public LetterContainer hitTest(Letter letter)
     {
 
-        RectTransform rectTransform = letter.gameObject.transform as RectTransform;
-
-        int j = 0;
         foreach (LetterContainer container in tray)
         {
-
-            RectTransform containerRT = container.gameObject.transform as RectTransform;
 
             if (container.Occupied)
             {
@@ -1494,8 +1476,6 @@ public class TutorialRuleValidator : MonoBehaviour
                 return container;
             }
 
-            j++;
-
         }
 
         foreach (LetterContainer container in grid)
@@ -1504,8 +1484,6 @@ public class TutorialRuleValidator : MonoBehaviour
             {
                 continue;
             }
-
-            RectTransform containerRT = container.gameObject.transform as RectTransform;
 
             //just try to move the letter
             if (container.gameObject == letter.transform.parent.gameObject)
@@ -1604,16 +1582,16 @@ public class TutorialRuleValidator : MonoBehaviour
             //container is full
             if (!container.Occupied) continue;
 
-            foreach (var containerContainerToSwap in tray)
+            foreach (var otherContainer in tray)
             {
-                if (containerContainerToSwap.Occupied && containerContainerToSwap.transform.childCount > 1)
+                if (otherContainer.Occupied && otherContainer.transform.childCount > 1)
                 {
-                    containerContainerToSwap.transform.GetChild(0).GetComponent<Letter>().returnToTray(container);
+                    otherContainer.transform.GetChild(0).GetComponent<Letter>().returnToTray(container);
                 }
-                //if containerContainer is empty and the parent contain letter then, its temporary parent 
-                else if (!containerContainerToSwap.Occupied && containerContainerToSwap.transform.childCount > 0)
+                //if otherContainer is empty and the parent contain letter then, its temporary parent 
+                else if (!otherContainer.Occupied && otherContainer.transform.childCount > 0)
                 {
-                    containerContainerToSwap.Letter.returnToTray(container);
+                    otherContainer.Letter.returnToTray(container);
                 }
             }
         }
@@ -1782,11 +1760,11 @@ public class TutorialRuleValidator : MonoBehaviour
     /// </summary>
     public void placeUnCheckLetters()
     {
-        string[] k = new string[5];
+        string[] cellIndexes = new string[5];
 
-        for (int i = 0; i < k.Length; i++)
+        for (int i = 0; i < cellIndexes.Length; i++)
         {
-            k[i] = UnityEngine.Random.Range(0, 224).ToString();
+            cellIndexes[i] = UnityEngine.Random.Range(0, 224).ToString();
 
             // Empty tray slots are skipped, so fewer than five letters may be placed.
             if (tray[i].Letter == null || tray[i].Letter.latterText.text.Equals(string.Empty))
@@ -1794,7 +1772,7 @@ public class TutorialRuleValidator : MonoBehaviour
                 continue;
             }
 
-            var container = grid[int.Parse(k[i])];
+            var container = grid[int.Parse(cellIndexes[i])];
 
             if (container.transform.childCount > 0)
             {
@@ -1814,8 +1792,8 @@ public class TutorialRuleValidator : MonoBehaviour
             }
 
             //place tile on tray
-            GameObject tileToTray = Instantiate(TilePrefab) as GameObject;
-            Letter letter1 = tileToTray.GetComponent<Letter>();
+            GameObject tileToTray = Instantiate(TilePrefab);
+            Letter newLetter = tileToTray.GetComponent<Letter>();
 
             tileToTray.GetComponent<Image>().sprite = charSprite;
             tileToTray.GetComponent<Image>().color = GameDataManager.Instance.TrayColor;
@@ -1827,8 +1805,8 @@ public class TutorialRuleValidator : MonoBehaviour
             tray[i].Letter = null;
 
 
-            letter1.latterText.text = value;
-            letter1.ScoreText.text = string.Empty + getScoreForLetter(value);
+            newLetter.latterText.text = value;
+            newLetter.ScoreText.text = string.Empty + getScoreForLetter(value);
 
             // A '*' in the text marks a joker. It is stripped, the score is hidden, and TheJoker
             // is set so scoring adds no letter points.
@@ -1837,21 +1815,21 @@ public class TutorialRuleValidator : MonoBehaviour
             if (!value.Equals(withoutAst))
             {
                 value = withoutAst;
-                letter1.latterText.text = value;
-                letter1.ScoreText.text = string.Empty;
-                letter1.TheJoker = true;
+                newLetter.latterText.text = value;
+                newLetter.ScoreText.text = string.Empty;
+                newLetter.TheJoker = true;
             }
 
-            letter1.Value = value;
+            newLetter.Value = value;
 
             if (container != null)
             {
                 container.Occupied = true;
-                letter1.Container = container;
-                letter1.Container.Letter = letter1;
+                newLetter.Container = container;
+                newLetter.Container.Letter = newLetter;
                 // Laterchecked makes these count as existing tiles, not part of the current move.
-                letter1.State = Letter.letterState.Laterchecked;
-                alphabet.Add(letter1);
+                newLetter.State = Letter.letterState.Laterchecked;
+                alphabet.Add(newLetter);
             }
         }
     }
