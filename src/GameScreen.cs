@@ -99,7 +99,7 @@ public class GameScreen : BaseScreen
 		NoDiceText.text = count.ToString ();
 	}
 
-	// tooltip represents which button is pressed.
+	// tooltip is the number (1-4) of the score button pressed.
 	// 1 - Word, 2 - Dice, 3 - Total, 4 - O-score
 	public void OnPointerDown (int tooltip)
 	{

@@ -490,9 +490,8 @@ public class TutorialRuleValidator : MonoBehaviour
             //330%15
             int row = i % GameManager.CONTAINERS;
 
-            // col is i / CONTAINERS and row is i % CONTAINERS, and this lookup swaps them. The
-            // grid is therefore walked column by column, with col the column and row the row.
-            // With 15 columns, i = 17 reads grid[1 + 15*2] = 31, which is row 2, column 1.
+            // col is i / CONTAINERS and row is i % CONTAINERS, so the grid is walked column by
+            // column. With 15 columns, i = 17 reads grid[1 + 15*2] = 31, which is row 2, column 1.
             var container = grid[col + GameManager.CONTAINERS * row];
 
             if (container.Occupied)
